@@ -1,0 +1,27 @@
+using Facebook.Unity;
+using Assets.Scripts.Managers.Lobby;
+using Assets.Scripts.Models.Enums;
+using Assets.Scripts.Models.PokerTournament;
+using Assets.Scripts.APIModels.Response;
+using Assets.Scripts.Controller.PokerTourLobby.Tournament;
+using Assets.Scripts.Managers.Tool;
+
+namespace Assets.Scripts.Managers.Lobby.TourLobby
+{
+    public class HistoryTourScrollView : ScrollViewHelper<TourDetailElement, Ranking>
+    {
+
+        #region PUBLIC
+
+        /// <summary>
+        /// Each finishing-history Ranking row is drawn onto one reused TourDetailElement.
+        /// </summary>
+        public override void MappingElement(TourDetailElement element, Ranking data)
+        {
+            element.MapData(data);
+        }
+
+        #endregion
+
+    }
+}
