@@ -7,7 +7,6 @@ using Assets.Scripts.Configs;
 using Assets.Scripts.Connection.Common;
 using Assets.Scripts.Connection.Connet;
 using Assets.Scripts.Connection.Connet.HttpClient;
-using Assets.Scripts.Entryption;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.Lobby;
 using Assets.Scripts.Models.Account;
@@ -21,7 +20,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Assets.Scripts.Models.Poker;
 using Assets.Scripts.Models.PokerTournament;
-using Assets.Scripts.Models.Tetris;
 using UnityEngine;
 
 namespace Assets.Scripts.Connection.Connector

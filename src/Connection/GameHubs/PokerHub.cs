@@ -9,7 +9,6 @@ using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.Poker;
 using Assets.Scripts.Models.Poker;
 using Assets.Scripts.Models.PokerTournament;
-using Assets.Scripts.Models.PokerTournament.JsonContent;
 using Common.Models.ConfigGame;
 using Newtonsoft.Json.Linq;
 using Facebook.Unity;

@@ -61,7 +61,7 @@ namespace Assets.Scripts.Managers.Common
             {
                 _avatarSprites = new List<Sprite>();
                 string pathAvatar = "Assets/TmpResources/Common/Avatar/";
-                AssetBundle assetBundle = LoadAssetBundleByName(ResourceManager.CommonAssetName);
+                UnityEngine.AssetBundle assetBundle = LoadAssetBundleByName(ResourceManager.CommonAssetName);
 
                 // Asset names in a bundle are lower case, so both sides are lowered before
                 // matching.
@@ -87,7 +87,7 @@ namespace Assets.Scripts.Managers.Common
             {
                 _emotions = new List<Sprite>();
                 string pathAvatar = "Assets/TmpResources/Common/ChatInGame/";
-                AssetBundle assetBundle = LoadAssetBundleByName(ResourceManager.CommonAssetName);
+                UnityEngine.AssetBundle assetBundle = LoadAssetBundleByName(ResourceManager.CommonAssetName);
 
                 List<string> listAssetNames = new List<string>(assetBundle.GetAllAssetNames()).FindAll(x => x.ToLower().Contains(pathAvatar.ToLower()));
                 Debug.Log("emo:" + listAssetNames[0]);
@@ -350,7 +350,7 @@ namespace Assets.Scripts.Managers.Common
             www.Dispose();
         }
 
-        public AssetBundle LoadAssetBundleByName(string assetName)
+        public UnityEngine.AssetBundle LoadAssetBundleByName(string assetName)
         {
             var assetPath = GameManager.DomainConfig.AssetBundleUrl + AssetBundleManager.Platform + "/" + assetName.ToLower();
             var assetBundle = AssetBundleManager.GetAssetBundle(assetPath);

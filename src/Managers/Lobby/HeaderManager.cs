@@ -1,6 +1,5 @@
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Models.Enums;
-using Assets.Scripts.Models.Lobby;
 using Assets.Scripts.Models.Poker;
 using Assets.Scripts.Models.PokerTournament;
 using Facebook.Unity;
@@ -288,8 +287,8 @@ namespace Assets.Scripts.Managers.Lobby
         #region Login_UI
         private void CheckLogin()
         {
-            // Any state above None counts as logged in.
-            if (GameManager.Instance.UserState > EUserState.None)
+            // Any state above NotLogin counts as logged in.
+            if (GameManager.Instance.UserState > EUserState.NotLogin)
             {
                 OnLoginSuccess();
                 // OnLoginSuccess already requests the balance, so on this path it is requested

@@ -7,7 +7,6 @@ using DG.Tweening;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils = Assets.Scripts.Managers.Common.Utils;
 
 namespace Assets.Scripts.Managers.Lobby
 {

@@ -204,12 +204,12 @@ namespace Assets.Scripts.Managers.Lobby
         }
 
         /// <summary>
-        /// Signed-out players (UserState.Default) get a three-second flash message and nothing is
+        /// Signed-out players (EUserState.NotLogin) get a three-second flash message and nothing is
         /// loaded. The same gate guards both game lobbies.
         /// </summary>
         public void ShowLuckyWheel()
         {
-            if (GameManager.Instance.UserState == UserState.Default)
+            if (GameManager.Instance.UserState == Models.Enums.EUserState.NotLogin)
             {
                 PopupManager.Instance.ShowFlashMessage("Bạn chưa đăng nhập, xin vui lòng thử lại.", 3f);
                 return;
@@ -232,7 +232,7 @@ namespace Assets.Scripts.Managers.Lobby
 
         public void ShowLobbyTournament()
         {
-            if (GameManager.Instance.UserState == UserState.Default)
+            if (GameManager.Instance.UserState == Models.Enums.EUserState.NotLogin)
             {
                 PopupManager.Instance.ShowFlashMessage("Bạn chưa đăng nhập, xin vui lòng thử lại.", 3f);
                 return;
@@ -246,7 +246,7 @@ namespace Assets.Scripts.Managers.Lobby
 
         public void ShowLobbyPoker()
         {
-            if (GameManager.Instance.UserState == UserState.Default)
+            if (GameManager.Instance.UserState == Models.Enums.EUserState.NotLogin)
             {
                 PopupManager.Instance.ShowFlashMessage("Bạn chưa đăng nhập, xin vui lòng thử lại.", 3f);
                 return;

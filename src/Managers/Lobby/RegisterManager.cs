@@ -1,4 +1,3 @@
-using Assets.Scripts.Credentials;
 using Assets.Scripts.Managers.Common;
 using DG.Tweening;
 using UnityEngine;

@@ -155,7 +155,7 @@ namespace Assets.Scripts.Managers.Poker
 			Session = session;
 			_myPlayer = Session.Players.Find(player => player.AccountId == _accountInfo.AccountID);
 			_minBet = Session.MinBet;
-			BSingleton<CardGameBackgroundManager>.Instance.SetBackGround();
+			BSingleton<CardGameBackgroundManager>.Instance.SetBackGround(false);
 			BSingleton<BuyChipManager>.Instance.Hide();
 			// Buying chips is only allowed while not in a hand.
 			Utils.EnableWithSprite(BtnBuyChip, _myPlayer.PlayerStatus != PlayerStatus.Playing);

@@ -10,8 +10,9 @@ namespace Assets.Scripts.Models.PokerTournament
         River,
         Showdown,
         AfterShowdow,
+        EndGame,
         /// <summary>
-        /// None is pinned at 9, skipping 8, so it stays fixed if phases shift.
+        /// None is pinned at 9, so it stays fixed if phases shift.
         /// </summary>
         None = 9
     }

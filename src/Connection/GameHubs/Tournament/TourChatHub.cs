@@ -1,5 +1,4 @@
 using Assets.Scripts.Connection.Common;
-using Assets.Scripts.Constants;
 using Assets.Scripts.Managers.Poker;
 using Assets.Scripts.Managers.PokerTournament;
 using Assets.Scripts.Models.Chat;

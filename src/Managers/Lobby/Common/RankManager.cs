@@ -11,7 +11,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
     /// <summary>
     /// Yearly leaderboard, either by chips won or by tournament points, chosen by the two toggles.
     /// </summary>
-    public class RankManager : global::Assets.Scripts.Managers.Lobby.BSingleton<RankManager>
+    public class RankManager : BSingleton<RankManager>
     {
         #region Varriable
 

@@ -1,5 +1,4 @@
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Models.Account;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

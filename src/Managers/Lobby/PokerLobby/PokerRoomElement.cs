@@ -1,8 +1,5 @@
 using Assets.Scripts.Managers.Common;
-using SceneDefine;
 using Common.Models.ConfigGame;
-using Common.ViewScene.TaiXiu;
-using Common.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,9 +2,6 @@ using Facebook.Unity;
 using Assets.Scripts.Managers.Lobby;
 using Assets.Scripts.Models.Enums;
 using Assets.Scripts.Models.PokerTournament;
-using Assets.Scripts.APIModels.Response;
-using Assets.Scripts.Controller.PokerTourLobby.Tournament;
-using Assets.Scripts.Managers.Tool;
 
 namespace Assets.Scripts.Managers.Lobby.TourLobby
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
-using Assets.Scripts.Enums;
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Managers.PokerTourament.Core;
 using Assets.Scripts.Models.Common;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,0 +1,187 @@
+// Replacement for BestHTTP's HTTP client (outside code): HTTPRequest, HTTPResponse and Cookie
+// over HttpClient. Cookies go only on the requests that carry them (no cookie jar), and every
+// callback reaches the game on the engine stand-in's frame loop.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using BestHTTP.Cookies;
+using UnityEngine;
+
+namespace BestHTTP
+{
+    public enum HTTPMethods
+    {
+        Get,
+        Head,
+        Post,
+        Put,
+        Delete,
+        Patch,
+    }
+
+    public enum HTTPRequestStates
+    {
+        Initial,
+        Queued,
+        Processing,
+        Finished,
+        Error,
+        Aborted,
+        ConnectionTimedOut,
+        TimedOut,
+    }
+
+    public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
+
+    public class HTTPRequest
+    {
+        private static readonly HttpClient _http = new HttpClient(new HttpClientHandler { UseCookies = false, AllowAutoRedirect = true })
+        {
+            Timeout = TimeSpan.FromSeconds(60),
+        };
+
+        private readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
+        private readonly List<KeyValuePair<string, string>> _headers = new List<KeyValuePair<string, string>>();
+
+        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
+
+        public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
+        {
+            Uri = uri;
+            MethodType = methodType;
+            Callback = callback;
+        }
+
+        public Uri Uri { get; }
+        public HTTPMethods MethodType { get; set; }
+        public OnRequestFinishedDelegate Callback { get; set; }
+        public HTTPRequestStates State { get; private set; } = HTTPRequestStates.Initial;
+        public Exception Exception { get; private set; }
+        public HTTPResponse Response { get; private set; }
+        public List<Cookie> Cookies { get; set; } = new List<Cookie>();
+        public bool IsCookiesEnabled { get; set; } = true;
+        public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
+
+        public void AddField(string fieldName, string value) => _fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
+
+        public void AddHeader(string name, string value) => _headers.Add(new KeyValuePair<string, string>(name, value));
+
+        public void SetHeader(string name, string value)
+        {
+            _headers.RemoveAll(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase));
+            AddHeader(name, value);
+        }
+
+        public HTTPRequest Send()
+        {
+            State = HTTPRequestStates.Processing;
+            var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
+            if (MethodType == HTTPMethods.Post || MethodType == HTTPMethods.Put || MethodType == HTTPMethods.Patch || _fields.Count > 0)
+            {
+                message.Content = new FormUrlEncodedContent(_fields);
+            }
+            foreach (var header in _headers) message.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            var cookies = IsCookiesEnabled ? Cookies.Where(c => c != null && !string.IsNullOrEmpty(c.Name)).ToList() : new List<Cookie>();
+            if (cookies.Count > 0)
+            {
+                message.Headers.TryAddWithoutValidation("Cookie", string.Join("; ", cookies.Select(c => c.Name + "=" + c.Value)));
+            }
+            _http.SendAsync(message).ContinueWith(task =>
+            {
+                HTTPResponse response = null;
+                Exception failure = null;
+                try
+                {
+                    var r = task.Result;
+                    response = new HTTPResponse(r, r.Content.ReadAsByteArrayAsync().Result);
+                }
+                catch (Exception e)
+                {
+                    failure = e is AggregateException ae && ae.InnerException != null ? ae.InnerException : e;
+                }
+                EngineLoop.Post(() =>
+                {
+                    Response = response;
+                    Exception = failure;
+                    State = failure == null ? HTTPRequestStates.Finished
+                        : failure is TaskCanceledException ? HTTPRequestStates.TimedOut : HTTPRequestStates.Error;
+                    Callback?.Invoke(this, response);
+                });
+            });
+            return this;
+        }
+    }
+
+    public class HTTPResponse
+    {
+        internal HTTPResponse(HttpResponseMessage message, byte[] data)
+        {
+            StatusCode = (int)message.StatusCode;
+            Message = message.ReasonPhrase;
+            Data = data;
+            Headers = message.Headers.Concat(message.Content.Headers)
+                .ToDictionary(h => h.Key.ToLowerInvariant(), h => h.Value.ToList());
+            if (message.Headers.TryGetValues("Set-Cookie", out var setCookies))
+            {
+                Cookies = setCookies.Select(Cookie.Parse).Where(c => c != null).ToList();
+            }
+        }
+
+        public int StatusCode { get; }
+        public string Message { get; }
+        public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
+        public byte[] Data { get; }
+        public string DataAsText => Data == null ? null : Encoding.UTF8.GetString(Data);
+        public Dictionary<string, List<string>> Headers { get; }
+        public List<Cookie> Cookies { get; } = new List<Cookie>();
+
+        public string GetFirstHeaderValue(string name)
+            => Headers.TryGetValue(name.ToLowerInvariant(), out var values) ? values.FirstOrDefault() : null;
+    }
+}
+
+namespace BestHTTP.Cookies
+{
+    public class Cookie
+    {
+        public Cookie(string name, string value) : this(name, value, "/") { }
+
+        public Cookie(string name, string value, string path)
+        {
+            Name = name;
+            Value = value;
+            Path = path;
+        }
+
+        public string Name { get; set; }
+        public string Value { get; set; }
+        public string Domain { get; set; }
+        public string Path { get; set; }
+
+        /// <summary>Reads one Set-Cookie header value ("name=value; Path=/; Domain=...").</summary>
+        internal static Cookie Parse(string header)
+        {
+            var parts = header.Split(';');
+            var pair = parts[0].Split(new[] { '=' }, 2);
+            if (pair.Length < 2) return null;
+            var cookie = new Cookie(pair[0].Trim(), pair[1].Trim());
+            foreach (var attribute in parts.Skip(1))
+            {
+                var kv = attribute.Split(new[] { '=' }, 2);
+                var key = kv[0].Trim().ToLowerInvariant();
+                if (key == "domain" && kv.Length == 2) cookie.Domain = kv[1].Trim();
+                if (key == "path" && kv.Length == 2) cookie.Path = kv[1].Trim();
+            }
+            return cookie;
+        }
+
+        public override string ToString() => Name + "=" + Value;
+    }
+}
+namespace BestHTTP.Authentication
+{
+    internal static class NamespaceMarker { }
+}

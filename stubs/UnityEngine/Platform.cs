@@ -1,0 +1,202 @@
+// Part of the engine stand-in: the application, time, input, device, logging and saved settings.
+// PlayerPrefs persist to a file in Application.persistentDataPath.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        LinuxPlayer = 13,
+        Android = 11,
+        IPhonePlayer = 8,
+    }
+
+    public static class Application
+    {
+        /// <summary>The app version; the host sets it (Unity reads it from the build).</summary>
+        public static string version { get; set; } = "1.0.0.0";
+
+        /// <summary>Where saved settings and cached bundles go; the host may point it elsewhere.</summary>
+        public static string persistentDataPath { get; set; } =
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "poker-client");
+
+        /// <summary>The client is a mobile build.</summary>
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+
+        public static int targetFrameRate { get; set; } = 60;
+
+        public static bool isPlaying => true;
+
+        public static event Action quitting;
+
+        /// <summary>Sends OnApplicationQuit, then tells the host (through quitting) to end.</summary>
+        public static void Quit()
+        {
+            EngineLoop.Quit();
+            quitting?.Invoke();
+        }
+    }
+
+    public static class Time
+    {
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime => deltaTime;
+        public static float realtimeSinceStartup => EngineLoop.Now;
+        public static int frameCount { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        KeypadEnter = 271,
+    }
+
+    public static class Input
+    {
+        private static readonly Dictionary<KeyCode, int> _pressed = new Dictionary<KeyCode, int>();
+
+        /// <summary>True during the one frame after the host pressed the key.</summary>
+        public static bool GetKeyDown(KeyCode key) => _pressed.TryGetValue(key, out var frame) && frame == Time.frameCount;
+
+        /// <summary>The host presses a key; GetKeyDown sees it in the next frame.</summary>
+        public static void Press(KeyCode key) => _pressed[key] = Time.frameCount + 1;
+
+        internal static void Reset() => _pressed.Clear();
+    }
+
+    public static class Screen
+    {
+        public static int sleepTimeout { get; set; }
+        public static int width => 1280;
+        public static int height => 720;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
+    public static class SystemInfo
+    {
+        /// <summary>Stable for this machine and user, as a device id is.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                using var sha = SHA1.Create();
+                var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName));
+                return BitConverter.ToString(hash).Replace("-", string.Empty).ToLowerInvariant();
+            }
+        }
+
+        public static string deviceName => Environment.MachineName;
+
+        public static string deviceModel => "stand-in";
+    }
+
+    public static class Debug
+    {
+        private static readonly object _lock = new object();
+
+        /// <summary>Where log lines go; standard error unless the host says otherwise.</summary>
+        public static TextWriter Output { get; set; } = Console.Error;
+
+        private static void Write(string level, object message)
+        {
+            lock (_lock) Output.WriteLine(level + message);
+        }
+
+        public static void Log(object message) => Write(string.Empty, message);
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarning(object message) => Write("Warning: ", message);
+        public static void LogError(object message) => Write("Error: ", message);
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void LogException(Exception exception) => Write("Exception: ", exception);
+    }
+
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, string> _values;
+        private static string _loadedFrom;
+
+        private static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+
+        private static Dictionary<string, string> Values
+        {
+            get
+            {
+                if (_values == null || _loadedFrom != FilePath)
+                {
+                    _loadedFrom = FilePath;
+                    _values = File.Exists(FilePath)
+                        ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(FilePath))
+                        : new Dictionary<string, string>();
+                }
+                return _values;
+            }
+        }
+
+        public static string GetString(string key) => GetString(key, string.Empty);
+        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f)
+            => Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+
+        public static void SetString(string key, string value) => Set(key, value);
+        public static void SetInt(string key, int value) => Set(key, value.ToString());
+        public static void SetFloat(string key, float value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+
+        public static void DeleteKey(string key)
+        {
+            Values.Remove(key);
+            Save();
+        }
+
+        public static void DeleteAll()
+        {
+            Values.Clear();
+            Save();
+        }
+
+        private static void Set(string key, string value)
+        {
+            Values[key] = value;
+            Save();
+        }
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
+        }
+    }
+
+    public static class JsonUtility
+    {
+        public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
+        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj);
+    }
+
+    public class TouchScreenKeyboard
+    {
+        public bool done { get; set; }
+        public bool wasCanceled { get; set; }
+        public bool active { get; set; }
+        public string text { get; set; }
+    }
+}

@@ -1,0 +1,374 @@
+// Part of the engine stand-in: UnityEngine.UI and UnityEngine.EventSystems. The widgets keep
+// their state and raise their events as Unity's do; nothing is drawn. The host clicks, types and
+// sets them (stubs/Player).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : UIBehaviour
+    {
+        public virtual Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
+        public Material material { get; set; }
+
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+        {
+            var c = color;
+            c.a = alpha;
+            color = c;
+        }
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type
+        {
+            Simple,
+            Sliced,
+            Tiled,
+            Filled,
+        }
+
+        public Sprite sprite { get; set; }
+        public Sprite overrideSprite { get => sprite; set => sprite = value; }
+        public float fillAmount { get; set; } = 1f;
+        public Type type { get; set; }
+        public bool preserveAspect { get; set; }
+
+        public void SetNativeSize() { }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        private string _text = string.Empty;
+
+        public string text
+        {
+            get => _text;
+            set => _text = value ?? string.Empty;
+        }
+
+        public Font font { get; set; }
+        public int fontSize { get; set; } = 14;
+        public FontStyle fontStyle { get; set; }
+        public TextAnchor alignment { get; set; }
+        public bool supportRichText { get; set; } = true;
+
+        /// <summary>A plain estimate: half the font size a character, one line a line break.</summary>
+        public float preferredWidth => _text.Split('\n').Max(l => l.Length) * fontSize * 0.5f;
+
+        public float preferredHeight => _text.Split('\n').Length * fontSize * 1.2f;
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+        public Graphic targetGraphic { get; set; }
+
+        public virtual bool IsInteractable() => interactable;
+
+        public virtual void Select() { }
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+    }
+
+    public class Toggle : Selectable
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        private bool _isOn = true;
+        private ToggleGroup _group;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        public Graphic graphic { get; set; }
+
+        public ToggleGroup group
+        {
+            get => _group;
+            set
+            {
+                if (_group != null) _group.Toggles.Remove(this);
+                _group = value;
+                if (_group != null)
+                {
+                    _group.Toggles.Add(this);
+                    if (_isOn) _group.NotifyToggleOn(this);
+                }
+            }
+        }
+
+        public bool isOn
+        {
+            get => _isOn;
+            set => Set(value, true);
+        }
+
+        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+
+        private void Set(bool value, bool notify)
+        {
+            if (_group != null && _group.isActiveAndEnabled && IsActive() && !value && !_group.allowSwitchOff
+                && !_group.Toggles.Any(t => t != this && t._isOn))
+            {
+                value = true;
+            }
+            if (_isOn == value) return;
+            _isOn = value;
+            if (value && _group != null) _group.NotifyToggleOn(this);
+            if (notify) onValueChanged.Invoke(value);
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly List<Toggle> Toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get; set; }
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (var other in Toggles.ToList())
+            {
+                if (other != toggle && other.isOn) other.isOn = false;
+            }
+        }
+
+        public bool AnyTogglesOn() => Toggles.Any(t => t.isOn);
+
+        public IEnumerable<Toggle> ActiveToggles() => Toggles.Where(t => t.isOn);
+
+        public void SetAllTogglesOff()
+        {
+            var allow = allowSwitchOff;
+            allowSwitchOff = true;
+            foreach (var t in Toggles.ToList()) t.isOn = false;
+            allowSwitchOff = allow;
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> { }
+
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        public enum ContentType
+        {
+            Standard,
+            Autocorrected,
+            IntegerNumber,
+            DecimalNumber,
+            Alphanumeric,
+            Name,
+            EmailAddress,
+            Password,
+            Pin,
+            Custom,
+        }
+
+        protected TouchScreenKeyboard m_Keyboard;
+        private string _text = string.Empty;
+
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public int characterLimit { get; set; }
+        public ContentType contentType { get; set; }
+        public Text textComponent { get; set; }
+        public Graphic placeholder { get; set; }
+        public bool readOnly { get; set; }
+        public bool isFocused { get; private set; }
+
+        public string text
+        {
+            get => _text;
+            set
+            {
+                value = value ?? string.Empty;
+                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
+                if (_text == value) return;
+                _text = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public void ActivateInputField() => isFocused = true;
+
+        public void DeactivateInputField() => isFocused = false;
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        private float _value;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public float minValue { get; set; }
+        public float maxValue { get; set; } = 1f;
+        public bool wholeNumbers { get; set; }
+
+        public float value
+        {
+            get => _value;
+            set
+            {
+                var v = Mathf.Clamp(value, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
+                if (wholeNumbers) v = Mathf.Round(v);
+                if (_value == v) return;
+                _value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+
+        public float normalizedValue
+        {
+            get => maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue);
+            set => this.value = minValue + (maxValue - minValue) * value;
+        }
+    }
+
+    public class Dropdown : Selectable
+    {
+        public class OptionData
+        {
+            public OptionData() { }
+
+            public OptionData(string text) { this.text = text; }
+
+            public string text { get; set; }
+            public Sprite image { get; set; }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int> { }
+
+        private int _value;
+
+        public List<OptionData> options { get; set; } = new List<OptionData>();
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+        public Text captionText { get; set; }
+
+        public int value
+        {
+            get => _value;
+            set
+            {
+                var v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1);
+                if (_value == v) return;
+                _value = v;
+                RefreshShownValue();
+                onValueChanged.Invoke(v);
+            }
+        }
+
+        public void AddOptions(List<OptionData> list) => options.AddRange(list);
+
+        public void AddOptions(List<string> list) => options.AddRange(list.Select(s => new OptionData(s)));
+
+        public void ClearOptions()
+        {
+            options.Clear();
+            _value = 0;
+        }
+
+        public void RefreshShownValue()
+        {
+            if (captionText != null) captionText.text = options.Count > _value ? options[_value].text : string.Empty;
+        }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        public RectTransform content { get; set; }
+        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+        public Vector2 normalizedPosition { get; set; }
+        public float verticalNormalizedPosition { get; set; }
+        public float horizontalNormalizedPosition { get; set; }
+    }
+
+    public class Mask : UIBehaviour { }
+
+    public class Outline : UIBehaviour
+    {
+        public Color effectColor { get; set; }
+    }
+
+    public class LayoutGroup : UIBehaviour { }
+
+    public class HorizontalLayoutGroup : LayoutGroup { }
+
+    public class VerticalLayoutGroup : LayoutGroup { }
+
+    public class GridLayoutGroup : LayoutGroup { }
+
+    public class ContentSizeFitter : UIBehaviour { }
+}
+
+namespace UnityEngine
+{
+    public enum FontStyle
+    {
+        Normal,
+        Bold,
+        Italic,
+        BoldAndItalic,
+    }
+
+    public enum TextAnchor
+    {
+        UpperLeft,
+        UpperCenter,
+        UpperRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        LowerLeft,
+        LowerCenter,
+        LowerRight,
+    }
+
+    public class Canvas : Behaviour
+    {
+        public int sortingOrder { get; set; }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+}
