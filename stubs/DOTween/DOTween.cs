@@ -136,15 +136,19 @@ namespace DG.Tweening
     {
         public static void Kill(this Tween t, bool complete = false)
         {
+            if (t == null) return;
             if (complete) DOTween.Complete(t);
             t.active = false;
         }
 
         public static T Play<T>(this T t) where T : Tween => t;
 
-        public static void Complete(this Tween t) => DOTween.Complete(t);
+        public static void Complete(this Tween t)
+        {
+            if (t != null) DOTween.Complete(t);
+        }
 
-        public static bool IsPlaying(this Tween t) => t.active && !t.IsComplete;
+        public static bool IsPlaying(this Tween t) => t != null && t.active && !t.IsComplete;
 
         /// <summary>Waits in a coroutine until the tween is complete or killed.</summary>
         public static CustomYieldInstruction WaitForCompletion(this Tween t) => new WaitUntil(() => !t.active || t.IsComplete);

@@ -244,6 +244,12 @@ namespace UnityEngine
             return asset;
         }
 
+        /// <summary>Forgets every loaded bundle, as a new start of the app does.</summary>
+        internal static void UnloadAll()
+        {
+            lock (_loaded) _loaded.Clear();
+        }
+
         public void Unload(bool unloadAllLoadedObjects)
         {
             lock (_loaded) _loaded.Remove(name);

@@ -113,6 +113,7 @@ namespace UnityEngine
             Exceptions.Clear();
             DG.Tweening.DOTween.KillAll();
             Input.Reset();
+            AssetBundle.UnloadAll();
         }
 
         private static bool Runs(MonoBehaviour mb) => mb.IsAlive && mb.enabled && mb.gameObject.activeInHierarchy && !mb.gameObject._pendingDestroy;
@@ -192,6 +193,7 @@ namespace UnityEngine
         {
             foreach (var x in ActiveTree(go).ToList())
             {
+                x._everActive |= x.activeInHierarchy;
                 foreach (var c in x._components.ToList())
                 {
                     if (!x.activeInHierarchy) break;

@@ -106,6 +106,8 @@ namespace UnityEngine
         /// <summary>The prefab or scene object whose plain data (list sizes) this object follows.</summary>
         internal Placeholder.Data _data;
         internal bool _isDataRoot;
+        /// <summary>Set once the object has been active in the world.</summary>
+        internal bool _everActive;
 
         public GameObject() : this("New Game Object") { }
 
@@ -123,7 +125,11 @@ namespace UnityEngine
             transform = new RectTransform();
             transform.Attach(this);
             _components.Add(transform);
-            if (!isAsset) EngineLoop.Roots.Add(this);
+            if (!isAsset)
+            {
+                EngineLoop.Roots.Add(this);
+                _everActive = true;
+            }
         }
 
         public Transform transform { get; }
@@ -181,6 +187,8 @@ namespace UnityEngine
             if (found == null && _placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
             {
                 found = AddComponent(type);
+                // The prefab held it all along: it woke when the object was first active.
+                if (!activeInHierarchy && _everActive) EngineLoop.Awaken(found);
             }
             return found;
         }

@@ -23,7 +23,7 @@ namespace UnityEngine
 
         /// <summary>Where saved settings and cached bundles go; the host may point it elsewhere.</summary>
         public static string persistentDataPath { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "poker-client");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "poker-client");
 
         /// <summary>The client is a mobile build.</summary>
         public static RuntimePlatform platform => RuntimePlatform.Android;

@@ -80,7 +80,7 @@ namespace Assets.Scripts.Connection.Connet.HttpClient
             {
                 if (response == null)
                 {
-                    Debug.Log("Request failed: " + request.Uri + " " + request.Exception);
+                    Debug.Log("Request failed: " + request.Uri + " " + (request.Exception != null ? request.Exception.Message : string.Empty));
                     if (callbackFail != null) callbackFail();
                     return;
                 }

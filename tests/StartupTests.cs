@@ -1,0 +1,59 @@
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class StartupTests
+    {
+        /// <summary>
+        /// The start: config, manifest and the three bundles come from the server and the lobby
+        /// shows its login panel with the header hidden; started again (as a new process) with
+        /// the server gone, the saved config and manifest and the cached bundles still give the
+        /// lobby.
+        /// </summary>
+        [Fact]
+        public void StartsIntoTheLobbyAndAgainWithTheServerGone()
+        {
+            string data, configUrl;
+            using (var world = new World(start: false))
+            {
+                data = world.DataPath;
+                configUrl = world.ConfigUrl;
+                var screen = RunPlayer(configUrl, data);
+                Assert.Contains(screen, l => l.EndsWith("Container/Login/BtnLoginMail: (button)"));
+                Assert.Contains(screen, l => l.EndsWith("Container/Login/BtnLoginGuess: (button)"));
+                Assert.Contains(screen, l => l.EndsWith("Container/Login/BtnLoginFacebook: (button)"));
+                Assert.DoesNotContain(screen, l => l.Contains("PrebHeader"));
+                var paths = world.Log().Select(e => (string)e["path"]).ToList();
+                Assert.Contains("/appasset/PokerPortal/1.0.0./Android/CRCOutput.json", paths);
+                foreach (var bundle in new[] { "lobby", "common", "shop" }) Assert.Contains("/appasset/PokerPortal/1.0.0./Android/" + bundle, paths);
+            }
+            var offline = RunPlayer(configUrl, data);
+            Assert.Contains(offline, l => l.EndsWith("Container/Login/BtnLoginMail: (button)"));
+        }
+
+        /// <summary>Runs the Player as a user does, with its data under dataPath; what it printed.</summary>
+        private static string[] RunPlayer(string configUrl, string dataPath)
+        {
+            var start = new ProcessStartInfo("dotnet", "Player.dll " + configUrl)
+            {
+                WorkingDirectory = Path.GetDirectoryName(typeof(Player.Host).Assembly.Location),
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            start.Environment["XDG_DATA_HOME"] = dataPath;
+            using var player = Process.Start(start);
+            player.ErrorDataReceived += (s, e) => { };
+            player.BeginErrorReadLine();
+            player.StandardInput.WriteLine("wait 5");
+            player.StandardInput.WriteLine("screen");
+            player.StandardInput.WriteLine("quit");
+            var output = player.StandardOutput.ReadToEnd();
+            player.WaitForExit();
+            return output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+        }
+    }
+}
