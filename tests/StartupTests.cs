@@ -8,10 +8,10 @@ namespace Tests
     public class StartupTests
     {
         /// <summary>
-        /// The start: config, manifest and the three bundles come from the server and the lobby
-        /// shows its login panel with the header hidden; started again (as a new process) with
-        /// the server gone, the saved config and manifest and the cached bundles still give the
-        /// lobby.
+        /// The start: config, manifest and the three bundles come from the server, the loading
+        /// screen goes at 100% and the lobby shows its login panel with the header hidden;
+        /// started again (as a new process) with the server gone, the saved config and manifest
+        /// and the cached bundles still give the lobby.
         /// </summary>
         [Fact]
         public void StartsIntoTheLobbyAndAgainWithTheServerGone()
@@ -26,6 +26,7 @@ namespace Tests
                 Assert.Contains(screen, l => l.EndsWith("Container/Login/BtnLoginGuess: (button)"));
                 Assert.Contains(screen, l => l.EndsWith("Container/Login/BtnLoginFacebook: (button)"));
                 Assert.DoesNotContain(screen, l => l.Contains("PrebHeader"));
+                Assert.DoesNotContain(screen, l => l.StartsWith("PreloadAsset/"));
                 var paths = world.Log().Select(e => (string)e["path"]).ToList();
                 Assert.Contains("/appasset/PokerPortal/1.0.0./Android/CRCOutput.json", paths);
                 foreach (var bundle in new[] { "lobby", "common", "shop" }) Assert.Contains("/appasset/PokerPortal/1.0.0./Android/" + bundle, paths);
