@@ -297,6 +297,7 @@ namespace Assets.Scripts.Connection.Connector
             POST(DomainConfig.UpdateNicknameUrl, body, false, response =>
             {
                 Debug.Log(response.DataAsText);
+                SetCookie(response);
                 // The raw AuthenModel goes to the caller without going through CheckLoginResult; a
                 // null or failed result is left for the caller to handle.
                 callback(JsonConvert.DeserializeObject<AuthenModel>(response.DataAsText));
