@@ -78,7 +78,15 @@ namespace UnityEngine
             else if (wasActive && !isActive) EngineLoop.Deactivate(go);
         }
 
-        public Transform GetChild(int index) => _children[index];
+        /// <summary>
+        /// The child at that index; under a placeholder the missing children up to it are made,
+        /// as with Find, since only the prefab could have said what it holds.
+        /// </summary>
+        public Transform GetChild(int index)
+        {
+            while (gameObject._placeholder && index >= _children.Count) Placeholder.MakeChild(this, "Child" + _children.Count);
+            return _children[index];
+        }
 
         /// <summary>Hangs a child that is in no world yet under this one, with no messages sent.</summary>
         internal void AttachChild(Transform child)
