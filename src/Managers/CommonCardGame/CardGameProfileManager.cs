@@ -81,12 +81,12 @@ namespace Assets.Scripts.Managers.CommonCardGame
             TxtRank.text = profile.PositionTour.ToString();
             TxtTotalGame.text = profile.TotalSession.ToString();
             // No sessions shows 0% rather than dividing by zero.
-            TxtWinRate.text = Percent(profile.TotalSession == 0 ? 0 : (float)profile.WinnerSession / profile.TotalSession);
-            TxtPreFlop.text = Percent(profile.PreFlopFold);
-            TxtFlop.text = Percent(profile.FlopFold);
-            TxtTurn.text = Percent(profile.TurnFold);
-            TxtRiver.text = Percent(profile.RiverFold);
-            TxtRaiseRate.text = Percent(profile.RaiseRate);
+            TxtWinRate.text = profile.TotalSession == 0 ? "0%" : Math.Round((float)profile.WinnerSession / profile.TotalSession * 100, 2) + "%";
+            TxtPreFlop.text = profile.PreFlopFold + "%";
+            TxtFlop.text = profile.FlopFold + "%";
+            TxtTurn.text = profile.TurnFold + "%";
+            TxtRiver.text = profile.RiverFold + "%";
+            TxtRaiseRate.text = profile.RaiseRate + "%";
         }
 
         public void Hide()
@@ -95,13 +95,5 @@ namespace Assets.Scripts.Managers.CommonCardGame
         }
 
         #endregion
-
-        /// <summary>
-        /// A fraction as a percentage with at most two decimals: 0.3525 gives "35.25%".
-        /// </summary>
-        private static string Percent(float fraction)
-        {
-            return Math.Round(fraction * 100, 2) + "%";
-        }
     }
 }

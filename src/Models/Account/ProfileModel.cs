@@ -1,7 +1,7 @@
 namespace Assets.Scripts.Models.Account
 {
     /// <summary>
-    /// Game statistics of one account; the fold and raise rates are fractions.
+    /// Game statistics of one account; the fold and raise rates are percentages.
     /// </summary>
     public class ProfileModel
     {
