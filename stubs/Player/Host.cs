@@ -1,6 +1,7 @@
 // Part of the start (stubs/Player): typed input and what the screen shows. Objects are named by
 // their path from the top of the world ("Lobby/LobbyContainer/PrebLobby(Clone)/Container/Login")
-// or the end of it ("Login/BtnLoginMail"); only active objects count. The tests use the same.
+// or the end of it ("Login/BtnLoginMail"), "NAME#n" for the n-th of several that share it; only
+// active objects count. The tests use the same.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -73,11 +74,16 @@ namespace Player
             }
         }
 
-        /// <summary>The one active object of that path or path end that carries a T.</summary>
+        /// <summary>The one active object of that path or path end that carries a T; "NAME#n" is
+        /// the n-th of several (rows of one list share their path).</summary>
         public static T Find<T>(string name) where T : Component
         {
+            var nth = Regex.Match(name, "#(\\d+)$");
+            var index = nth.Success ? int.Parse(nth.Groups[1].Value) : 0;
+            if (nth.Success) name = name.Substring(0, nth.Index);
             var all = Active().Where(x => x.go.GetComponents<T>().Any()).ToList();
             var found = all.Where(x => x.path == name || x.path.EndsWith("/" + name)).ToList();
+            if (index >= 1 && index <= found.Count) found = found.GetRange(index - 1, 1);
             if (found.Count == 1) return found[0].go.GetComponents<T>().First();
             var last = name.Split('/').Last();
             var candidates = found.Count > 1 ? found : all.Where(x => x.path.Split('/').Last().IndexOf(last, StringComparison.OrdinalIgnoreCase) >= 0).ToList();

@@ -300,6 +300,8 @@ namespace UnityEngine
                     c.Stop();
                     return;
                 }
+                // Stopped inside its own step (its object deactivated): it ends there, as in Unity.
+                if (c.Done) return;
                 if (!moved)
                 {
                     c.Stack.Pop();

@@ -3,7 +3,8 @@
 // asks of it: Transform.Find makes the missing child, GetComponent adds a missing component, and
 // a component added to it gets each empty inspector field filled (a child of the field's name
 // carrying the field's type, a blank art asset, an empty list). What only a prefab or scene can
-// say (list sizes, children that start hidden) is plain data (Placeholder.Data).
+// say (list sizes, children that start hidden, other field values, toggles that start off and
+// toggle groups) is plain data (Placeholder.Data).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +24,15 @@ namespace UnityEngine
 
             /// <summary>Paths below the object (e.g. "Container/Lobby") that start hidden.</summary>
             public List<string> Inactive { get; set; } = new List<string>();
+
+            /// <summary>Values of other inspector fields (numbers, enums), keyed "Class.Field".</summary>
+            public Dictionary<string, object> Values { get; set; } = new Dictionary<string, object>();
+
+            /// <summary>Paths of toggles that start off.</summary>
+            public List<string> Off { get; set; } = new List<string>();
+
+            /// <summary>Sets of toggle paths (children of one parent) that share the parent's ToggleGroup.</summary>
+            public List<List<string>> Groups { get; set; } = new List<List<string>>();
         }
 
         private static int _depth;
@@ -96,16 +106,23 @@ namespace UnityEngine
             {
                 var owner = component.transform;
                 var data = component.gameObject._data;
+                if (component is UI.Toggle toggle && data != null) SetUpToggle(toggle, data);
                 foreach (var f in SerializedFields(component.GetType()))
                 {
-                    if (f.IsDefined(typeof(HideInInspector), true)) continue;
                     var type = f.FieldType;
+                    var isList = type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>));
+                    // A hidden field is still serialized: a hidden list comes out of the prefab empty, not null.
+                    if (f.IsDefined(typeof(HideInInspector), true) && !isList) continue;
                     var value = f.GetValue(component);
-                    if (type == typeof(string))
+                    if (data != null && data.Values.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var given))
+                    {
+                        f.SetValue(component, type.IsEnum ? Enum.ToObject(type, Convert.ToInt64(given)) : Convert.ChangeType(given, type, System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                    else if (type == typeof(string))
                     {
                         if (value == null) f.SetValue(component, string.Empty);
                     }
-                    else if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
+                    else if (isList)
                     {
                         var element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                         int count = value is IList l ? l.Count : 0;
@@ -134,6 +151,16 @@ namespace UnityEngine
             {
                 _depth--;
             }
+        }
+
+        /// <summary>A toggle of the plain data starts off and joins its group, as the prefab says.</summary>
+        private static void SetUpToggle(UI.Toggle toggle, Data data)
+        {
+            var parent = toggle.transform.parent;
+            if (parent == null) return;
+            var path = PathFromDataRoot(parent, toggle.name);
+            if (data.Off.Contains(path)) toggle.SetIsOnWithoutNotify(false);
+            if (data.Groups.Any(g => g.Contains(path))) toggle.group = parent.GetComponent<UI.ToggleGroup>();
         }
 
         private static object MakeList(Type type, Type element, object[] items)
