@@ -36,6 +36,7 @@ namespace Assets.Scripts.Managers.Lobby.Common.Shop
             for (var i = 0; i < listProduct.Count; i++)
                 if (listProduct[i].Amount > 0)
                     builder.AddProduct(listProduct[i].ProductIapId, ProductType.Consumable);
+            UnityPurchasing.Initialize(this, builder);
         }
 
         public void OnInitializeFailed(InitializationFailureReason error)
