@@ -57,11 +57,11 @@ public static class Utils
     }
 
     /// <summary>
-    /// Grouped with its sign, for changes of a balance: 500 gives "+500", -500 gives "-500".
+    /// Every digit grouped, for a change or a balance of an account: -20000 gives "-20.000".
     /// </summary>
     public static string NumberGroupAll(long value)
     {
-        return value > 0 ? "+" + NumberGroup(value) : NumberGroup(value);
+        return NumberGroup(value);
     }
 
     /// <summary>

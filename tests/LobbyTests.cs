@@ -99,7 +99,7 @@ namespace Tests
             world.Shows("TxtDate: 01/03/2026 09:30");
             world.Shows("TxtService: Poker");
             world.Shows("TxtChange: -20.000");
-            world.Shows("TxtBalance: +480.000");
+            world.Shows("TxtBalance: 480.000");
             world.Shows("TxtDescription: Vào bàn 1K/2K");
             foreach (var tab in new[] { "TgInChip", "TgPlayCoin", "TgInCoin", "TgPlayChip" }) world.Click(tab);
             world.Until(() => world.Requests("/id/api/Account/GetHistory").Count >= 6);
