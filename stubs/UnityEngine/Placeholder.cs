@@ -3,7 +3,7 @@
 // asks of it: Transform.Find makes the missing child, GetComponent adds a missing component, and
 // a component added to it gets each empty inspector field filled (a child of the field's name
 // carrying the field's type, a blank art asset, an empty list). What only a prefab or scene can
-// say (list sizes, children that start hidden) is plain data (Placeholder.Data).
+// say (list sizes, children that start hidden, inspector values) is plain data (Placeholder.Data).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +23,10 @@ namespace UnityEngine
 
             /// <summary>Paths below the object (e.g. "Container/Lobby") that start hidden.</summary>
             public List<string> Inactive { get; set; } = new List<string>();
+
+            /// <summary>Inspector values set in the prefab, keyed "Class.Member" (e.g.
+            /// "Toggle.isOn": false): a field or property of that class on every such component.</summary>
+            public Dictionary<string, object> Values { get; set; } = new Dictionary<string, object>();
         }
 
         private static int _depth;
@@ -129,11 +133,25 @@ namespace UnityEngine
                         if (blank != null) f.SetValue(component, blank);
                     }
                 }
+                foreach (var pair in data?.Values ?? new Dictionary<string, object>()) SetValue(component, pair.Key, pair.Value);
             }
             finally
             {
                 _depth--;
             }
+        }
+
+        /// <summary>Sets the "Class.Member" value when the component is (or derives from) that class.</summary>
+        private static void SetValue(Component component, string key, object value)
+        {
+            var dot = key.LastIndexOf('.');
+            var type = component.GetType();
+            while (type != null && type.Name != key.Substring(0, dot)) type = type.BaseType;
+            if (type == null) return;
+            var name = key.Substring(dot + 1);
+            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (field != null) field.SetValue(component, Convert.ChangeType(value, field.FieldType));
+            else type.GetProperty(name).SetValue(component, Convert.ChangeType(value, type.GetProperty(name).PropertyType));
         }
 
         private static object MakeList(Type type, Type element, object[] items)
