@@ -48,6 +48,8 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             // never reused as a list row.
             _listGridRoom.Add(GridRoomTemp);
             _sortType = 0;
+            InitSortDropDown();
+            DrSort.onValueChanged.AddListener(OnChangeSortType);
             // This button is the one visible while the grid shows, so pressing it switches to the
             // list.
             BtnViewGrid.onClick.AddListener(() =>
