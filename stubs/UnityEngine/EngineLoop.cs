@@ -1,6 +1,7 @@
-// Stand-in for Unity's player loop: one frame loop on one thread. Each frame runs the callbacks
-// that other threads queued, Start for new behaviours, Update, coroutines, Invoke, tweens, and
-// then destroys what was destroyed. The host (stubs/Player, the tests) calls Frame.
+// Stand-in for Unity's player loop: one frame loop on one thread. Each frame runs Start for new
+// behaviours, the callbacks that other threads queued, Start for what they made, Update,
+// coroutines, Invoke, tweens, and then destroys what was destroyed. The host (stubs/Player, the
+// tests) calls Frame.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -32,7 +33,7 @@ namespace UnityEngine
 
         internal static float Now => (float)_clock.Elapsed.TotalSeconds;
 
-        /// <summary>Queues a callback from any thread; it runs at the start of the next frame.</summary>
+        /// <summary>Queues a callback from any thread; it runs in the next frame, after Start.</summary>
         public static void Post(Action action) => _queued.Enqueue(action);
 
         /// <summary>The objects at the top of the world, in the order they came.</summary>
@@ -48,16 +49,11 @@ namespace UnityEngine
             Time.time = (float)now;
             Time.frameCount++;
 
+            // As in Unity, behaviours enabled before this frame start before the network results
+            // (handed on in the Update phase); what those results made starts before Update.
+            StartNew();
             while (_queued.TryDequeue(out var action)) Guard(action);
-
-            foreach (var mb in _behaviours.ToList())
-            {
-                if (!mb._started && mb._awoken && Runs(mb))
-                {
-                    mb._started = true;
-                    Send(mb, "Start");
-                }
-            }
+            StartNew();
             foreach (var mb in _behaviours.ToList())
             {
                 if (mb._started && Runs(mb)) Send(mb, "Update");
@@ -84,6 +80,18 @@ namespace UnityEngine
             {
                 _destroys.Remove(d);
                 DestroyNow(d.target);
+            }
+        }
+
+        private static void StartNew()
+        {
+            foreach (var mb in _behaviours.ToList())
+            {
+                if (!mb._started && mb._awoken && Runs(mb))
+                {
+                    mb._started = true;
+                    Send(mb, "Start");
+                }
             }
         }
 
