@@ -187,6 +187,7 @@ namespace Tests
             world.Click("PopupHistoryTour(Clone)/GridRoomTemp/BtnDetail");
             world.Shows("TxtTourId: POKER TOUR #91 BUY-IN: 10K");
             world.Shows("TxtStatus: Đăng ký");
+            world.Shows("HistoryTourScrollView/ElementTemp(Clone)/TxtRank: 1");
             var row = world.Screen.Where(l => l.Contains("HistoryTourScrollView/ElementTemp(Clone)/")).Take(6).Select(l => l.Split('/').Last());
             Assert.Equal(new[] { "TxtRank: 1", "TxtNickname: flop03", "TxtPrize: 150.000", "Txtrefund: 5.000", "TxtScore: 50", "TxtChips: 21.000" }, row);
             Assert.Equal("?TournamentID=91&ingame=False&Page=1&PageSize=500", (string)world.Requests("/gameapi/api/PokerTour/GetTopPlayer")[0]["query"]);
