@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -35,7 +36,10 @@ namespace Tests
             Assert.Contains(offline, l => l.EndsWith("Container/Login/BtnLoginMail: (button)"));
         }
 
-        /// <summary>Runs the Player as a user does, with its data under dataPath; what it printed.</summary>
+        /// <summary>
+        /// Runs the Player as a user does, with its data under dataPath, until its screen shows
+        /// the lobby's login panel (at most 30 s); what the screen showed last.
+        /// </summary>
         private static string[] RunPlayer(string configUrl, string dataPath)
         {
             var start = new ProcessStartInfo("dotnet", "Player.dll " + configUrl)
@@ -49,12 +53,20 @@ namespace Tests
             using var player = Process.Start(start);
             player.ErrorDataReceived += (s, e) => { };
             player.BeginErrorReadLine();
-            player.StandardInput.WriteLine("wait 5");
-            player.StandardInput.WriteLine("screen");
+            var screen = new List<string>();
+            for (var i = 0; i < 30 && !screen.Any(l => l.Contains("BtnLoginMail")); i++)
+            {
+                // "wait 0" answers "ok" once the screen's lines are out.
+                player.StandardInput.WriteLine("wait 1");
+                player.StandardInput.WriteLine("screen");
+                player.StandardInput.WriteLine("wait 0");
+                Assert.Equal("ok", player.StandardOutput.ReadLine());
+                screen.Clear();
+                for (var line = player.StandardOutput.ReadLine(); line != "ok"; line = player.StandardOutput.ReadLine()) screen.Add(line);
+            }
             player.StandardInput.WriteLine("quit");
-            var output = player.StandardOutput.ReadToEnd();
             player.WaitForExit();
-            return output.Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+            return screen.ToArray();
         }
     }
 }

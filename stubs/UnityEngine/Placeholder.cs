@@ -3,7 +3,7 @@
 // asks of it: Transform.Find makes the missing child, GetComponent adds a missing component, and
 // a component added to it gets each empty inspector field filled (a child of the field's name
 // carrying the field's type, a blank art asset, an empty list). What only a prefab or scene can
-// say (list sizes, children that start hidden, other field values, toggles that start off and
+// say (list sizes, children that start hidden, inspector values, toggles that start off and
 // toggle groups) is plain data (Placeholder.Data).
 using System;
 using System.Collections;
@@ -25,7 +25,8 @@ namespace UnityEngine
             /// <summary>Paths below the object (e.g. "Container/Lobby") that start hidden.</summary>
             public List<string> Inactive { get; set; } = new List<string>();
 
-            /// <summary>Values of other inspector fields (numbers, enums), keyed "Class.Field".</summary>
+            /// <summary>Inspector values set in the prefab, keyed "Class.Member" (e.g.
+            /// "Toggle.isOn": false): a field or property of that class on every such component.</summary>
             public Dictionary<string, object> Values { get; set; } = new Dictionary<string, object>();
 
             /// <summary>Paths of toggles that start off.</summary>
@@ -114,11 +115,7 @@ namespace UnityEngine
                     // A hidden field is still serialized: a hidden list comes out of the prefab empty, not null.
                     if (f.IsDefined(typeof(HideInInspector), true) && !isList) continue;
                     var value = f.GetValue(component);
-                    if (data != null && data.Values.TryGetValue(f.DeclaringType.Name + "." + f.Name, out var given))
-                    {
-                        f.SetValue(component, type.IsEnum ? Enum.ToObject(type, Convert.ToInt64(given)) : Convert.ChangeType(given, type, System.Globalization.CultureInfo.InvariantCulture));
-                    }
-                    else if (type == typeof(string))
+                    if (type == typeof(string))
                     {
                         if (value == null) f.SetValue(component, string.Empty);
                     }
@@ -146,6 +143,7 @@ namespace UnityEngine
                         if (blank != null) f.SetValue(component, blank);
                     }
                 }
+                foreach (var pair in data?.Values ?? new Dictionary<string, object>()) SetValue(component, pair.Key, pair.Value);
             }
             finally
             {
@@ -162,6 +160,23 @@ namespace UnityEngine
             if (data.Off.Contains(path)) toggle.SetIsOnWithoutNotify(false);
             if (data.Groups.Any(g => g.Contains(path))) toggle.group = parent.GetComponent<UI.ToggleGroup>();
         }
+
+        /// <summary>Sets the "Class.Member" value when the component is (or derives from) that class.</summary>
+        private static void SetValue(Component component, string key, object value)
+        {
+            var dot = key.LastIndexOf('.');
+            var type = component.GetType();
+            while (type != null && type.Name != key.Substring(0, dot)) type = type.BaseType;
+            if (type == null) return;
+            var name = key.Substring(dot + 1);
+            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (field != null) field.SetValue(component, Convert(value, field.FieldType));
+            else type.GetProperty(name).SetValue(component, Convert(value, type.GetProperty(name).PropertyType));
+        }
+
+        private static object Convert(object value, Type type)
+            => type.IsEnum ? Enum.ToObject(type, System.Convert.ToInt64(value))
+                : System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 
         private static object MakeList(Type type, Type element, object[] items)
         {
