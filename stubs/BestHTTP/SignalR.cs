@@ -105,7 +105,8 @@ namespace BestHTTP.SignalR
         {
             EngineLoop.Post(() =>
             {
-                if (State == ConnectionStates.Closed && state != ConnectionStates.Closed) return;
+                // Nothing more is told of a closed connection (Close itself tells OnClosed).
+                if (State == ConnectionStates.Closed) return;
                 State = state;
                 callback();
             });

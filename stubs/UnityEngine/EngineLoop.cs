@@ -300,6 +300,8 @@ namespace UnityEngine
                     c.Stop();
                     return;
                 }
+                // The step itself may have stopped it (its object was deactivated or destroyed).
+                if (c.Done) return;
                 if (!moved)
                 {
                     c.Stack.Pop();

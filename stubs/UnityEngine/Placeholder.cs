@@ -98,6 +98,9 @@ namespace UnityEngine
                 var data = component.gameObject._data;
                 foreach (var f in SerializedFields(component.GetType()))
                 {
+                    // Unity serializes a hidden list too: it comes out empty, not null.
+                    if (f.IsDefined(typeof(HideInInspector), true) && f.GetValue(component) == null && IsList(f.FieldType))
+                        f.SetValue(component, MakeList(f.FieldType, f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0], new object[0]));
                     if (f.IsDefined(typeof(HideInInspector), true)) continue;
                     var type = f.FieldType;
                     var value = f.GetValue(component);
@@ -135,6 +138,8 @@ namespace UnityEngine
                 _depth--;
             }
         }
+
+        private static bool IsList(Type type) => type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>));
 
         private static object MakeList(Type type, Type element, object[] items)
         {
