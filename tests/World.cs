@@ -78,6 +78,9 @@ namespace Tests
 
         public void Push(string hub, string method, params object[] args) => Post("/standin/push", new { hub, method, args });
 
+        /// <summary>Cuts the hub's connections, the hub out of reach for seconds (see the server's /standin/drop).</summary>
+        public void Drop(string hub, double seconds, bool reconnect = true) => Post("/standin/drop", new { hub, seconds, reconnect });
+
         private void Post(string path, object body)
         {
             var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
@@ -86,6 +89,8 @@ namespace Tests
 
         public void Dispose()
         {
+            // The game quits first, as it does when closed, so its hub links end before the server.
+            EngineLoop.Quit();
             EngineLoop.Reset();
             _server.StopAsync().GetAwaiter().GetResult();
         }

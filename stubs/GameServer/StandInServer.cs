@@ -7,6 +7,10 @@
 //   POST /standin/answer  {"route": "POST /path", "body": ...}: that route answers body from now on
 //   POST /standin/push    {"hub": "/p1/GameHub", "method": "...", "args": [...]}: an event to every
 //                         connection of that hub
+//   POST /standin/drop    {"hub": "/p1/GameHub", "seconds": 3}: every connection of that hub is
+//                         cut, as a lost network does, and the hub is out of reach that long; with
+//                         "reconnect": false it refuses the next connection and tells the client not
+//                         to try again
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +38,11 @@ namespace GameServer
             builder.Services.AddSingleton(state);
             var app = builder.Build();
             app.UseWebSockets();
+            app.Use(async (context, next) =>
+            {
+                if (state.IsDown(context.Request.Path.Value)) context.Response.StatusCode = 503;
+                else await next();
+            });
 
             app.MapGet("/standin/log", () => Results.Text(state.Log(), "application/json"));
             app.MapPost("/standin/answer", async (HttpContext context) =>
@@ -47,6 +56,12 @@ namespace GameServer
                 var request = await Body(context);
                 var args = request["args"] as JArray ?? new JArray();
                 await hub.Clients.Group((string)request["hub"]).SendAsync("Event", (string)request["method"], args.ToString(Formatting.None));
+                return Results.Text("{}", "application/json");
+            });
+            app.MapPost("/standin/drop", async (HttpContext context) =>
+            {
+                var request = await Body(context);
+                state.Drop((string)request["hub"], (double?)request["seconds"] ?? 0, (bool?)request["reconnect"] ?? true);
                 return Results.Text("{}", "application/json");
             });
             foreach (var path in state.HubPaths) app.MapHub<GameHub>(path);
@@ -104,6 +119,9 @@ namespace GameServer
         private readonly JObject _answers;
         private readonly JArray _log = new JArray();
         private readonly Dictionary<string, JObject> _sessions = new Dictionary<string, JObject>();
+        private readonly Dictionary<string, (string hub, HubCallerContext context)> _connections = new Dictionary<string, (string, HubCallerContext)>();
+        private readonly HashSet<string> _refused = new HashSet<string>();
+        private readonly Dictionary<string, DateTime> _downUntil = new Dictionary<string, DateTime>();
 
         public State(JObject answers)
         {
@@ -148,6 +166,40 @@ namespace GameServer
             lock (_sessions) return token != null && _sessions.TryGetValue(token, out var account) ? account : new JObject();
         }
 
+        /// <summary>Remembers an open hub connection; false (and forgotten) when the hub refuses it.</summary>
+        public bool Connect(string hub, HubCallerContext context)
+        {
+            lock (_connections)
+            {
+                if (_refused.Remove(hub)) return false;
+                _connections[context.ConnectionId] = (hub, context);
+                return true;
+            }
+        }
+
+        /// <summary>True for a request to a hub that is out of reach.</summary>
+        public bool IsDown(string path)
+        {
+            lock (_connections) return _downUntil.Any(d => path.StartsWith(d.Key) && DateTime.UtcNow < d.Value);
+        }
+
+        public void Disconnect(HubCallerContext context)
+        {
+            lock (_connections) _connections.Remove(context.ConnectionId);
+        }
+
+        /// <summary>Cuts every connection of the hub, which is then out of reach for seconds; without
+        /// reconnect the hub refuses the next connection.</summary>
+        public void Drop(string hub, double seconds, bool reconnect)
+        {
+            lock (_connections)
+            {
+                if (!reconnect) _refused.Add(hub);
+                _downUntil[hub] = DateTime.UtcNow.AddSeconds(seconds);
+                foreach (var (path, context) in _connections.Values.Where(c => c.hub == hub).ToList()) context.GetHttpContext().Abort();
+            }
+        }
+
         /// <summary>The events a hub call answers, with "{account.X}" and "{argN}" filled in.</summary>
         public IEnumerable<(string method, string args)> EventsOf(string hub, string method, JArray args, JObject account)
         {
@@ -176,7 +228,18 @@ namespace GameServer
 
         private string Cookie => Context.GetHttpContext().Request.Cookies[_state.CookieName];
 
-        public override Task OnConnectedAsync() => Groups.AddToGroupAsync(Context.ConnectionId, Path);
+        /// <summary>A refused connection throws here, which tells the client not to reconnect.</summary>
+        public override Task OnConnectedAsync()
+        {
+            if (!_state.Connect(Path, Context)) throw new HubException("refused");
+            return Groups.AddToGroupAsync(Context.ConnectionId, Path);
+        }
+
+        public override Task OnDisconnectedAsync(Exception exception)
+        {
+            _state.Disconnect(Context);
+            return Task.CompletedTask;
+        }
 
         /// <summary>Records the call and sends back the events answers.json lists for it.</summary>
         public async Task<string> Call(string method, string argsJson)
