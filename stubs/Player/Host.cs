@@ -66,6 +66,8 @@ namespace Player
                     return string.Format(CultureInfo.InvariantCulture, "[slider {0} of {1}..{2}]", slider.value, slider.minValue, slider.maxValue);
                 case Dropdown dropdown:
                     return "[dropdown] " + (dropdown.options.Count > dropdown.value ? dropdown.options[dropdown.value].text : string.Empty);
+                case Image image when image.sprite != null:
+                    return "[image " + image.sprite.name + "]";
                 case RawImage raw when raw.texture != null:
                     return "[image " + raw.texture.width + "x" + raw.texture.height + "]";
                 default:
@@ -73,11 +75,15 @@ namespace Player
             }
         }
 
-        /// <summary>The one active object of that path or path end that carries a T.</summary>
+        /// <summary>The one active object of that path or path end that carries a T; "NAME#N" is
+        /// the Nth (from 1) of the objects NAME names, for rows of one name.</summary>
         public static T Find<T>(string name) where T : Component
         {
             var all = Active().Where(x => x.go.GetComponents<T>().Any()).ToList();
+            var nth = Regex.Match(name, "#([0-9]+)$");
+            if (nth.Success) name = name.Substring(0, nth.Index);
             var found = all.Where(x => x.path == name || x.path.EndsWith("/" + name)).ToList();
+            if (nth.Success && int.Parse(nth.Groups[1].Value) is var n && n >= 1 && n <= found.Count) found = new List<(string, GameObject)> { found[n - 1] };
             if (found.Count == 1) return found[0].go.GetComponents<T>().First();
             var last = name.Split('/').Last();
             var candidates = found.Count > 1 ? found : all.Where(x => x.path.Split('/').Last().IndexOf(last, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
