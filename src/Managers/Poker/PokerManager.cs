@@ -127,6 +127,7 @@ namespace Assets.Scripts.Managers.Poker
 					DailyRankManager.Hide();
 			});
 			BtnJackpot.onClick.AddListener(ShowJackpot);
+			BtnChat.onClick.AddListener(() => ChatManager.gameObject.SetActive(!ChatManager.gameObject.activeSelf));
 		}
 
 		private void OnEnable()

@@ -164,7 +164,8 @@ namespace Assets.Scripts.Managers.Lobby.Common
                 {
                     // Seconds left in the current tour. For example, 1 h 30 min before EndTime
                     // gives 5400.
-                    _time = (long)_dailyTours.Find(x => x.TourID == GetCurTourId(_dailyTours)).EndTime.Subtract(DateTime.Now).TotalSeconds;
+                    // With no tour running there is nothing to count down.
+                    _time = (long)(_dailyTours.Find(x => x.TourID == GetCurTourId(_dailyTours))?.EndTime.Subtract(DateTime.Now).TotalSeconds ?? 0);
                     if (_coroutine != null)
                     {
                         StopCoroutine(_coroutine);

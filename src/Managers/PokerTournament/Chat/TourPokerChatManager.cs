@@ -2,6 +2,7 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
 {
     using System.Collections.Generic;
     using Models.Chat;
+    using Models.Enums;
     using UnityEngine;
     using UnityEngine.UI;
 
@@ -29,6 +30,8 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
             BDontDestroySingleton<GameManager>.Instance.TourChatHub.ClientListener();
             BtnFashMess.onClick.AddListener(ShowFashMessage);
             IfMessage.onKeyboardDone.AddListener(() => { SendNormalMessage(IfMessage.text.Trim()); });
+            foreach (var content in GameManager.GameConfig.ChatConfig.ChatInGameContent[EGame.Poker])
+                SpawnMessage(content);
         }
 
         private void OnEnable()
