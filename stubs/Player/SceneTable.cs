@@ -31,6 +31,7 @@ namespace Player
             ["PokerScene"] = () =>
             {
                 Root("Background", typeof(CardGameBackgroundManager));
+                // The buy-in dialog sits in the first child, which BuyChipManager shows and hides.
                 var buyChip = Root("BuyChip", typeof(BuyChipManager), inactive: new[] { "Container" }, first: "Container");
                 Nest(buyChip, "Container", buyChip.transform.Cast<Transform>().Skip(1).Select(c => c.name).ToArray());
                 var poker = Root("Poker", typeof(PokerManager), new Dictionary<string, int>
@@ -44,7 +45,8 @@ namespace Player
                     ["DailyRankManager.SprRanks"] = 3,
                 }, new[]
                 {
-                    "PanelGuide", "PanelOption", "DailyRankManager", "ChatManager", "JackpotHistoryManager", "CardTemp", "ChipTemp", "DealerTemp", "ChatManager/MessageTemp", "ChatManager/PanelFastChat", "ChatManager/PanelEmo",
+                    "PanelGuide", "PanelOption", "DailyRankManager", "ChatManager", "JackpotHistoryManager", "CardTemp", "ChipTemp", "DealerTemp",
+                    "ChatManager/MessageTemp", "ChatManager/PanelFastChat", "ChatManager/PanelEmo",
                     "ButtonManager/PanelButton", "ButtonManager/PanelAuto", "ButtonManager/BtnFlipCard", "ButtonManager/BettingManager",
                 });
                 var manager = poker.GetComponent<PokerManager>();
