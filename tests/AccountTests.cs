@@ -367,7 +367,7 @@ namespace Tests
             world.Shows("TxtWinRate");
             world.Click("BtnAvatar");
             world.Shows("TgAvatars1: [x]");
-            Assert.Equal(6, world.Screen.Count(l => l.Contains("/TgAvatars")));
+            Assert.Equal(6, world.Screen.Count(l => l.Contains("/TgAvatars") && !l.Contains("[image")));
             world.Click("TgAvatars3");
             world.Click("BtnChangeAvatar");
             world.Until(() => Sprite("PopupProfile(Clone)/Avatar") == "3");

@@ -67,6 +67,8 @@ namespace Player
                     return string.Format(CultureInfo.InvariantCulture, "[slider {0} of {1}..{2}]", slider.value, slider.minValue, slider.maxValue);
                 case Dropdown dropdown:
                     return "[dropdown] " + (dropdown.options.Count > dropdown.value ? dropdown.options[dropdown.value].text : string.Empty);
+                case Image image when image.sprite != null:
+                    return "[image " + image.sprite.name + "]";
                 case RawImage raw when raw.texture != null:
                     return "[image " + raw.texture.width + "x" + raw.texture.height + "]";
                 default:

@@ -386,7 +386,7 @@ namespace Assets.Scripts.Managers.CommonCardGame
         public void ShowWin(long refund)
         {
             HideEffect();
-            ShowLabel(TxtWin, true, "THẮNG " + Utils.NumberGroupAll(refund));
+            ShowLabel(TxtWin, true, "THẮNG +" + Utils.NumberGroup(refund));
         }
 
         public void ShowLose()
