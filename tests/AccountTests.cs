@@ -21,14 +21,6 @@ namespace Tests
             world.Click("BtnLoginMail");
         }
 
-        private static void LoginWithEmail(World world, string password = "secret1")
-        {
-            OpenLoginPopup(world);
-            world.Type("InputAccountName", "tester01");
-            world.Type("InputPassword", password);
-            world.Click("BtnLogin");
-        }
-
         private static string Sprite(string image) => Player.Host.Find<Image>(image).sprite.name;
 
         /// <summary>
@@ -39,7 +31,7 @@ namespace Tests
         public void LogsInWithEmail()
         {
             using var world = new World();
-            LoginWithEmail(world);
+            world.LogIn();
             world.Shows("TxtName: tester01");
             world.Shows("TxtXXBalance: 500.000");
             world.Shows("TxtGoldBalance: 20");
@@ -65,7 +57,7 @@ namespace Tests
         {
             using var world = new World();
             world.Answer("POST /id/api/Account/Authentication", new { c = -2, m = "" });
-            LoginWithEmail(world, "wrong");
+            world.LogIn("wrong");
             world.Shows("PopupCommand(Clone)/TxtContent: Tài khoản hoặc mật khẩu không đúng");
             Assert.Contains(world.Screen, l => l.EndsWith("PopupLoginEmail(Clone)/BtnLogin: (button)"));
             Assert.DoesNotContain(world.Screen, l => l.Contains(Header));
@@ -171,7 +163,7 @@ namespace Tests
         {
             using var world = new World();
             world.Answer("POST /id/api/Account/Authentication", new { c = -10033, m = "" });
-            LoginWithEmail(world);
+            world.LogIn();
             world.Shows("PopupUpdateNickname(Clone)/IfNickname");
             world.Click("BtnUpdateNickname");
             world.Shows("TxtContent: Bạn chưa nhập tên tài khoản mới");
@@ -197,7 +189,7 @@ namespace Tests
         public void LogsOut()
         {
             using var world = new World();
-            LoginWithEmail(world);
+            world.LogIn();
             world.Shows("TxtName: tester01");
             world.Click("BtnSetting");
             world.Click("BtnLogout");
@@ -260,7 +252,7 @@ namespace Tests
         public void ChangesThePassword()
         {
             using var world = new World();
-            LoginWithEmail(world);
+            world.LogIn();
             world.Shows("TxtName: tester01");
             world.Click("BtnSetting");
             world.Click("BtnChangePass");
@@ -288,7 +280,7 @@ namespace Tests
 
         private static void OpenSecurity(World world)
         {
-            LoginWithEmail(world);
+            world.LogIn();
             world.Shows("TxtName: tester01");
             world.Click("BtnSetting");
             world.Click("BtnSecurity");
@@ -343,7 +335,7 @@ namespace Tests
         public void ShowsTheProfile()
         {
             using var world = new World();
-            LoginWithEmail(world);
+            world.LogIn();
             world.Shows("TxtName: tester01");
             world.Click("BtnProfile");
             world.Shows("TxtWinRate: 35%");
@@ -361,7 +353,7 @@ namespace Tests
         public void ChangesTheAvatar()
         {
             using var world = new World();
-            LoginWithEmail(world);
+            world.LogIn();
             world.Shows("TxtName: tester01");
             world.Click("BtnProfile");
             world.Shows("TxtWinRate");
@@ -405,7 +397,7 @@ namespace Tests
             using (var world = new World())
             {
                 data = world.DataPath;
-                LoginWithEmail(world);
+                world.LogIn();
                 world.Shows("TxtName: tester01");
                 Assert.False(Muted("Music") || Muted("Fold"));
                 world.Click("BtnSetting");
@@ -417,7 +409,7 @@ namespace Tests
             {
                 again.Shows("Login/BtnLoginMail");
                 Assert.True(Muted("Music") && Muted("Fold"));
-                LoginWithEmail(again);
+                again.LogIn();
                 again.Shows("TxtName: tester01");
                 again.Click("BtnSetting");
                 again.Click("Music/BtnOn");

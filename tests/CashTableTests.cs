@@ -324,12 +324,7 @@ namespace Tests
         /// told not to, sits down with the least buy-in.</summary>
         private static World AtTable(bool enter = true, bool sit = true)
         {
-            var world = new World();
-            world.Shows("BtnLoginMail");
-            world.Click("BtnLoginMail");
-            world.Type("InputAccountName", "tester01");
-            world.Type("InputPassword", "secret1");
-            world.Click("BtnLogin");
+            var world = new World().LogIn();
             world.Shows("GameTexas");
             world.Click("GameTexas");
             world.Shows("PokerRoomTemp/BtnRoom");

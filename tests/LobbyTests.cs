@@ -16,12 +16,7 @@ namespace Tests
         /// <summary>Logs in by e-mail as the README does and waits for the lobby's header.</summary>
         private static World LogIn(World world)
         {
-            world.Shows("BtnLoginMail");
-            world.Click("BtnLoginMail");
-            world.Type("InputAccountName", "tester01");
-            world.Type("InputPassword", "secret1");
-            world.Click("BtnLogin");
-            world.Shows("TxtName: tester01");
+            world.LogIn().Shows("TxtName: tester01");
             return world;
         }
 

@@ -13,12 +13,7 @@ namespace Tests
         /// <summary>Logs in as the README does and opens the tournament list.</summary>
         private static World TourLobby()
         {
-            var world = new World();
-            world.Shows("BtnLoginMail");
-            world.Click("BtnLoginMail");
-            world.Type("InputAccountName", "tester01");
-            world.Type("InputPassword", "secret1");
-            world.Click("BtnLogin");
+            var world = new World().LogIn();
             world.Shows("GameTournament");
             world.Click("GameTournament");
             world.Shows("TxtNumberPlayer");

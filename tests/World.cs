@@ -62,6 +62,17 @@ namespace Tests
             return line;
         }
 
+        /// <summary>Logs in by email as the README's example does (the answer decides the outcome).</summary>
+        public World LogIn(string password = "secret1")
+        {
+            Shows("Login/BtnLoginMail");
+            Click("BtnLoginMail");
+            Type("InputAccountName", "tester01");
+            Type("InputPassword", password);
+            Click("BtnLogin");
+            return this;
+        }
+
         public void Click(string name) => Player.Host.Click(name);
 
         public void Type(string name, string text) => Player.Host.Type(name, text);
