@@ -187,6 +187,24 @@ namespace Tests
             Assert.Equal("?gameId=13&moneyType=2", (string)world.Requests("/gameapi/api/Poker/GetCCU").First()["query"]);
         }
 
+        /// <summary>
+        /// Signed out, the gem wheel and the two game lobbies refuse with the sign-in message and
+        /// open nothing (their buttons are hidden then, so the lobby manager is asked directly).
+        /// </summary>
+        [Fact]
+        public void SignedOutPlayersAreRefusedTheWheelAndTheGameLobbies()
+        {
+            using var world = new World();
+            world.Shows("BtnLoginMail");
+            var lobby = Assets.Scripts.Managers.Lobby.LobbyManager.Instance;
+            foreach (var show in new System.Action[] { lobby.ShowLuckyWheel, lobby.ShowLobbyPoker, lobby.ShowLobbyTournament })
+            {
+                show();
+                world.Shows("TxtMessage: Bạn chưa đăng nhập, xin vui lòng thử lại.");
+            }
+            Assert.DoesNotContain(world.Screen, l => l.Contains("LuckyWheel(Clone)") || l.Contains("PopupPokerLobby(Clone)") || l.Contains("PopupListTour(Clone)"));
+        }
+
         [Fact]
         public void GemWheelBelowTenGemsAndRoomsAboveTheChipsAreRefused()
         {
