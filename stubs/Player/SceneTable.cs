@@ -10,6 +10,7 @@ using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.CommonCardGame;
 using Assets.Scripts.Managers.Lobby;
 using Assets.Scripts.Managers.Poker;
+using Assets.Scripts.Managers.PokerTournament;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,30 +54,56 @@ namespace Player
                 Nest(poker, "PanelOption", "BtnBack", "BtnStand", "BtnSoundOn", "BtnSoundOff");
                 Nest(poker, "WinJackpotEff", "TxtPrizeJackpot");
                 Nest(poker, "RankEffect", "TxtRank");
-                Nest(poker, "ButtonManager/PanelButton", "BtnAllin", "BtnBet", "BtnRaise", "BtnConfirm", "BtnCall", "BtnCheck", "BtnFold", "TxtCall");
-                Nest(poker, "ButtonManager/PanelAuto", "TgCall", "TgCheck", "TgFold", "TxtCallAuto");
-                foreach (var toggle in poker.transform.Find("ButtonManager/PanelAuto").GetComponentsInChildren<Toggle>(true)) toggle.SetIsOnWithoutNotify(false);
+                Buttons(poker);
                 manager.DailyRankManager.TgHistory.SetIsOnWithoutNotify(false);
                 manager.JackpotHistoryManager.TgRule.SetIsOnWithoutNotify(false);
-                // The art the scene gives: the cards' winning border, the backs of the other seats'
-                // cards and the dealer mark.
-                foreach (var card in poker.GetComponentsInChildren<PokerCard>(true)) Art(card.Border.gameObject, "Border");
-                foreach (var seat in manager.PlayerManagers)
+                TableArt(poker, manager.CardHideSprite, manager.DealerTemp, manager.PlayerManagers.Select(p => (p.CardPlayer.CardHide0, p.CardPlayer.CardHide1, p.ObjDealer, p.Timer)));
+                Rows(poker);
+            },
+            ["PokerTourScene"] = () =>
+            {
+                Root("Background", typeof(CardGameBackgroundManager));
+                var tour = Root("TourPoker", typeof(TourPokerManager), new Dictionary<string, int>
                 {
-                    Art(seat.CardPlayer.CardHide0, manager.CardHideSprite.name);
-                    Art(seat.CardPlayer.CardHide1, manager.CardHideSprite.name);
-                    Art(seat.ObjDealer, "Dealer");
-                    Art(seat.Timer.ImgTimer.gameObject, "Timer");
-                }
-                Art(manager.DealerTemp, "Dealer");
-                // The lists' row height; their row templates are hidden.
-                foreach (var list in poker.GetComponentsInChildren<MonoBehaviour>(true))
+                    ["TourPokerManager.PlayerManagers"] = 6,
+                    ["TourPokerManager.CardSprites"] = 52,
+                    ["TourPokerManager.ChipRefunds"] = 6,
+                    ["TourPokerManager.RankSprites"] = 3,
+                    ["TourPokerCommunityCard.ComCards"] = 5,
+                }, new[]
                 {
-                    var height = list.GetType().GetField("ElementHeight");
-                    if (height == null) continue;
-                    height.SetValue(list, 60f);
-                    ((Component)list.GetType().GetField("ElementTemp").GetValue(list)).gameObject.SetActive(false);
-                }
+                    "ChatManager", "CardTemp", "ChipTemp", "DealerTemp", "ChatManager/MessageTemp", "ChatManager/PanelFastChat", "ChatManager/PanelEmo",
+                    "ButtonManager/PanelButton", "ButtonManager/PanelAuto", "ButtonManager/BtnFlipCard", "ButtonManager/BettingManager",
+                });
+                var manager = tour.GetComponent<TourPokerManager>();
+                Nest(tour, "WinJackpotEff", "TxtPrizeJackpot");
+                Nest(tour, "RankEffect", "TxtRank");
+                Buttons(tour);
+                // The scene's chat button opens and closes the chat panel (a listener the scene sets).
+                tour.transform.Find("BtnChat").GetComponent<Button>().onClick.AddListener(() => manager.ChatManager.gameObject.SetActive(!manager.ChatManager.gameObject.activeSelf));
+                TableArt(tour, manager.CardHideSprite, manager.DealerTemp, manager.PlayerManagers.Select(p => (p.CardPlayer.CardHide0, p.CardPlayer.CardHide1, p.ObjDealer, p.Timer)));
+                Art(manager.TableFinalEff, "TableFinal");
+                Rows(tour);
+                var popup = Root("PopupTourPoker", typeof(PopupTourPokerManager), new Dictionary<string, int>
+                {
+                    ["PopupTourPokerManager.ImgAvtTop3"] = 3,
+                    ["PopupTourPokerManager.TxtUsernameTop3"] = 3,
+                    ["PopupTourPokerManager.TxtPrizeTop3"] = 3,
+                    ["JackpotHistoryElement.ImgCards"] = 5,
+                    ["JackpotHistoryElement.SpCards"] = 52,
+                    ["TourPrizeElement.SpRanks"] = 3,
+                }, new[] { "PanelQuitGame", "PanelEndGameTop3", "PanelEndGame", "PanelLeaveGame", "PanelGuide", "PanelOption", "TourInfo", "JackpotHistoryManager" });
+                Nest(popup, "PanelOption", "BtnBack", "BtnStand", "BtnSoundOn", "BtnSoundOff");
+                Nest(popup, "PanelEndGameTop3", "TxtTourId", "ImgAvtTop30", "ImgAvtTop31", "ImgAvtTop32", "TxtUsernameTop30", "TxtUsernameTop31", "TxtUsernameTop32", "TxtPrizeTop30", "TxtPrizeTop31", "TxtPrizeTop32");
+                Nest(popup, "PanelEndGame", "TxtPosition", "TxtTouridEndGame");
+                // The info panel's tabs each hold their list.
+                Nest(popup, "TourInfo/PanelPrize", "TourPrizeScrollView");
+                Nest(popup, "TourInfo/PanelTable", "TourTableScrollView");
+                Nest(popup, "TourInfo/PanelPlayer", "TourPlayerScrollView");
+                var popupManager = popup.GetComponent<PopupTourPokerManager>();
+                foreach (var toggle in new[] { popupManager.TourInfo.TgInfo, popupManager.TourInfo.TgPrize, popupManager.TourInfo.TgTable, popupManager.TourInfo.TgPlayer, popupManager.JackpotHistoryManager.TgRule })
+                    toggle.SetIsOnWithoutNotify(false);
+                Rows(popup);
             },
         };
 
@@ -96,6 +123,41 @@ namespace Player
             if (first != null) root.transform.Find(first);
             root.AddComponent(component);
             return root;
+        }
+
+        /// <summary>The own buttons and auto toggles, nested in their panels; the toggles start off.</summary>
+        private static void Buttons(GameObject table)
+        {
+            Nest(table, "ButtonManager/PanelButton", "BtnAllin", "BtnBet", "BtnRaise", "BtnConfirm", "BtnCall", "BtnCheck", "BtnFold", "TxtCall");
+            Nest(table, "ButtonManager/PanelAuto", "TgCall", "TgCheck", "TgFold", "TxtCallAuto");
+            foreach (var toggle in table.transform.Find("ButtonManager/PanelAuto").GetComponentsInChildren<Toggle>(true)) toggle.SetIsOnWithoutNotify(false);
+        }
+
+        /// <summary>The art a table scene gives: the cards' winning border, the backs of the other
+        /// seats' cards, the dealer mark and the turn timer.</summary>
+        private static void TableArt(GameObject table, Sprite cardHide, GameObject dealerTemp, IEnumerable<(GameObject hide0, GameObject hide1, GameObject dealer, CardGameTimer timer)> seats)
+        {
+            foreach (var card in table.GetComponentsInChildren<PokerCard>(true)) Art(card.Border.gameObject, "Border");
+            foreach (var seat in seats)
+            {
+                Art(seat.hide0, cardHide.name);
+                Art(seat.hide1, cardHide.name);
+                Art(seat.dealer, "Dealer");
+                Art(seat.timer.ImgTimer.gameObject, "Timer");
+            }
+            Art(dealerTemp, "Dealer");
+        }
+
+        /// <summary>The lists' row height; their row templates are hidden.</summary>
+        private static void Rows(GameObject root)
+        {
+            foreach (var list in root.GetComponentsInChildren<MonoBehaviour>(true))
+            {
+                var height = list.GetType().GetField("ElementHeight");
+                if (height == null) continue;
+                height.SetValue(list, 60f);
+                ((Component)list.GetType().GetField("ElementTemp").GetValue(list)).gameObject.SetActive(false);
+            }
         }
 
         /// <summary>Gives the object an image of the named art.</summary>
