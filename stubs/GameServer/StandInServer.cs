@@ -4,7 +4,8 @@
 // game's hubs end here: each call is recorded, and a call that answers.json lists sends its
 // events back to the caller. Control routes, for runs and tests:
 //   GET  /standin/log     the requests and hub calls received so far, oldest first
-//   POST /standin/answer  {"route": "POST /path", "body": ...}: that route answers body from now on
+//   POST /standin/answer  {"route": "POST /path", "body": ...}: that route answers body from now on;
+//                         {"route": "/s1/GameHub PlayNow", "body": [events]}: that hub call answers them
 //   POST /standin/push    {"hub": "/p1/GameHub", "method": "...", "args": [...]}: an event to every
 //                         connection of that hub
 //   POST /standin/drop    {"hub": "/p1/GameHub", "seconds": 3}: every connection of that hub is
@@ -139,9 +140,16 @@ namespace GameServer
             lock (_answers) return _answers["routes"][route]?.DeepClone();
         }
 
+        /// <summary>A route ("GET /path") answers body from now on; a hub call ("/s1/GameHub PlayNow")
+        /// answers the events of body.</summary>
         public void SetAnswer(string route, JToken body)
         {
-            lock (_answers) _answers["routes"][route] = body;
+            var hubCall = route.Split(' ');
+            lock (_answers)
+            {
+                if (_answers["hubs"][hubCall[0]] is JObject hub) hub[hubCall[1]] = body;
+                else _answers["routes"][route] = body;
+            }
         }
 
         public void Record(JObject entry)
@@ -203,7 +211,8 @@ namespace GameServer
         /// <summary>The events a hub call answers, with "{account.X}" and "{argN}" filled in.</summary>
         public IEnumerable<(string method, string args)> EventsOf(string hub, string method, JArray args, JObject account)
         {
-            var listed = _answers["hubs"][hub]?[method] as JArray ?? new JArray();
+            JArray listed;
+            lock (_answers) listed = (JArray)(_answers["hubs"][hub]?[method] as JArray ?? new JArray()).DeepClone();
             foreach (var ev in listed)
             {
                 var text = ev["args"].ToString(Formatting.None);
