@@ -184,8 +184,9 @@ namespace Assets.Scripts.Managers.CommonCardGame
 
         /// <summary>
         /// Seats the player: name (yellow for the local player), avatar, VIP mark and chips, and
-        /// the leaving and disconnected marks from the player's status. Cards, bets and labels of
-        /// the running hand are kept.
+        /// the leaving and disconnected marks from the player's status; the local player, whose
+        /// seat the client may build itself (a waiting table), is never marked disconnected.
+        /// Cards, bets and labels of the running hand are kept.
         /// </summary>
         public void SetPlayerInfo(PlayerModel player, bool isMe = false)
         {
@@ -199,7 +200,7 @@ namespace Assets.Scripts.Managers.CommonCardGame
             ImgVip.sprite = BDontDestroySingleton<GameManager>.Instance.VipSprite[player.Account.Level - 1];
             UpdateCoin(player.Chips);
             ShowLeaveRoom(player.PlayerStatus == PlayerStatus.RegisterLeave);
-            ShowDisconnected(player.ConnectionStatus == ConnectionStatus.Disconnected);
+            ShowDisconnected(!isMe && player.ConnectionStatus == ConnectionStatus.Disconnected);
         }
 
         /// <summary>

@@ -209,8 +209,8 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         }
 
         /// <summary>
-        /// Unlike OnInitSuccess this handler stays subscribed after it runs, so any later
-        /// OnInitSuccess from the hub repeats the waiting-scene load.
+        /// Like OnInitSuccess this handler removes itself after it runs, so a later OnInitSuccess
+        /// from the hub (another tournament) does not repeat the waiting-scene load.
         /// </summary>
         public void OnInitWaitingTour()
         {
@@ -219,6 +219,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             GameManager.Instance.PokerTourHub.FakeSession(_roomInfo.RemainTime, TournamentId, (int)TourType);
             GameManager.Instance.PokerTourHub.PlayNow();
             PopupManager.Instance.LoadScene("PokerTourScene");
+            GameManager.Instance.PokerTourHub.OnInitSuccess -= OnInitWaitingTour;
         }
 
         public void OnInitSuccess()

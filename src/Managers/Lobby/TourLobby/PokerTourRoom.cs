@@ -170,13 +170,15 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         }
 
         /// <summary>
-        /// This handler is never unsubscribed, so each later OnInitSuccess reloads the tour scene.
+        /// Removes itself like OnInitSuccess, so a later hub init (another tournament) does not
+        /// call PlayNow for this one.
         /// </summary>
         public void OnInitWaitingTour()
         {
             GameManager.Instance.PokerTourHub.FakeSession(_roomInfo.RemainTime, TournamentId, (int)TourType);
             GameManager.Instance.PokerTourHub.PlayNow();
             PopupManager.Instance.LoadScene("PokerTourScene");
+            GameManager.Instance.PokerTourHub.OnInitSuccess -= OnInitWaitingTour;
         }
 
         private void RebuyTour()

@@ -308,6 +308,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             GameManager.Instance.PokerTourHub.FakeSession(_roomInfo.TourInfo.RemainTime,TournamentId,(int)TourType);
             GameManager.Instance.PokerTourHub.PlayNow();
             PopupManager.Instance.LoadScene("PokerTourScene");
+            GameManager.Instance.PokerTourHub.OnInitSuccess -= OnInitWaitingTour;
         }
 
         public void OnInitSuccess()
