@@ -349,9 +349,9 @@ namespace Tests
             catch (System.ArgumentException) { return false; }
         }
 
-        private static string Args(World world, string method) => world.Requests(method).Last()["args"].ToString(Newtonsoft.Json.Formatting.None);
+        internal static string Args(World world, string method) => world.Requests(method).Last()["args"].ToString(Newtonsoft.Json.Formatting.None);
 
-        private static object[] Cards(params int[] values) => values.Select(v => (object)new { OrdinalValue = v }).ToArray();
+        internal static object[] Cards(params int[] values) => values.Select(v => (object)new { OrdinalValue = v }).ToArray();
 
         /// <summary>The own seat (position 0) in a hand, dealt 12 and 25, with 20.000 chips.</summary>
         private static JObject Me(object more = null) => Seat(1001, "tester01", 0, 20000, Cards(12, 25), more);

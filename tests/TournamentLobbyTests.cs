@@ -11,7 +11,7 @@ namespace Tests
     public class TournamentLobbyTests
     {
         /// <summary>Logs in as the README does and opens the tournament list.</summary>
-        private static World TourLobby()
+        internal static World TourLobby()
         {
             var world = new World();
             world.Shows("BtnLoginMail");
