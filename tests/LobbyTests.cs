@@ -96,10 +96,15 @@ namespace Tests
             world.Shows("TxtChange: -20.000");
             world.Shows("TxtBalance: 480.000");
             world.Shows("TxtDescription: Vào bàn 1K/2K");
-            foreach (var tab in new[] { "TgInChip", "TgPlayCoin", "TgInCoin", "TgPlayChip" }) world.Click(tab);
-            world.Until(() => world.Requests("/id/api/Account/GetHistory").Count >= 6);
-            var asked = world.Requests("/id/api/Account/GetHistory").Skip(2).Select(r => ((string)r["query"]).Split("&Page")[0]);
-            Assert.Equal(new[] { "?Type=2&Moneytype=1", "?Type=1&Moneytype=2", "?Type=2&Moneytype=2", "?Type=1&Moneytype=1" }, asked);
+            const string path = "/id/api/Account/GetHistory";
+            world.Until(() => world.Requests(path).Count >= 2);
+            foreach (var (tab, types) in new[] { ("TgInChip", "?Type=2&Moneytype=1"), ("TgPlayCoin", "?Type=1&Moneytype=2"), ("TgInCoin", "?Type=2&Moneytype=2"), ("TgPlayChip", "?Type=1&Moneytype=1") })
+            {
+                var asked = world.Requests(path).Count;
+                world.Click(tab);
+                world.Until(() => world.Requests(path).Count > asked);
+                Assert.Equal(types, ((string)world.Requests(path).Last()["query"]).Split("&Page")[0]);
+            }
         }
 
         [Fact]
