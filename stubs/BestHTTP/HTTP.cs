@@ -44,7 +44,6 @@ namespace BestHTTP
         };
 
         private readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
-        private readonly List<KeyValuePair<string, string>> _headers = new List<KeyValuePair<string, string>>();
 
         public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
 
@@ -62,18 +61,8 @@ namespace BestHTTP
         public Exception Exception { get; private set; }
         public HTTPResponse Response { get; private set; }
         public List<Cookie> Cookies { get; set; } = new List<Cookie>();
-        public bool IsCookiesEnabled { get; set; } = true;
-        public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
 
         public void AddField(string fieldName, string value) => _fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
-
-        public void AddHeader(string name, string value) => _headers.Add(new KeyValuePair<string, string>(name, value));
-
-        public void SetHeader(string name, string value)
-        {
-            _headers.RemoveAll(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase));
-            AddHeader(name, value);
-        }
 
         public HTTPRequest Send()
         {
@@ -83,8 +72,7 @@ namespace BestHTTP
             {
                 message.Content = new FormUrlEncodedContent(_fields);
             }
-            foreach (var header in _headers) message.Headers.TryAddWithoutValidation(header.Key, header.Value);
-            var cookies = IsCookiesEnabled ? Cookies.Where(c => c != null && !string.IsNullOrEmpty(c.Name)).ToList() : new List<Cookie>();
+            var cookies = Cookies.Where(c => c != null && !string.IsNullOrEmpty(c.Name)).ToList();
             if (cookies.Count > 0)
             {
                 message.Headers.TryAddWithoutValidation("Cookie", string.Join("; ", cookies.Select(c => c.Name + "=" + c.Value)));
@@ -120,10 +108,7 @@ namespace BestHTTP
         internal HTTPResponse(HttpResponseMessage message, byte[] data)
         {
             StatusCode = (int)message.StatusCode;
-            Message = message.ReasonPhrase;
             Data = data;
-            Headers = message.Headers.Concat(message.Content.Headers)
-                .ToDictionary(h => h.Key.ToLowerInvariant(), h => h.Value.ToList());
             if (message.Headers.TryGetValues("Set-Cookie", out var setCookies))
             {
                 Cookies = setCookies.Select(Cookie.Parse).Where(c => c != null).ToList();
@@ -131,15 +116,9 @@ namespace BestHTTP
         }
 
         public int StatusCode { get; }
-        public string Message { get; }
-        public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
         public byte[] Data { get; }
         public string DataAsText => Data == null ? null : Encoding.UTF8.GetString(Data);
-        public Dictionary<string, List<string>> Headers { get; }
         public List<Cookie> Cookies { get; } = new List<Cookie>();
-
-        public string GetFirstHeaderValue(string name)
-            => Headers.TryGetValue(name.ToLowerInvariant(), out var values) ? values.FirstOrDefault() : null;
     }
 }
 

@@ -166,7 +166,6 @@ namespace BestHTTP.SignalR.Messages
         public ulong InvocationId { get; internal set; }
         public bool IsHubError { get; internal set; }
         public string ErrorMessage { get; internal set; }
-        public string StackTrace { get; internal set; }
     }
 }
 

@@ -148,8 +148,6 @@ namespace DG.Tweening
             if (t != null) DOTween.Complete(t);
         }
 
-        public static bool IsPlaying(this Tween t) => t != null && t.active && !t.IsComplete;
-
         /// <summary>Waits in a coroutine until the tween is complete or killed.</summary>
         public static CustomYieldInstruction WaitForCompletion(this Tween t) => new WaitUntil(() => !t.active || t.IsComplete);
     }

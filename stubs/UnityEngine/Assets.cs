@@ -57,15 +57,6 @@ namespace UnityEngine
             => new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : string.Empty };
     }
 
-    public class AudioClip : Object
-    {
-        public float length => 1f;
-    }
-
-    public class Font : Object { }
-
-    public class Material : Object { }
-
     public class AnimationClip : Object { }
 
     public class RuntimeAnimatorController : Object
@@ -75,35 +66,17 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public bool mute { get; set; }
-        public bool loop { get; set; }
-        public bool playOnAwake { get; set; }
         public bool isPlaying { get; private set; }
 
-        /// <summary>The clip most recently started, by Play or PlayOneShot.</summary>
-        public AudioClip lastPlayed { get; private set; }
-
-        public void Play()
-        {
-            isPlaying = true;
-            lastPlayed = clip;
-        }
-
-        public void PlayOneShot(AudioClip oneShot) => lastPlayed = oneShot;
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) => lastPlayed = oneShot;
+        public void Play() => isPlaying = true;
 
         public void Stop() => isPlaying = false;
-
-        public void Pause() => isPlaying = false;
     }
 
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
-        public float speed { get; set; } = 1f;
 
         /// <summary>The state most recently played.</summary>
         public string state { get; private set; }
@@ -111,12 +84,6 @@ namespace UnityEngine
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
 
         public void StopPlayback() { }
-
-        public void SetTrigger(string name) => state = name;
-
-        public void SetBool(string name, bool value) { }
-
-        public void SetInteger(string name, int value) { }
     }
 
     public struct Hash128
@@ -124,8 +91,6 @@ namespace UnityEngine
         private string _value;
 
         public static Hash128 Parse(string hashString) => new Hash128 { _value = hashString };
-
-        public bool isValid => !string.IsNullOrEmpty(_value);
 
         public override string ToString() => _value ?? "00000000000000000000000000000000";
 
@@ -157,11 +122,6 @@ namespace UnityEngine
             File.WriteAllBytes(FileFor(url, hash), bytes);
         }
 
-        public static bool ClearCache()
-        {
-            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
-            return true;
-        }
     }
 
     /// <summary>A stand-in bundle: the asset names it holds and the plain data of its prefabs.</summary>

@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public string name { get; set; } = string.Empty;
 
-        public int GetInstanceID() => _id;
-
         internal virtual bool IsAlive => !_destroyed;
 
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -45,8 +43,6 @@ namespace UnityEngine
             if (obj is null) return;
             EngineLoop.ScheduleDestroy(obj, delay);
         }
-
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -302,8 +298,6 @@ namespace UnityEngine
         internal bool _started;
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
@@ -346,8 +340,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
 
         public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -82,8 +82,7 @@ namespace UnityEngine
         }
 
         private static bool IsArt(Type type)
-            => typeof(Sprite).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type) || type == typeof(AudioClip)
-               || type == typeof(Font) || type == typeof(Material) || type == typeof(RuntimeAnimatorController);
+            => typeof(Sprite).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type) || type == typeof(RuntimeAnimatorController);
 
         private static object Blank(Type type, Transform owner, string name)
         {

@@ -46,20 +46,13 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime => deltaTime;
-        public static float realtimeSinceStartup => EngineLoop.Now;
         public static int frameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
     }
 
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
-        Escape = 27,
-        Space = 32,
         KeypadEnter = 271,
     }
 
@@ -83,11 +76,6 @@ namespace UnityEngine
         public static int height => 720;
     }
 
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-    }
-
     public static class SystemInfo
     {
         /// <summary>Stable for this machine and user, as a device id is.</summary>
@@ -102,8 +90,6 @@ namespace UnityEngine
         }
 
         public static string deviceName => Environment.MachineName;
-
-        public static string deviceModel => "stand-in";
     }
 
     public static class Debug
@@ -120,11 +106,9 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(string.Empty, message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception: ", exception);
     }
 
@@ -152,26 +136,9 @@ namespace UnityEngine
 
         public static string GetString(string key) => GetString(key, string.Empty);
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out var v) ? v : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f)
-            => Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
         public static void SetString(string key, string value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value.ToString());
-        public static void SetFloat(string key, float value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
 
         private static void Set(string key, string value)
         {
@@ -189,7 +156,6 @@ namespace UnityEngine
     public static class JsonUtility
     {
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json);
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj);
     }
 
     public class TouchScreenKeyboard

@@ -6,26 +6,10 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public bool isLoaded => true;
-    }
-
-    public enum LoadSceneMode
-    {
-        Single,
-        Additive,
-    }
-
     public static class SceneManager
     {
-        private static string _active = string.Empty;
-
         /// <summary>The host's scene table: builds the root objects of the named scene.</summary>
         public static Action<string> Builder { get; set; }
-
-        public static Scene GetActiveScene() => new Scene { name = _active };
 
         /// <summary>Ends the current scene and builds the named one, now.</summary>
         public static void LoadScene(string sceneName)
@@ -34,7 +18,6 @@ namespace UnityEngine.SceneManagement
             {
                 if (!root._dontDestroyOnLoad) EngineLoop.DestroyNow(root);
             }
-            _active = sceneName;
             if (Builder == null) throw new InvalidOperationException("No scene table to build '" + sceneName + "' from.");
             Builder(sceneName);
         }

@@ -49,8 +49,6 @@ namespace UnityEngine
             set => localRotation = Quaternion.Euler(value);
         }
 
-        public Vector3 lossyScale => localScale;
-
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -116,19 +114,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string path) => Find(path);
-
-        public bool IsChildOf(Transform other)
-        {
-            for (var t = this; t != null; t = t._parent)
-            {
-                if (t == other) return true;
-            }
-            return false;
-        }
-
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -138,16 +123,7 @@ namespace UnityEngine
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void DetachChildren()
-        {
-            foreach (var child in _children.ToArray()) child.SetParent(null);
-        }
-
         public void Rotate(Vector3 eulers) => localRotation = Quaternion.Euler(localRotation.eulerAngles + eulers);
-
-        public void Translate(Vector3 translation) => localPosition += translation;
 
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
@@ -165,11 +141,7 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
 
         public Vector2 anchoredPosition
         {

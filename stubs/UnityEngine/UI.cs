@@ -20,36 +20,14 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-        public Material material { get; set; }
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            var c = color;
-            c.a = alpha;
-            color = c;
-        }
     }
 
     public class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled,
-        }
-
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => sprite; set => sprite = value; }
         public float fillAmount { get; set; } = 1f;
-        public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-
-        public void SetNativeSize() { }
     }
 
     public class RawImage : MaskableGraphic
@@ -67,26 +45,16 @@ namespace UnityEngine.UI
             set => _text = value ?? string.Empty;
         }
 
-        public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
-        public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
 
-        /// <summary>A plain estimate: half the font size a character, one line a line break.</summary>
-        public float preferredWidth => _text.Split('\n').Max(l => l.Length) * fontSize * 0.5f;
+        /// <summary>A plain estimate for a 14-point font: 7 a character, 17 a line.</summary>
+        public float preferredWidth => _text.Split('\n').Max(l => l.Length) * 7f;
 
-        public float preferredHeight => _text.Split('\n').Length * fontSize * 1.2f;
+        public float preferredHeight => _text.Split('\n').Length * 17f;
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
-
-        public virtual bool IsInteractable() => interactable;
-
-        public virtual void Select() { }
     }
 
     public class Button : Selectable
@@ -160,17 +128,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool AnyTogglesOn() => Toggles.Any(t => t.isOn);
-
-        public IEnumerable<Toggle> ActiveToggles() => Toggles.Where(t => t.isOn);
-
-        public void SetAllTogglesOff()
-        {
-            var allow = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var t in Toggles.ToList()) t.isOn = false;
-            allowSwitchOff = allow;
-        }
     }
 
     public class InputField : Selectable
@@ -181,31 +138,11 @@ namespace UnityEngine.UI
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        public enum ContentType
-        {
-            Standard,
-            Autocorrected,
-            IntegerNumber,
-            DecimalNumber,
-            Alphanumeric,
-            Name,
-            EmailAddress,
-            Password,
-            Pin,
-            Custom,
-        }
-
         protected TouchScreenKeyboard m_Keyboard;
         private string _text = string.Empty;
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public int characterLimit { get; set; }
-        public ContentType contentType { get; set; }
-        public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
-        public bool readOnly { get; set; }
-        public bool isFocused { get; private set; }
 
         public string text
         {
@@ -213,16 +150,11 @@ namespace UnityEngine.UI
             set
             {
                 value = value ?? string.Empty;
-                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
                 if (_text == value) return;
                 _text = value;
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void ActivateInputField() => isFocused = true;
-
-        public void DeactivateInputField() => isFocused = false;
     }
 
     public class Slider : Selectable
@@ -235,25 +167,16 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
-
         public float value
         {
             get => _value;
             set
             {
                 var v = Mathf.Clamp(value, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
-                if (wholeNumbers) v = Mathf.Round(v);
                 if (_value == v) return;
                 _value = v;
                 onValueChanged.Invoke(v);
             }
-        }
-
-        public float normalizedValue
-        {
-            get => maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue);
-            set => this.value = minValue + (maxValue - minValue) * value;
         }
     }
 
@@ -314,61 +237,5 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-        public Vector2 normalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
-    }
-
-    public class Mask : UIBehaviour { }
-
-    public class Outline : UIBehaviour
-    {
-        public Color effectColor { get; set; }
-    }
-
-    public class LayoutGroup : UIBehaviour { }
-
-    public class HorizontalLayoutGroup : LayoutGroup { }
-
-    public class VerticalLayoutGroup : LayoutGroup { }
-
-    public class GridLayoutGroup : LayoutGroup { }
-
-    public class ContentSizeFitter : UIBehaviour { }
-}
-
-namespace UnityEngine
-{
-    public enum FontStyle
-    {
-        Normal,
-        Bold,
-        Italic,
-        BoldAndItalic,
-    }
-
-    public enum TextAnchor
-    {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight,
-    }
-
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder { get; set; }
-    }
-
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }
