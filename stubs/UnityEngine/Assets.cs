@@ -44,8 +44,6 @@ namespace UnityEngine
             height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
             return true;
         }
-
-        public void Apply() { }
     }
 
     public class Sprite : Object

@@ -320,21 +320,9 @@ namespace UnityEngine
                 int frame = Time.frameCount;
                 switch (current)
                 {
-                    case null:
-                    case int _:
-                    case float _:
-                    case double _:
-                    case WaitForEndOfFrame _:
-                    case WaitForFixedUpdate _:
-                        c.Wait = () => Time.frameCount > frame;
-                        return;
                     case WaitForSeconds ws:
                         var at = Now + ws.Seconds;
                         c.Wait = () => Now >= at;
-                        return;
-                    case WaitForSecondsRealtime wr:
-                        var atReal = Now + wr.waitTime;
-                        c.Wait = () => Now >= atReal;
                         return;
                     case Coroutine other:
                         c.Wait = () => other.Done;
@@ -346,6 +334,7 @@ namespace UnityEngine
                         c.Stack.Push(nested);
                         break;
                     default:
+                        // null, a number or anything else: the next frame.
                         c.Wait = () => Time.frameCount > frame;
                         return;
                 }
@@ -406,24 +395,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { Seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        private readonly float _until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-            _until = EngineLoop.Now + time;
-        }
-
-        public override bool keepWaiting => EngineLoop.Now < _until;
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -442,15 +413,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
 
         public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-
-        public override bool keepWaiting => _predicate();
     }
 
     public class AsyncOperation : YieldInstruction

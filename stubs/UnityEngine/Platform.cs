@@ -11,7 +11,6 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        LinuxPlayer = 13,
         Android = 11,
         IPhonePlayer = 8,
     }
