@@ -317,9 +317,7 @@ namespace Assets.Scripts.Managers.CommonCardGame
 
         public void HideTimer()
         {
-            // Deactivating stops the countdown, and CardGameTimer.Show starts it afresh. Its Hide
-            // would kill tweens a timer that never ran does not have.
-            Timer.gameObject.SetActive(false);
+            Timer.Hide();
         }
 
         public void ShowDealer(bool isShow)
