@@ -39,7 +39,7 @@ namespace Tests
             Assert.DoesNotContain(world.Screen, l => l.Contains("PopupLoginEmail"));
             var form = world.Requests("/id/api/Account/Authentication").Single()["form"];
             Assert.Equal("secret1", (string)form["password"]);
-            Assert.Equal(Utils.MD5("secret1"), (string)form["passwordMD5"]);
+            Assert.Equal("e52d98c459819a11775936d8dfbb7929", (string)form["passwordMD5"]);
             world.Until(() => world.Requests("/id/api/Account/CheckAuthenticated").Any());
             Assert.All(world.Requests("/id/api/Account/GetAccountBalance"), r => Assert.False(string.IsNullOrEmpty((string)r["cookie"])));
 
@@ -123,7 +123,8 @@ namespace Tests
 
         /// <summary>
         /// The device logs in as a guest; the settings then offer neither change of password nor
-        /// email security, which are for email logins only.
+        /// email security, which are for email logins only. An account registered after the guest
+        /// logs out has both.
         /// </summary>
         [Fact]
         public void LogsInAsGuestWithoutEmailOnlySettings()
@@ -138,6 +139,16 @@ namespace Tests
             world.Click("BtnSetting");
             Assert.Contains(world.Screen, l => l.EndsWith("Content/BtnChangePass: (button, disabled)"));
             Assert.DoesNotContain(world.Screen, l => l.Contains("BtnSecurity"));
+
+            world.Click("BtnLogout");
+            OpenLoginPopup(world);
+            world.Click("BtnRegister");
+            world.Shows("ImgCaptcha: [image 100x40]");
+            Register(world, "newplayer", "newplayer", "pass12", "pass12");
+            world.Shows("TxtName: newplayer");
+            world.Click("BtnSetting");
+            Assert.Contains(world.Screen, l => l.EndsWith("Content/BtnChangePass: (button)"));
+            Assert.Contains(world.Screen, l => l.EndsWith("Content/BtnSecurity: (button)"));
         }
 
         /// <summary>The sign-in's token logs in, with the Facebook user id as the avatar id.</summary>
@@ -330,7 +341,7 @@ namespace Tests
             Assert.Equal("000000", (string)world.Requests("/id/api/Account/VerifyEmail").Single()["form"]["Otp"]);
         }
 
-        /// <summary>The profile shows the account and the statistics of its id.</summary>
+        /// <summary>The profile shows the account and the statistics of its id, and closes.</summary>
         [Fact]
         public void ShowsTheProfile()
         {
@@ -346,9 +357,12 @@ namespace Tests
             {
                 Assert.Contains(screen, l => l.EndsWith("PopupProfile(Clone)/" + shown));
             }
+            world.Click("PopupProfile(Clone)/BtnClose");
+            Assert.DoesNotContain(world.Screen, l => l.Contains("PopupProfile"));
         }
 
-        /// <summary>The picked avatar is sent and then shows in the header and the profile.</summary>
+        /// <summary>The last avatar picked (the toggles share a group, also below one ticked before) is
+        /// sent and then shows in the header and the profile.</summary>
         [Fact]
         public void ChangesTheAvatar()
         {
@@ -360,11 +374,12 @@ namespace Tests
             world.Click("BtnAvatar");
             world.Shows("TgAvatars1: [x]");
             Assert.Equal(6, world.Screen.Count(l => l.Contains("/TgAvatars") && !l.Contains("[image")));
-            world.Click("TgAvatars3");
+            world.Click("TgAvatars4");
+            world.Click("TgAvatars2");
             world.Click("BtnChangeAvatar");
-            world.Until(() => Sprite("PopupProfile(Clone)/Avatar") == "3");
-            Assert.Equal("3.png", (string)world.Requests("/id/api/Account/UpdateAvatar").Single()["form"]["avatarId"]);
-            Assert.Equal("3", Sprite("BtnProfile/ImgAvatar"));
+            world.Until(() => Sprite("PopupProfile(Clone)/Avatar") == "2");
+            Assert.Equal("2.png", (string)world.Requests("/id/api/Account/UpdateAvatar").Single()["form"]["avatarId"]);
+            Assert.Equal("2", Sprite("BtnProfile/ImgAvatar"));
         }
 
         /// <summary>

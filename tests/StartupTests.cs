@@ -37,6 +37,26 @@ namespace Tests
         }
 
         /// <summary>
+        /// A click whose handler throws (the gem wheel's spin after logging out) is logged and
+        /// answered as an error, and the game goes on.
+        /// </summary>
+        [Fact]
+        public void AHandlerThatThrowsIsReportedAndThePlayerGoesOn()
+        {
+            using var world = new World().LogIn();
+            world.Shows("TxtName: tester01");
+            world.Click("BtnLuckyWheel");
+            UnityEngine.EngineLoop.Run(0.1f);
+            world.Click("BtnSetting");
+            world.Click("BtnLogout");
+            world.Shows("Login/BtnLoginMail");
+            Assert.StartsWith("error: ", Player.Host.Run("click LuckyWheel(Clone)/BtnSpin").Single());
+            Assert.IsType<System.NullReferenceException>(Assert.Single(UnityEngine.EngineLoop.Exceptions));
+            UnityEngine.EngineLoop.Exceptions.Clear();
+            Assert.Equal("ok", Player.Host.Run("click BtnLoginMail").Single());
+        }
+
+        /// <summary>
         /// Runs the Player as a user does, with its data under dataPath, until its screen shows
         /// the lobby's login panel (at most 30 s); what the screen showed last.
         /// </summary>

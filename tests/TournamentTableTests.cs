@@ -134,6 +134,9 @@ namespace Tests
             world.Shows("PlayerManagers2/TxtName: flop03");
             world.Push(Hub, "PlayerLeave", 1003);
             world.Until(() => !world.Screen.Any(l => l.Contains("PlayerManagers2")));
+            world.Push(Hub, "PlayerLeave", 1001);
+            world.Click(world.Shows("PanelLeaveGame/BtnConfirm").Split(':')[0]);
+            world.Shows("PopupListTour(Clone)/GridRoomTemp/BtnRebuy");
         }
 
         [Fact]
@@ -183,9 +186,11 @@ namespace Tests
             world.Shows("PanelEndGame/TxtPosition: 4/4");
             world.Push(Hub, "TourFinished", (object)Ranks(2));
             world.Shows("PanelEndGameTop3/TxtTourId: (#104)");
-            var top3 = world.Screen.Where(l => l.Contains("PanelEndGameTop3/") && !l.Contains("TxtTourId")).Select(l => l.Split("Top3/")[1]);
+            var top3 = world.Screen.Where(l => l.Contains("PanelEndGameTop3/") && !l.Contains("TxtTourId") && !l.Contains("BtnBack")).Select(l => l.Split("Top3/")[1]);
             Assert.Equal(new[] { "ImgAvtTop30: [image 3]", "ImgAvtTop31: [image 1]", "ImgAvtTop32: [image 2]", "TxtUsernameTop30: flop03", "TxtUsernameTop31: tester01",
                 "TxtUsernameTop32: river02", "TxtPrizeTop30: 40.000", "TxtPrizeTop31: 20.000", "TxtPrizeTop32: 10.000" }, top3);
+            world.Click("PanelEndGameTop3/BtnBack");
+            world.Shows("PopupListTour(Clone)/GridRoomTemp/BtnRebuy");
         }
 
         [Fact]
@@ -196,8 +201,23 @@ namespace Tests
             world.Click("BtnOption");
             world.Click("PanelOption/BtnBack");
             world.Shows("PopupListTour(Clone)/GridRoomTemp/BtnRebuy");
+            world.Until(() => world.Requests("UnregisterChat").Any());
             Assert.Equal("[\"tour_5001\"]", Args(world, "UnregisterChat"));
             Assert.DoesNotContain(world.Screen, l => l.StartsWith("TourPoker"));
+        }
+
+        /// <summary>Confirming the quit leaves the tournament on its hub and goes back to the list.
+        /// BtnStand, which opens the panel, is disabled by the table's own Start, so the test opens it
+        /// as that button would.</summary>
+        [Fact]
+        public void QuitsTheTour()
+        {
+            using var world = AtTable();
+            Assets.Scripts.Managers.PokerTournament.PopupTourPokerManager.Instance.ShowPopupQuitGame();
+            world.Click("PanelQuitGame/BtnConfirm");
+            world.Shows("PopupListTour(Clone)/GridRoomTemp/BtnRebuy");
+            world.Until(() => world.Requests("RegisterLeave").Any());
+            Assert.Equal("[104]", Args(world, "RegisterLeave"));
         }
 
         [Fact]

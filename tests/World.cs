@@ -102,8 +102,11 @@ namespace Tests
         {
             // The game quits first, as it does when closed, so its hub links end before the server.
             EngineLoop.Quit();
+            var thrown = EngineLoop.Exceptions.ToList();
             EngineLoop.Reset();
             _server.StopAsync().GetAwaiter().GetResult();
+            // Game code that threw during the job fails the test, though the loop went on.
+            Assert.False(thrown.Any(), "Game code threw:\n" + string.Join("\n", thrown));
         }
     }
 }

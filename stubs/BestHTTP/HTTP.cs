@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 using BestHTTP.Cookies;
 using UnityEngine;
 
@@ -15,23 +14,7 @@ namespace BestHTTP
     public enum HTTPMethods
     {
         Get,
-        Head,
         Post,
-        Put,
-        Delete,
-        Patch,
-    }
-
-    public enum HTTPRequestStates
-    {
-        Initial,
-        Queued,
-        Processing,
-        Finished,
-        Error,
-        Aborted,
-        ConnectionTimedOut,
-        TimedOut,
     }
 
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
@@ -45,8 +28,6 @@ namespace BestHTTP
 
         private readonly List<KeyValuePair<string, string>> _fields = new List<KeyValuePair<string, string>>();
 
-        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
-
         public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
         {
             Uri = uri;
@@ -57,18 +38,15 @@ namespace BestHTTP
         public Uri Uri { get; }
         public HTTPMethods MethodType { get; set; }
         public OnRequestFinishedDelegate Callback { get; set; }
-        public HTTPRequestStates State { get; private set; } = HTTPRequestStates.Initial;
         public Exception Exception { get; private set; }
-        public HTTPResponse Response { get; private set; }
         public List<Cookie> Cookies { get; set; } = new List<Cookie>();
 
         public void AddField(string fieldName, string value) => _fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
 
         public HTTPRequest Send()
         {
-            State = HTTPRequestStates.Processing;
             var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
-            if (MethodType == HTTPMethods.Post || MethodType == HTTPMethods.Put || MethodType == HTTPMethods.Patch || _fields.Count > 0)
+            if (MethodType == HTTPMethods.Post || _fields.Count > 0)
             {
                 message.Content = new FormUrlEncodedContent(_fields);
             }
@@ -92,10 +70,7 @@ namespace BestHTTP
                 }
                 EngineLoop.Post(() =>
                 {
-                    Response = response;
                     Exception = failure;
-                    State = failure == null ? HTTPRequestStates.Finished
-                        : failure is TaskCanceledException ? HTTPRequestStates.TimedOut : HTTPRequestStates.Error;
                     Callback?.Invoke(this, response);
                 });
             });
@@ -107,7 +82,6 @@ namespace BestHTTP
     {
         internal HTTPResponse(HttpResponseMessage message, byte[] data)
         {
-            StatusCode = (int)message.StatusCode;
             Data = data;
             if (message.Headers.TryGetValues("Set-Cookie", out var setCookies))
             {
@@ -115,7 +89,6 @@ namespace BestHTTP
             }
         }
 
-        public int StatusCode { get; }
         public byte[] Data { get; }
         public string DataAsText => Data == null ? null : Encoding.UTF8.GetString(Data);
         public List<Cookie> Cookies { get; } = new List<Cookie>();

@@ -21,8 +21,6 @@ namespace BestHTTP.SignalR
     public enum ConnectionStates
     {
         Initial,
-        Authenticating,
-        Negotiating,
         Connecting,
         Connected,
         Reconnecting,
@@ -56,8 +54,6 @@ namespace BestHTTP.SignalR
         public event OnErrorDelegate OnError;
         public event OnConnectedDelegate OnReconnecting;
         public event OnConnectedDelegate OnReconnected;
-
-        public Hub this[string hubName] => Hubs.FirstOrDefault(h => h.Name == hubName);
 
         public void Open()
         {
@@ -164,7 +160,6 @@ namespace BestHTTP.SignalR.Messages
     public class FailureMessage : IServerMessage
     {
         public ulong InvocationId { get; internal set; }
-        public bool IsHubError { get; internal set; }
         public string ErrorMessage { get; internal set; }
     }
 }
@@ -198,10 +193,6 @@ namespace BestHTTP.SignalR.Hubs
             handler(this, new MethodCallMessage { Hub = Name, Method = method, Arguments = args.Cast<object>().ToArray() });
         }
 
-        public bool Call(string method, params object[] args) => Call(method, null, null, args);
-
-        public bool Call(string method, OnMethodResultDelegate onResult, params object[] args) => Call(method, onResult, null, args);
-
         /// <summary>False (and nothing sent) while the connection is not open.</summary>
         public bool Call(string method, OnMethodResultDelegate onResult, OnMethodFailedDelegate onResultError, params object[] args)
         {
@@ -212,7 +203,7 @@ namespace BestHTTP.SignalR.Hubs
             {
                 if (task.IsFaulted)
                 {
-                    var error = new FailureMessage { InvocationId = message.CallIdx, IsHubError = true, ErrorMessage = task.Exception?.GetBaseException().Message };
+                    var error = new FailureMessage { InvocationId = message.CallIdx, ErrorMessage = task.Exception?.GetBaseException().Message };
                     EngineLoop.Post(() => onResultError?.Invoke(this, message, error));
                 }
                 else

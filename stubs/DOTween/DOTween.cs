@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): a tween moves its value to the end value over its duration
-// on the engine stand-in's frame loop, then runs OnComplete. Eases are linear.
+// on the engine stand-in's frame loop. Eases are linear.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,22 +10,15 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
-        Linear,
-        InQuad,
         OutQuad,
         InOutQuad,
         InBack,
-        OutBack,
-        InOutBack,
     }
 
     public enum RotateMode
     {
         Fast,
         FastBeyond360,
-        WorldAxisAdd,
-        LocalAxisAdd,
     }
 
     public class Tween
@@ -36,7 +29,6 @@ namespace DG.Tweening
         internal float Elapsed;
         internal bool Started;
         internal bool AutoKill = true;
-        internal TweenCallback Completed;
 
         public bool active { get; internal set; } = true;
 
@@ -44,8 +36,6 @@ namespace DG.Tweening
     }
 
     public class Tweener : Tween { }
-
-    public delegate void TweenCallback();
 
     public static class DOTween
     {
@@ -91,19 +81,6 @@ namespace DG.Tweening
             tween.IsComplete = true;
             _tweens.Remove(tween);
             if (tween.AutoKill) tween.active = false;
-            tween.Completed?.Invoke();
-        }
-
-        internal static void Complete(Tween tween)
-        {
-            if (!tween.active || tween.IsComplete) return;
-            if (!tween.Started)
-            {
-                tween.Started = true;
-                tween.Begin();
-            }
-            tween.Apply(1f);
-            Finish(tween);
         }
 
         public static int KillAll(bool complete = false)
@@ -124,28 +101,13 @@ namespace DG.Tweening
             t.AutoKill = autoKillOnCompletion;
             return t;
         }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.Completed = action;
-            return t;
-        }
     }
 
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false)
+        public static void Kill(this Tween t)
         {
-            if (t == null) return;
-            if (complete) DOTween.Complete(t);
-            t.active = false;
-        }
-
-        public static T Play<T>(this T t) where T : Tween => t;
-
-        public static void Complete(this Tween t)
-        {
-            if (t != null) DOTween.Complete(t);
+            if (t != null) t.active = false;
         }
 
         /// <summary>Waits in a coroutine until the tween is complete or killed.</summary>

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -100,26 +101,50 @@ namespace Player
             var target = Find<Selectable>(name);
             if (!(target is Button) && !(target is Toggle)) throw new ArgumentException(name + " is no button or toggle");
             if (!target.interactable) throw new ArgumentException(name + " is disabled");
-            if (target is Button button) button.onClick.Invoke();
-            else ((Toggle)target).isOn = !((Toggle)target).isOn;
+            if (target is Button button) Game(button.onClick.Invoke);
+            else Game(() => ((Toggle)target).isOn = !((Toggle)target).isOn);
         }
 
         /// <summary>Fills an input field, as typing and leaving it does.</summary>
         public static void Type(string name, string text)
         {
             var input = Find<InputField>(name);
-            input.text = text;
-            input.onEndEdit.Invoke(input.text);
+            Game(() =>
+            {
+                input.text = text;
+                input.onEndEdit.Invoke(input.text);
+            });
         }
 
         /// <summary>Moves a slider, or picks a dropdown entry by its index or text.</summary>
         public static void Set(string name, string value)
         {
             var target = Find<Selectable>(name);
-            if (target is Slider slider) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+            if (target is Slider slider)
+            {
+                var number = float.Parse(value, CultureInfo.InvariantCulture);
+                Game(() => slider.value = number);
+            }
             else if (target is Dropdown dropdown)
-                dropdown.value = int.TryParse(value, out var index) ? index : dropdown.options.FindIndex(o => o.text == value);
+            {
+                var index = int.TryParse(value, out var n) ? n : dropdown.options.FindIndex(o => o.text == value);
+                Game(() => dropdown.value = index);
+            }
             else throw new ArgumentException(name + " is no slider or dropdown");
+        }
+
+        /// <summary>Runs the game code that an input sets off; what it throws comes out wrapped, so
+        /// that it is told apart from a wrong command.</summary>
+        private static void Game(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                throw new TargetInvocationException(e);
+            }
         }
 
         /// <summary>Presses a key for one frame.</summary>
@@ -148,6 +173,12 @@ namespace Player
             catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException)
             {
                 return new List<string> { "error: " + (e is IndexOutOfRangeException ? "missing argument" : e.Message) };
+            }
+            catch (TargetInvocationException e)
+            {
+                // A handler that throws is logged and the game goes on, as Unity does.
+                EngineLoop.Report(e);
+                return new List<string> { "error: " + e.InnerException.Message };
             }
         }
     }

@@ -12,6 +12,7 @@ using Assets.Scripts.Managers.Lobby;
 using Assets.Scripts.Managers.Poker;
 using Assets.Scripts.Managers.PokerTournament;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Player
@@ -80,7 +81,7 @@ namespace Player
                 Nest(tour, "RankEffect", "TxtRank");
                 Buttons(tour);
                 // The scene's chat button opens and closes the chat panel (a listener the scene sets).
-                tour.transform.Find("BtnChat").GetComponent<Button>().onClick.AddListener(() => manager.ChatManager.gameObject.SetActive(!manager.ChatManager.gameObject.activeSelf));
+                OnClick(tour, "BtnChat", () => manager.ChatManager.gameObject.SetActive(!manager.ChatManager.gameObject.activeSelf));
                 TableArt(tour, manager.CardHideSprite, manager.DealerTemp, manager.PlayerManagers.Select(p => (p.CardPlayer.CardHide0, p.CardPlayer.CardHide1, p.ObjDealer, p.Timer)));
                 Art(manager.TableFinalEff, "TableFinal");
                 Rows(tour);
@@ -101,6 +102,12 @@ namespace Player
                 Nest(popup, "TourInfo/PanelTable", "TourTableScrollView");
                 Nest(popup, "TourInfo/PanelPlayer", "TourPlayerScrollView");
                 var popupManager = popup.GetComponent<PopupTourPokerManager>();
+                // The scene wires its panels' buttons: confirming the quit leaves the tournament; the
+                // panel of a removed player and the two end panels go back to the lobby.
+                OnClick(popup, "PanelQuitGame/BtnConfirm", popupManager.QuitGame);
+                OnClick(popup, "PanelLeaveGame/BtnConfirm", popupManager.BackToLobby);
+                OnClick(popup, "PanelEndGame/BtnBack", popupManager.BackToLobby);
+                OnClick(popup, "PanelEndGameTop3/BtnBack", popupManager.BackToLobby);
                 foreach (var toggle in new[] { popupManager.TourInfo.TgInfo, popupManager.TourInfo.TgPrize, popupManager.TourInfo.TgTable, popupManager.TourInfo.TgPlayer, popupManager.JackpotHistoryManager.TgRule })
                     toggle.SetIsOnWithoutNotify(false);
                 Rows(popup);
@@ -159,6 +166,10 @@ namespace Player
                 ((Component)list.GetType().GetField("ElementTemp").GetValue(list)).gameObject.SetActive(false);
             }
         }
+
+        /// <summary>The button at the path calls the action, as the scene wires it.</summary>
+        private static void OnClick(GameObject root, string path, UnityAction action)
+            => root.transform.Find(path).GetComponent<Button>().onClick.AddListener(action);
 
         /// <summary>Gives the object an image of the named art.</summary>
         private static void Art(GameObject go, string sprite)

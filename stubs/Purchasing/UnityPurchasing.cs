@@ -10,23 +10,16 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription,
     }
 
     public enum AppStore
     {
-        NotSpecified,
         GooglePlay,
-        AppleAppStore,
-        fake,
     }
 
     public enum FakeStoreUIMode
     {
-        Default,
         StandardUser,
-        DeveloperUser,
     }
 
     public enum InitializationFailureReason
@@ -38,19 +31,12 @@ namespace UnityEngine.Purchasing
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
         PaymentDeclined,
-        DuplicateTransaction,
-        Unknown,
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
         Pending,
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's player loop: one frame loop on one thread. Each frame runs Start for new
 // behaviours, the callbacks that other threads queued, Start for what they made, Update,
 // coroutines, Invoke, tweens, and then destroys what was destroyed. The host (stubs/Player, the
-// tests) calls Frame.
+// tests) calls Run.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -25,9 +25,6 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> Roots = new List<GameObject>();
 
-        /// <summary>The thread that runs frames; game code never runs on another.</summary>
-        public static Thread MainThread { get; private set; } = Thread.CurrentThread;
-
         /// <summary>Exceptions that game code threw inside the loop (Unity logs them and goes on).</summary>
         public static List<Exception> Exceptions { get; } = new List<Exception>();
 
@@ -42,7 +39,6 @@ namespace UnityEngine
         /// <summary>Runs one frame.</summary>
         public static void Frame()
         {
-            MainThread = Thread.CurrentThread;
             double now = _clock.Elapsed.TotalSeconds;
             Time.deltaTime = (float)(now - _lastFrame);
             _lastFrame = now;
@@ -138,7 +134,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Report(Exception e)
+        public static void Report(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             Exceptions.Add(e);
@@ -358,9 +354,6 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
             => _invokes.RemoveAll(i => i.Target == target && (method == null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-            => _invokes.Any(i => i.Target == target && (method == null || i.Method == method));
 
         #endregion
     }

@@ -22,8 +22,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => _listeners.Add(call);
 
-        public void RemoveListener(UnityAction call) => _listeners.Remove(call);
-
         public override void RemoveAllListeners() => _listeners.Clear();
 
         public void Invoke()
@@ -38,8 +36,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
 
         public override void RemoveAllListeners() => _listeners.Clear();
 

@@ -132,12 +132,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
-
-        public bool CompareTag(string value) => tag == value;
-
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy
@@ -191,26 +185,11 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => _components.Where(c => c.IsAlive).OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-            => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
             => transform.Walk().Where(go => includeInactive || go.activeInHierarchy || go._isAsset)
                 .SelectMany(go => go._components.Where(c => c.IsAlive).OfType<T>()).ToArray();
-
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject._components.Where(x => x.IsAlive).OfType<T>().FirstOrDefault();
-                if (c != null) return c;
-            }
-            return default;
-        }
 
         public static GameObject Find(string name)
         {
@@ -241,29 +220,15 @@ namespace UnityEngine
             set => _gameObject.name = value;
         }
 
-        public string tag
-        {
-            get => _gameObject.tag;
-            set => _gameObject.tag = value;
-        }
-
-        public bool CompareTag(string value) => _gameObject.CompareTag(value);
-
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
 
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
-        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
-
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -338,8 +303,6 @@ namespace UnityEngine
         public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
 
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
     }
 
     [AttributeUsage(AttributeTargets.Field)]

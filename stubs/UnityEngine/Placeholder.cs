@@ -3,8 +3,8 @@
 // asks of it: Transform.Find makes the missing child, GetComponent adds a missing component, and
 // a component added to it gets each empty inspector field filled (a child of the field's name
 // carrying the field's type, a blank art asset, an empty list). What only a prefab or scene can
-// say (list sizes, children that start hidden, inspector values, toggles that start off and
-// toggle groups) is plain data (Placeholder.Data).
+// say (list sizes, children that start hidden, inspector values, toggles that start off, toggle
+// groups and the buttons wired to a method) is plain data (Placeholder.Data).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,6 +34,10 @@ namespace UnityEngine
 
             /// <summary>Sets of toggle paths (children of one parent) that share the parent's ToggleGroup.</summary>
             public List<List<string>> Groups { get; set; } = new List<List<string>>();
+
+            /// <summary>Paths of buttons whose click the prefab wires to a method, as "Class.Method"
+            /// (e.g. "BtnClose": "ProfileManager.Hide"): the component of that class calls it.</summary>
+            public Dictionary<string, string> Clicks { get; set; } = new Dictionary<string, string>();
         }
 
         private static int _depth;
@@ -143,6 +147,7 @@ namespace UnityEngine
                     }
                 }
                 foreach (var pair in data?.Values ?? new Dictionary<string, object>()) SetValue(component, pair.Key, pair.Value);
+                if (data != null) WireClicks(component, data);
             }
             finally
             {
@@ -158,6 +163,18 @@ namespace UnityEngine
             var path = PathFromDataRoot(parent, toggle.name);
             if (data.Off.Contains(path)) toggle.SetIsOnWithoutNotify(false);
             if (data.Groups.Any(g => g.Contains(path))) toggle.group = parent.GetComponent<UI.ToggleGroup>();
+        }
+
+        /// <summary>The buttons that the prefab wires to a method of this component call it.</summary>
+        private static void WireClicks(Component component, Data data)
+        {
+            foreach (var pair in data.Clicks.Where(p => p.Value.StartsWith(component.GetType().Name + ".")))
+            {
+                var root = component.transform;
+                while (!root.gameObject._isDataRoot) root = root.parent;
+                var method = pair.Value.Substring(pair.Value.IndexOf('.') + 1);
+                root.Find(pair.Key).GetComponent<UI.Button>().onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), component, method));
+            }
         }
 
         /// <summary>Sets the "Class.Member" value when the component is (or derives from) that class.</summary>
@@ -251,8 +268,6 @@ namespace UnityEngine
                 _placeholder = original._placeholder,
                 _data = original._data,
                 _isDataRoot = original._isDataRoot,
-                tag = original.tag,
-                layer = original.layer,
             };
             map[original] = copy;
             map[original.transform] = copy.transform;

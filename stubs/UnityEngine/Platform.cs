@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = 60;
 
-        public static bool isPlaying => true;
-
         public static event Action quitting;
 
         /// <summary>Sends OnApplicationQuit, then tells the host (through quitting) to end.</summary>
@@ -95,8 +93,8 @@ namespace UnityEngine
     {
         private static readonly object _lock = new object();
 
-        /// <summary>Where log lines go; standard error unless the host says otherwise.</summary>
-        public static TextWriter Output { get; set; } = Console.Error;
+        /// <summary>Where log lines go: standard error.</summary>
+        public static TextWriter Output { get; } = Console.Error;
 
         private static void Write(string level, object message)
         {
@@ -161,7 +159,5 @@ namespace UnityEngine
     {
         public bool done { get; set; }
         public bool wasCanceled { get; set; }
-        public bool active { get; set; }
-        public string text { get; set; }
     }
 }

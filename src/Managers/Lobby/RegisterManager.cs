@@ -92,6 +92,7 @@ namespace Assets.Scripts.Managers.Lobby
 
         private void RegisterSuccess(Models.Account.AccountModel accountInfo)
         {
+            GameManager.Instance.LoginType = Models.Enums.ELoginType.Email;
             PopupManager.Instance.HideLoading();
 
             GameManager.AccountInfo = accountInfo;
