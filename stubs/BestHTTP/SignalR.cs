@@ -117,7 +117,13 @@ namespace BestHTTP.SignalR
                 return;
             }
             State = ConnectionStates.Closed;
-            foreach (var link in _links) _ = link.DisposeAsync();
+            // Calls made before the close still go out, as on the real socket: each hub's link
+            // closes once its last call is answered (calls on one link are sent in order).
+            foreach (var hub in Hubs.Where(h => _links.Contains(h.Link)))
+            {
+                var link = hub.Link;
+                hub.LastCall.ContinueWith(_ => link.DisposeAsync());
+            }
             _links.Clear();
             OnClosed?.Invoke(this);
         }
@@ -182,6 +188,7 @@ namespace BestHTTP.SignalR.Hubs
         public string Name { get; }
         public Connection Connection { get; internal set; }
         internal HubConnection Link { get; set; }
+        internal Task LastCall { get; private set; } = Task.CompletedTask;
 
         public void On(string method, OnMethodCallCallbackDelegate callback) => _handlers[method] = callback;
 
@@ -199,7 +206,9 @@ namespace BestHTTP.SignalR.Hubs
             var link = Link;
             if (link == null || Connection == null || Connection.State != ConnectionStates.Connected) return false;
             var message = new ClientMessage(this, method, args, ++_callIdx);
-            link.InvokeAsync<string>("Call", method, JsonConvert.SerializeObject(args)).ContinueWith(task =>
+            var call = link.InvokeAsync<string>("Call", method, JsonConvert.SerializeObject(args));
+            LastCall = call;
+            call.ContinueWith(task =>
             {
                 if (task.IsFaulted)
                 {
