@@ -35,8 +35,6 @@ namespace BestHTTP.SignalR
 
     public class Connection
     {
-        private readonly List<HubConnection> _links = new List<HubConnection>();
-
         public Connection(Uri serverUri, params Hub[] hubs)
         {
             Uri = serverUri;
@@ -59,7 +57,7 @@ namespace BestHTTP.SignalR
         {
             if (State != ConnectionStates.Initial && State != ConnectionStates.Closed) return;
             State = ConnectionStates.Connecting;
-            _links.Clear();
+            var links = new List<HubConnection>();
             var cookie = string.Join("; ", Cookies.Where(c => c != null && !string.IsNullOrEmpty(c.Name)).Select(c => c.Name + "=" + c.Value));
             foreach (var hub in Hubs)
             {
@@ -75,9 +73,8 @@ namespace BestHTTP.SignalR
                 link.Reconnected += _ => Tell(ConnectionStates.Connected, () => OnReconnected?.Invoke(this));
                 link.Closed += error => Tell(ConnectionStates.Closed, () => OnClosed?.Invoke(this));
                 hub.Link = link;
-                _links.Add(link);
+                links.Add(link);
             }
-            var links = _links.ToList();
             Task.WhenAll(links.Select(l => l.StartAsync())).ContinueWith(task =>
             {
                 if (task.IsFaulted)
@@ -119,12 +116,11 @@ namespace BestHTTP.SignalR
             State = ConnectionStates.Closed;
             // Calls made before the close still go out, as on the real socket: each hub's link
             // closes once its last call is answered (calls on one link are sent in order).
-            foreach (var hub in Hubs.Where(h => _links.Contains(h.Link)))
+            foreach (var hub in Hubs)
             {
                 var link = hub.Link;
                 hub.LastCall.ContinueWith(_ => link.DisposeAsync());
             }
-            _links.Clear();
             OnClosed?.Invoke(this);
         }
     }
