@@ -79,8 +79,8 @@ public class GameManager : BDontDestroySingleton<GameManager>
             GameConfig = new GameConfig {DomainConfig = new DomainConfig()};
             GameConfig.DomainConfig = JsonConvert.DeserializeObject<DomainConfig>(response.DataAsText);
             // Asset bundles are kept in a folder named after the first six characters of the app
-            // version; a version shorter than six characters throws here.
-            GameConfig.DomainConfig.AssetBundleUrl += Application.version.Substring(0, 6) + "/";
+            // version, or the whole version when it is shorter.
+            GameConfig.DomainConfig.AssetBundleUrl += Application.version.Substring(0, Math.Min(6, Application.version.Length)) + "/";
             Connector.DomainConfig = GameConfig.DomainConfig;
             // The response is saved only after it parses and is applied, so a body that fails to
             // parse never replaces the saved copy.
@@ -98,7 +98,7 @@ public class GameManager : BDontDestroySingleton<GameManager>
             }
             GameConfig = new GameConfig { DomainConfig = new DomainConfig() };
             GameConfig.DomainConfig = JsonConvert.DeserializeObject<DomainConfig>(data);
-            GameConfig.DomainConfig.AssetBundleUrl += Application.version.Substring(0, 6) + "/";
+            GameConfig.DomainConfig.AssetBundleUrl += Application.version.Substring(0, Math.Min(6, Application.version.Length)) + "/";
             Connector.DomainConfig = GameConfig.DomainConfig;
             OnGetConfigSuccess();
         });

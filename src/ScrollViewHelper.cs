@@ -119,9 +119,9 @@ public class ScrollViewHelper<TE, TD> : MonoBehaviour where TE : Component where
 
         foreach (var child in ListElement)
         {
-            // A row is free when it is inactive. New clones are placed under the template's parent
-            // and kept in the pool.
-            if (child.gameObject.activeInHierarchy) continue;
+            // A row is free when it is itself inactive, whatever its parents are. New clones are
+            // placed under the template's parent and kept in the pool.
+            if (child.gameObject.activeSelf) continue;
             element = child;
             break;
         }

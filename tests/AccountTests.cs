@@ -25,7 +25,8 @@ namespace Tests
 
         /// <summary>
         /// The popup closes, the header shows the account, the answer's cookie goes on later
-        /// requests, and the next opening of the popup is pre-filled.
+        /// requests, and the next opening of the popup is pre-filled with the username; the
+        /// password is not kept.
         /// </summary>
         [Fact]
         public void LogsInWithEmail()
@@ -48,7 +49,8 @@ namespace Tests
             world.Shows("Login/BtnLoginMail");
             world.Click("BtnLoginMail");
             world.Shows("InputAccountName: [input] tester01");
-            world.Shows("InputPassword: [input] secret1");
+            Assert.Contains(world.Screen, l => l.EndsWith("InputPassword: [input] "));
+            Assert.DoesNotContain("secret1", System.IO.File.ReadAllText(System.IO.Path.Combine(world.DataPath, "playerprefs.json")));
         }
 
         /// <summary>A refused login shows the code's message and logs nobody in.</summary>
@@ -341,7 +343,8 @@ namespace Tests
             Assert.Equal("000000", (string)world.Requests("/id/api/Account/VerifyEmail").Single()["form"]["Otp"]);
         }
 
-        /// <summary>The profile shows the account and the statistics of its id, and closes.</summary>
+        /// <summary>The profile shows the account and the statistics of its id, and closes; an
+        /// address without two dot-separated parts is hidden whole.</summary>
         [Fact]
         public void ShowsTheProfile()
         {
@@ -359,6 +362,11 @@ namespace Tests
             }
             world.Click("PopupProfile(Clone)/BtnClose");
             Assert.DoesNotContain(world.Screen, l => l.Contains("PopupProfile"));
+
+            world.Answer("GET /gameapi/api/common/GetGameProfile", new { RegistrationIP = "2001:db8::1", MaxPrize = 2000000, TotalSession = 0 });
+            world.Click("BtnProfile");
+            world.Shows("TxtBiggestWin: 2.000.000");
+            Assert.Contains(world.Screen, l => l.EndsWith("PopupProfile(Clone)/TxtIp: IP:***"));
         }
 
         /// <summary>The last avatar picked (the toggles share a group, also below one ticked before) is
@@ -403,7 +411,7 @@ namespace Tests
             Assert.Single(world.Requests("/id/api/Account/CollectTimeBonus"));
         }
 
-        /// <summary>Sound and music switched off mute the sound manager, also at the next start.</summary>
+        /// <summary>Sound and music switched off mute the sound manager (every effect), also at the next start.</summary>
         [Fact]
         public void RemembersSoundAndMusicSettings()
         {
@@ -418,7 +426,7 @@ namespace Tests
                 world.Click("BtnSetting");
                 world.Click("Music/BtnOff");
                 world.Click("Sound/BtnOff");
-                Assert.True(Muted("Music") && Muted("Fold"));
+                Assert.True(Muted("Music") && Muted("Fold") && Muted("SplitCard"));
             }
             using (var again = new World(data))
             {

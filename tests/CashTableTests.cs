@@ -157,6 +157,14 @@ namespace Tests
             Assert.Equal("[1000,2,2000,false]", Args(world, "BuyIn"));
             world.Push(Hub, "UpdateChips", 1001, 22000, 2000);
             world.Shows("PlayerManagers0/TxtChip: 22.000");
+
+            // A maximum that is no multiple of the stake stays the most the slider can pick.
+            world.Push(Hub, "UpdateChips", 1001, 22300, 300);
+            world.Shows("PlayerManagers0/TxtChip: 22.300");
+            world.Click("Poker/BtnBuyChip");
+            world.Shows("TxtMax: 177.700");
+            world.Set("BuyChip/Container/SdBuyChip", "0.9995");
+            world.Shows("TxtChips: 177.700");
         }
 
         [Fact]

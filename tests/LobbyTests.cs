@@ -50,6 +50,15 @@ namespace Tests
             world.Shows("TxtNickname: shark07");
             world.Shows("TxtScore: 4.520");
             Assert.Contains("&chanel=2", (string)world.Requests("/gameapi/api/PokerTour/GetCharts").Last()["query"]);
+
+            // Closed before its chart arrives: opened again, it shows every row the closed popup got.
+            world.Click("PopupRank(Clone)/BtnClose");
+            world.Click("BtnRank");
+            world.Click("PopupRank(Clone)/BtnClose");
+            world.Until(() => world.Requests("/gameapi/api/PokerTour/GetCharts").Count == 3);
+            UnityEngine.EngineLoop.Run(0.3f);
+            world.Click("BtnRank");
+            Assert.Equal(new[] { "shark07", "tester01" }, world.Screen.Where(l => l.Contains("/TxtNickname: ")).Select(l => l.Split(": ")[1]));
         }
 
         [Fact]

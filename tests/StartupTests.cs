@@ -36,6 +36,15 @@ namespace Tests
             Assert.Contains(offline, l => l.EndsWith("Container/Login/BtnLoginMail: (button)"));
         }
 
+        /// <summary>A version shorter than six characters names the bundle folder whole.</summary>
+        [Fact]
+        public void AShortVersionNamesTheBundleFolderWhole()
+        {
+            using var world = new World();
+            UnityEngine.Application.version = "1.0.0";
+            world.Until(() => world.Log().Any(e => (string)e["path"] == "/appasset/PokerPortal/1.0.0/Android/CRCOutput.json"));
+        }
+
         /// <summary>
         /// A click whose handler throws (the gem wheel's spin after logging out) is logged and
         /// answered as an error, and the game goes on.

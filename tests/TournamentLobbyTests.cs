@@ -88,6 +88,18 @@ namespace Tests
             world.Shows("TourTableScrollView/ElementTemp(Clone)/TxtMinChip: 9.000");
         }
 
+        /// <summary>A tab picked before the detail's players arrive opens with its list hidden.</summary>
+        [Fact]
+        public void ATabPickedBeforeThePlayersArriveOpensEmpty()
+        {
+            using var world = TourLobby();
+            world.Click("GridRoomTemp/BtnDetail");
+            world.Shows("TxtTitle: TOUR #101");
+            world.Click("TgPrize");
+            world.Shows("TxtMaxChip: 21.000");
+            Assert.DoesNotContain(world.Screen, l => l.Contains("TourPrizeScrollView"));
+        }
+
         /// <summary>
         /// Register on a card posts the tournament to its type's register route and refreshes the
         /// list and the balance; register in the detail refreshes the detail too; rebuy posts to

@@ -157,6 +157,14 @@ namespace Tests
             world.Click("TourInfo/TgTable");
             world.Shows("PanelTable/TourTableScrollView/ElementTemp(Clone)/TxtTable: 5001");
             Assert.DoesNotContain(world.Screen, l => l.Contains("TourPrizeScrollView") || l.Contains("TourPlayerScrollView"));
+
+            // The total is the tournament's own starting stack times its entries.
+            var info = JObject.Parse(new HttpClient().GetStringAsync(world.Base + "/gameapi/api/PokerTour/GetTournamentInfo").Result);
+            info["TourInfo"]["Chips"] = 20000;
+            world.Answer("GET /gameapi/api/PokerTour/GetTournamentInfo", info);
+            world.Click("TourInfo/BtnClose");
+            world.Click("BtnRoomInfo");
+            world.Shows("TourInfo/TxtTotalChip: 500.000");
         }
 
         [Fact]
@@ -277,6 +285,69 @@ namespace Tests
             world.Click(world.Shows("GridRoomTemp(Clone)/BtnJoinTable").Split(':')[0] + "#1");
             world.Shows("TourPoker/TxtBetValue: 10.000$");
             Assert.Equal(new[] { "/s2/GameHub[102]", "/s4/GameHub[104]" }, world.Requests("PlayNow").Select(p => (string)p["hub"] + p["args"].ToString(Formatting.None)));
+        }
+
+        /// <summary>A join whose hub could not be reached leaves no handler behind: the next join plays
+        /// only its own tournament.</summary>
+        [Fact]
+        public void AFailedWaitingJoinDoesNotFireAtTheNextJoin()
+        {
+            using var world = TournamentLobbyTests.TourLobby();
+            var list = JArray.Parse(new HttpClient().GetStringAsync(world.Base + "/gameapi/api/PokerTour/CurrentSession").Result);
+            list[1]["AccountStatus"] = 3;
+            world.Answer("GET /gameapi/api/PokerTour/CurrentSession", list);
+            world.Click("PopupListTour(Clone)/BtnBack");
+            world.Click("GameTournament");
+            world.Until(() => world.Screen.Count(l => l.EndsWith("/BtnJoinTable: (button)")) == 2);
+            world.Drop("/s2/GameHub", 30);
+            world.Click("GridRoomTemp(Clone)/BtnJoinTable#2");
+            world.Shows("PopupFlashMessage(Clone)/TxtMessage: Response status code does not indicate success: 503");
+            world.Click("GridRoomTemp(Clone)/BtnJoinTable#1");
+            world.Shows("TourPoker/TxtBetValue: 10.000$");
+            Assert.Equal("/s4/GameHub[104]", string.Concat(world.Requests("PlayNow").Select(p => (string)p["hub"] + p["args"].ToString(Formatting.None))));
+        }
+
+        /// <summary>The final-table code while the hub is open but no table is on screen shows nothing.</summary>
+        [Fact]
+        public void TheFinalTableCodeWaitsForATable()
+        {
+            using var world = TournamentLobbyTests.TourLobby();
+            world.Answer(Hub + " PlayNow", new object[0]);
+            world.Click("GridRoomTemp(Clone)/BtnJoinTable");
+            world.Until(() => world.Requests("PlayNow").Any());
+            world.Push(Hub, "ErrorMessage", new { c = -22009 });
+            world.Push(Hub, "ErrorMessage", new { c = -51 });
+            world.Shows("PopupFlashMessage(Clone)/TxtMessage: Tài khoản không đủ số dư");
+            Assert.DoesNotContain(world.Screen, l => l.StartsWith("TourPoker"));
+        }
+
+        /// <summary>A JoinRoom whose session lists no players yet seats the player alone.</summary>
+        [Fact]
+        public void AJoinWithoutPlayersSeatsThePlayerAlone()
+        {
+            using var world = AtTable();
+            world.Push(Hub, "PlayerJoinRoom", Other(), Session(0, null, Me(), Other()));
+            world.Shows("PlayerManagers4/TxtName: river02");
+            var session = Session(0, null);
+            session["Players"] = null;
+            world.Push(Hub, "JoinRoom", session);
+            world.Until(() => !world.Screen.Any(l => l.Contains("PlayerManagers4")));
+            world.Shows("PlayerManagers0/TxtName: tester01");
+        }
+
+        /// <summary>A minimum that is no multiple of the bet step stays the bet at the slider's start.</summary>
+        [Fact]
+        public void TheMinimumBetStaysChoosable()
+        {
+            using var world = AtTable();
+            world.Push(Hub, "StartActions", 15, Turn((2, 300, 9800)));
+            world.Click(world.Shows("PanelButton/BtnBet").Split(':')[0]);
+            UnityEngine.EngineLoop.Run(0.1f);
+            world.Click("BettingManager/BtnAdd");
+            world.Shows("BettingManager/TxtBetValue1: 600");
+            world.Click("BettingManager/BtnMin");
+            world.Shows("BettingManager/TxtBetValue1: 300");
+            Assert.Contains(world.Screen, l => l.EndsWith("BettingManager/BtnSub: (button, disabled)"));
         }
 
         /// <summary>BHub keeps one handler per event and argument count: both forms of StartActions stay.</summary>

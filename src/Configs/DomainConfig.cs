@@ -38,7 +38,7 @@ namespace Assets.Scripts.Configs
         public DomainConfig()
         {
             AssetBundleUrl = "https://portal.example/appasset/PokerPortal/";
-            AssetBundleUrl = AssetBundleUrl + Application.version.Substring(0, 6) + "/";
+            AssetBundleUrl = AssetBundleUrl + Application.version.Substring(0, System.Math.Min(6, Application.version.Length)) + "/";
 
             LoginUrl = "https://portal.example/id/api/Account/Authentication";
             RegisterUrl = "https://portal.example/id/api/Account/CreateAccount";

@@ -202,6 +202,9 @@ namespace Assets.Scripts.Managers.Common
             };
             _assetNumber = _assetBundleName.Count;
             _maxAssetNumber = _assetNumber;
+            // Each config event (a scene load raises it again) starts a fresh list and progress.
+            _assetBundle.Clear();
+            _progress = 0;
 
             foreach (var assetName in _assetBundleName)
             {
@@ -326,6 +329,7 @@ namespace Assets.Scripts.Managers.Common
                 {
                     OnConnectFailed(
                         "Có lỗi khi tải dữ liệu từ game server. Bạn hãy kiểm tra đường truyền và thử lại!");
+                    www.Dispose();
                     yield break;
                 }
             }

@@ -286,6 +286,7 @@ namespace Assets.Scripts.Managers.Common
             _checkSound.mute = isOff;
             _callSound.mute = isOff;
             _raiseSound.mute = isOff;
+            _splitCardSound.mute = isOff;
         }
         #endregion
     }

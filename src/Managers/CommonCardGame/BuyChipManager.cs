@@ -114,8 +114,8 @@ namespace Assets.Scripts.Managers.CommonCardGame
         }
 
         /// <summary>
-        /// Values at or beyond the range snap to its ends first, so the rounding below never leaves
-        /// the range at the edges.
+        /// Values at or beyond the range snap to its ends first, and a rounded value is kept inside
+        /// the range, since the ends need not be multiples of the minimum bet.
         /// </summary>
         private long BetRound(double value)
         {
@@ -127,7 +127,7 @@ namespace Assets.Scripts.Managers.CommonCardGame
 
             // Rounds to the nearest multiple of the minimum bet, e.g. 1,730 with a minimum bet of
             // 200 becomes 1,800.
-            return (long)(Math.Round(value / _minBet, 0) * _minBet);
+            return Math.Min(_maxValue, Math.Max(_minValue, (long)(Math.Round(value / _minBet, 0) * _minBet)));
         }
 
         public void Init(int minBet, byte moneyType, int min, long max, long totalCoin, byte gameType, Action cancelAction = null)

@@ -98,7 +98,8 @@ namespace Assets.Scripts.Managers.Lobby
             GameManager.Instance.LoginType = ELoginType.Email;
             PopupManager.Instance.HideLoading();
             PlayerPrefs.SetString("username", _ifUsername.text);
-            PlayerPrefs.SetString("password", _ifPassword.text);
+            // Only the username is remembered; the password is never kept on the device.
+            PlayerPrefs.SetString("password", string.Empty);
             GameManager.AccountInfo = accountInfo;
             GameManager.Instance.OnLoginSuccess();
             LobbyManager.Instance.ShowLoginSuccess(accountInfo);

@@ -116,20 +116,21 @@ namespace Assets.Scripts.Managers.Poker
         }
 
         /// <summary>
-        /// Flop animation. After a 1 s delay, all three cards are stacked on slot 0. Only the third
-        /// card's face flips in, then all three slide out to their own slots over 0.7 s.
+        /// Flop animation. All three cards are stacked, hidden, on slot 0; after a 1 s delay only the
+        /// third card's face flips in, then all three slide out to their own slots over 0.7 s.
         /// </summary>
         private IEnumerator IeFlipFirst(List<Card> cards)
         {
-            yield return new WaitForSeconds(1f);
             for (var i = 0; i < 3; i++)
             {
                 ComCards[i].transform.localPosition = _listPos[0];
-                // IsFlip is set before the animation ends, so a repeat call during the delay won't
-                // start a second flop.
+                // IsFlip is set before the delay, so a repeat call during it won't start a second
+                // flop; the value lets ShowRank find the card.
                 ComCards[i].IsFlip = true;
+                ComCards[i].Value = cards[i].OrdinalValue;
                 ComCards[i].gameObject.SetActive(false);
             }
+            yield return new WaitForSeconds(1f);
             yield return StartCoroutine(FlyCard(_listPos[0]));
             BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
             ComCards[2].gameObject.SetActive(true);

@@ -412,7 +412,9 @@ namespace Assets.Scripts.Managers.Poker
 			// balance can, unless auto-buy is on.
 			if (Session.Phrase == PokerPhrases.Waiting && chipMe < Session.BigBlind)
 			{
-				var coinMe = Session.Players.Find(x => x.AccountId == _myPlayer.AccountId).Account.CoinBalance;
+				// The balance of the room's currency, as ShowBuyChip uses.
+				var accountMe = Session.Players.Find(x => x.AccountId == _myPlayer.AccountId).Account;
+				var coinMe = BDontDestroySingleton<GameManager>.Instance.PokerMoneyType == EMoneyType.Chip ? accountMe.CoinBalance : accountMe.GoldBalance;
 				if (coinMe >= Session.BigBlind - chipMe && !BSingleton<BuyChipManager>.Instance.IsAuto)
 					ShowBuyChip(1);
 			}
@@ -1144,9 +1146,9 @@ namespace Assets.Scripts.Managers.Poker
 			for (int i = 0; i < PlayerManagers.Count; i++)
 			{
 				if (PlayerManagers[i].AccountId != dealer) continue;
-				// Assumes the old dealer is still seated; the button flies from that seat to the
-				// new one.
-				StartCoroutine(IeMoveDealerToPlayer(olderPlayer.transform.localPosition, i, 0.5f));
+				// The button flies from the old dealer's seat to the new one, or starts at the new
+				// one when the old dealer has left.
+				StartCoroutine(IeMoveDealerToPlayer((olderPlayer != null ? olderPlayer : PlayerManagers[i]).transform.localPosition, i, 0.5f));
 				break;
 			}
 		}

@@ -201,9 +201,9 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// </summary>
         public void OnBetValueChange()
         {
-            // The full slider position maps straight to max, so rounding cannot leave an
-            // all-the-way bet short of max.
-            _betValue = SdBetting.value.Equals(1)?_maxValue: BetRound((_minValue + SdBetting.value * (_maxValue - _minValue))) ;
+            // The slider's ends map straight to max and min, so rounding cannot move a bet at
+            // either end off it.
+            _betValue = SdBetting.value.Equals(1)?_maxValue: SdBetting.value.Equals(0)?_minValue: BetRound((_minValue + SdBetting.value * (_maxValue - _minValue))) ;
             if (_betValue > _maxValue) _betValue = _maxValue;
             if (_betValue < _minValue) _betValue = _minValue;
             // Add and Sub enable only while there is room to move in that direction.

@@ -121,16 +121,16 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// </summary>
         private IEnumerator IeFlipFirst(List<Models.PokerTournament.Card> cards)
         {
-            yield return new WaitForSeconds(1);
-
             for (int i = 0; i < 3; i++)
             {
-                // IsFlip is set before the animation ends so a repeated update during the delay
-                // does not start this sequence twice.
+                // IsFlip is set before the delay so a repeated update during it does not start this
+                // sequence twice; the value lets ShowRank find the card.
                 ComCards[i].transform.localPosition = _listPos[0];
                 ComCards[i].IsFlip = true;
+                ComCards[i].Value = cards[i].OrdinalValue;
                 ComCards[i].gameObject.SetActive(false);
             }
+            yield return new WaitForSeconds(1);
 
             yield return StartCoroutine(FlyCard(_listPos[0]));
             BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();

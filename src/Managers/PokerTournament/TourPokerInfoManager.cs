@@ -116,9 +116,9 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         public void MappingTourInfo(TournamentInfoDetail info)
         {
+            // A null detail is not stored, and the panel is left as it was.
+            if (info == null) return;
             _tourInfo = info;
-            // A null detail is still stored, and the panel is left as it was.
-            if (_tourInfo == null) return;
             gameObject.SetActive(true);
             TxtSession.text = "TOUR #" + _tourInfo.TourInfo.TournamentID;
             // The prize pool is the fee times the entry cap, e.g. 50,000 × 100 = 5,000,000.
@@ -179,9 +179,8 @@ namespace Assets.Scripts.Managers.PokerTournament
             _topPlayer.Data.Sort();
             TxtMaxChip.text = Utils.NumberGroup(_topPlayer.Data[0].Chips);
             TxtMinChip.text = Utils.NumberGroup(_topPlayer.Data[_topPlayer.Data.Count - 1].Chips);
-            // The total is 10000 times the entry cap, e.g. 100 entries gives 1,000,000, not the
-            // current count of players.
-            TxtTotalChip.text = Utils.NumberGroup(10000 * _tourInfo.TourInfo.Entry);
+            // The total is the starting stack times the entries, e.g. 10,000 × 25 = 250,000.
+            TxtTotalChip.text = Utils.NumberGroup(_tourInfo.TourInfo.Chips * _tourInfo.TourInfo.Entry);
         }
     }
 }

@@ -197,6 +197,8 @@ namespace Assets.Scripts.Managers.PokerTournament
                     PlayerStatus = PlayerStatus.Waiting,
                     Chips = 10000
                 };
+            // The stand-in is then the session's one player, so the seats show it.
+            if (Session.Players == null) Session.Players = new List<PlayerModel> { _myPlayer };
 
             TxtBetValue.text = ConvertRoomId(Session.RoomID);
 
@@ -1202,14 +1204,14 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         public void ChangeDealer(long olderDealer, long dealer)
         {
-            // The button flies from the old dealer's seat, which must be seated here, otherwise
-            // temp is null.
+            // The button flies from the old dealer's seat, or starts at the new one when the old
+            // dealer has left.
             var temp = PlayerManagers.Find(p =>p.AccountId == olderDealer);
             for (int i = 0; i < PlayerManagers.Count; i++)
             {
                 if (PlayerManagers[i].AccountId == dealer)
                 {
-                    StartCoroutine(IeMoveDealerToPlayer(temp.transform.localPosition, 
+                    StartCoroutine(IeMoveDealerToPlayer((temp != null ? temp : PlayerManagers[i]).transform.localPosition, 
                         i, .5f));
                     break;
                 }

@@ -6,7 +6,7 @@ namespace Assets.Scripts.Models.PokerTournament
     /// <summary>
     /// Paging wrapper whose rows are TournamentSession, not PokerHistoryDetail.
     /// </summary>
-    public class PokerPlayerHistory : MonoBehaviour
+    public class PokerPlayerHistory
     {
         public int TotalRow { set; get; }
         public int CurrentPage { set; get; }

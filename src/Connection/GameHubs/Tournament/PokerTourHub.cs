@@ -117,6 +117,9 @@ namespace Assets.Scripts.Connection.GameHubs.Tournament
         {
             this._tourId = tournamentId;
             this.TourHasError = false;
+            // The handlers of an earlier Init (a join whose link failed or was replaced) go with
+            // its link, so only the caller of this Init hears it succeed.
+            this.OnInitSuccess = null;
             // Removing the old handler first stops a second Init from stacking handlers, which
             // would load the scene twice on one JoinRoom.
             this.Off("JoinRoom");
@@ -219,10 +222,10 @@ namespace Assets.Scripts.Connection.GameHubs.Tournament
                     case -22008:
                         content = "Không thể đăng kí tour VIP";
                         break;
-                    // -22009 starts the final-table coroutine on the manager instance without
-                    // checking that it exists first.
+                    // -22009 starts the final-table effect when a tournament table is on screen.
                     case -22009:
-                        StartCoroutine(TourPokerManager.Instance.ShowTableFinal());
+                        if (TourPokerManager.Instance)
+                            StartCoroutine(TourPokerManager.Instance.ShowTableFinal());
                         break;
                 }
                 if (!string.IsNullOrEmpty(content))

@@ -227,8 +227,10 @@ namespace Assets.Scripts.Managers.Lobby.Common
 
         private string EncodeIp(string ip)
         {
-            if (ip == string.Empty) return ip;
+            if (string.IsNullOrEmpty(ip)) return ip;
             var temp = ip.Split('.');
+            // An address without two dot-separated parts (IPv6) is hidden whole.
+            if (temp.Length < 2) return "***";
             return temp[0] + "." + temp[1] + ".***.***";
         }
 

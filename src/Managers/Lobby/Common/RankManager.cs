@@ -67,14 +67,15 @@ namespace Assets.Scripts.Managers.Lobby.Common
 
         private void GetRank()
         {
+            // A chart that arrives after the other toggle was chosen is dropped.
             if (IsChip)
             {
                 // Both charts count from 1 January of the current year.
-                GameManager.Instance.Connector.GetCashGameChart(13, 4, new DateTime(DateTime.Now.Year, 1, 1), 1, 100, MapRankChip);
+                GameManager.Instance.Connector.GetCashGameChart(13, 4, new DateTime(DateTime.Now.Year, 1, 1), 1, 100, data => { if (IsChip) MapRankChip(data); });
             }
             else
             {
-                GameManager.Instance.Connector.GetChartsPoker(4, new DateTime(DateTime.Now.Year, 1, 1), 1, 100, MapRankChip);
+                GameManager.Instance.Connector.GetChartsPoker(4, new DateTime(DateTime.Now.Year, 1, 1), 1, 100, data => { if (!IsChip) MapRankChip(data); });
             }
         }
 

@@ -161,9 +161,10 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         void MappingTopPlayer(PokerTopPlayer topPlayers)
         {
             _topPlayer = topPlayers;
-            // With no players, the chip labels keep the values they already had.
+            // With no players, the chip labels show 0 rather than another tournament's values.
             if (_topPlayer.Data == null ||_topPlayer.Data.Count == 0)
             {
+                TxtMaxChip.text = TxtMinChip.text = TxtTotalChip.text = "0";
                 return;
             }
             // Sorts in place with the element type's own comparison. Index 0 is read as the
@@ -190,7 +191,8 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             PanelPrize.SetActive(true);
             PanelTable.SetActive(false);
             PanelPlayer.SetActive(false);
-            TourPrizeScrollView.MappingData(_topPlayer.Data);
+            // Before the players arrive the list stays hidden.
+            TourPrizeScrollView.MappingData(_topPlayer?.Data);
         }
 
         void ShowPlayer()
@@ -199,7 +201,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             PanelPrize.SetActive(false);
             PanelTable.SetActive(false);
             PanelPlayer.SetActive(true);
-            TourPlayerScrollView.MappingData(_topPlayer.Data);
+            TourPlayerScrollView.MappingData(_topPlayer?.Data);
         }
 
         void ShowInfo()

@@ -15,9 +15,10 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
         public int Compare(TournamentSession x, TournamentSession y)
         {
+            // A null session comes first, whichever argument it is.
             if (x == null)
             {
-                return 0;
+                return y == null ? 0 : -1;
             }
 
             if (y == null)
@@ -43,9 +44,10 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
         public int Compare(TournamentSession x, TournamentSession y)
         {
+            // A null session comes first, whichever argument it is.
             if (x == null)
             {
-                return 0;
+                return y == null ? 0 : -1;
             }
 
             if (y == null)
@@ -66,14 +68,15 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
         public int Compare(TournamentSession x, TournamentSession y)
         {
+            // A null session comes last, whichever argument it is.
             if (x == null)
             {
-                return 1;
+                return y == null ? 0 : 1;
             }
 
             if (y == null)
             {
-                return 0;
+                return -1;
             }
 
             // The negation gives descending order by Entry, so tournaments with the most entrants
