@@ -27,7 +27,7 @@ namespace Tests
         private static int Count(World world, string path) => world.Requests(path).Count;
 
         /// <summary>The stand-in's present answer of a GET route.</summary>
-        private static JObject Answered(World world, string path) => JObject.Parse(new HttpClient().GetStringAsync(world.Base + path).Result);
+        internal static JObject Answered(World world, string path) => JObject.Parse(new HttpClient().GetStringAsync(world.Base + path).Result);
 
         /// <summary>
         /// The list asks for the current tournaments at once and shows each as a card with its fee,

@@ -159,7 +159,7 @@ namespace Tests
             Assert.DoesNotContain(world.Screen, l => l.Contains("TourPrizeScrollView") || l.Contains("TourPlayerScrollView"));
 
             // The total is the tournament's own starting stack times its entries.
-            var info = JObject.Parse(new HttpClient().GetStringAsync(world.Base + "/gameapi/api/PokerTour/GetTournamentInfo").Result);
+            var info = TournamentLobbyTests.Answered(world, "/gameapi/api/PokerTour/GetTournamentInfo");
             info["TourInfo"]["Chips"] = 20000;
             world.Answer("GET /gameapi/api/PokerTour/GetTournamentInfo", info);
             world.Click("TourInfo/BtnClose");
@@ -171,7 +171,7 @@ namespace Tests
         public void RanksThePlayersAndOpensAProfile()
         {
             using var world = AtTable();
-            var top = JObject.Parse(new HttpClient().GetStringAsync(world.Base + "/gameapi/api/PokerTour/GetTopPlayer").Result);
+            var top = TournamentLobbyTests.Answered(world, "/gameapi/api/PokerTour/GetTopPlayer");
             top["Data"] = new JArray(top["Data"].Reverse());
             world.Answer("GET /gameapi/api/PokerTour/GetTopPlayer", top);
             world.Push(Hub, "ChangePhrase", 10, Session(0, null, Me(), Other()));
@@ -292,13 +292,7 @@ namespace Tests
         [Fact]
         public void AFailedWaitingJoinDoesNotFireAtTheNextJoin()
         {
-            using var world = TournamentLobbyTests.TourLobby();
-            var list = JArray.Parse(new HttpClient().GetStringAsync(world.Base + "/gameapi/api/PokerTour/CurrentSession").Result);
-            list[1]["AccountStatus"] = 3;
-            world.Answer("GET /gameapi/api/PokerTour/CurrentSession", list);
-            world.Click("PopupListTour(Clone)/BtnBack");
-            world.Click("GameTournament");
-            world.Until(() => world.Screen.Count(l => l.EndsWith("/BtnJoinTable: (button)")) == 2);
+            using var world = WithAWaitingTour();
             world.Drop("/s2/GameHub", 30);
             world.Click("GridRoomTemp(Clone)/BtnJoinTable#2");
             world.Shows("PopupFlashMessage(Clone)/TxtMessage: Response status code does not indicate success: 503");
@@ -394,18 +388,25 @@ namespace Tests
             return world;
         }
 
-        /// <summary>The list again with the player in 102, ten minutes before its start, and 102's hub
-        /// keeping its table for the start; joins 102's waiting table.</summary>
-        private static World Waiting()
+        /// <summary>The list again with the player in 102, ten minutes before its start: two join
+        /// buttons, 104's first and 102's second.</summary>
+        private static World WithAWaitingTour()
         {
             var world = TournamentLobbyTests.TourLobby();
             var list = JArray.Parse(new HttpClient().GetStringAsync(world.Base + "/gameapi/api/PokerTour/CurrentSession").Result);
             list[1]["AccountStatus"] = 3;
             world.Answer("GET /gameapi/api/PokerTour/CurrentSession", list);
-            world.Answer("/s2/GameHub PlayNow", new object[0]);
             world.Click("PopupListTour(Clone)/BtnBack");
             world.Click("GameTournament");
             world.Until(() => world.Screen.Count(l => l.EndsWith("/BtnJoinTable: (button)")) == 2);
+            return world;
+        }
+
+        /// <summary>With 102's hub keeping its table for the start, joins 102's waiting table.</summary>
+        private static World Waiting()
+        {
+            var world = WithAWaitingTour();
+            world.Answer("/s2/GameHub PlayNow", new object[0]);
             world.Click("GridRoomTemp(Clone)/BtnJoinTable#2");
             Assert.Matches("FlashMessage/TxtMessage: CHỜ GIẢI ĐẤU DIỄN RA: 00:(10:00|09:5)", world.Shows("CHỜ GIẢI ĐẤU"));
             return world;
