@@ -1,7 +1,5 @@
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Models.Enums;
-using Assets.Scripts.Models.Poker;
-using Assets.Scripts.Models.PokerTournament;
 using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Managers.Lobby;
 using Assets.Scripts.Models.Enums;
 using DG.Tweening;
 using Facebook.Unity;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Managers.Common;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using Assets.Scripts.Managers.Common;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 namespace Assets.Scripts.Managers.Lobby
 {

@@ -1,5 +1,4 @@
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Models.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 

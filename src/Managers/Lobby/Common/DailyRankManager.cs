@@ -1,5 +1,4 @@
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Managers.Lobby;
 using Assets.Scripts.Models.Common;
 using System;
 using System.Collections;

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Assets.Scripts.Models.Poker;
 using Assets.Scripts.Models.PokerTournament;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Models.PokerTournament;
 using UnityEngine;
 using UnityEngine.UI;
 

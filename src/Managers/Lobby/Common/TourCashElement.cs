@@ -1,7 +1,5 @@
 using Assets.Scripts.Models.Common;
-using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Managers.Lobby.Common

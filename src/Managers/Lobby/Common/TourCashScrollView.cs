@@ -1,5 +1,4 @@
 using Assets.Scripts.Models.Common;
-using UnityEngine;
 
 namespace Assets.Scripts.Managers.Lobby.Common
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Models.Common;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,5 @@
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Models.Account;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Assets.Scripts.Managers.Lobby.Common

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Models.Enums;
 using Assets.Scripts.Models.LuckyWheel;
 using DG.Tweening;
 using UnityEngine;

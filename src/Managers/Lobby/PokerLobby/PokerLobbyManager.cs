@@ -1,7 +1,5 @@
-using Assets.Scripts.Managers;
 using Assets.Scripts.Models.Common;
 using Assets.Scripts.Models.Enums;
-using DG.Tweening;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;

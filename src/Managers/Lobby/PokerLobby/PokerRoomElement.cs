@@ -3,8 +3,6 @@ using Common.Models.ConfigGame;
 using UnityEngine;
 using UnityEngine.UI;
 
-using UnityEngine.Purchasing;
-
 namespace Assets.Scripts.Managers.Lobby.PokerLobby
 {
     public class PokerRoomElement : MonoBehaviour
