@@ -136,7 +136,7 @@ namespace Assets.Scripts.Managers.Lobby
             HideSetting();
 
             // Start play background music.
-            BDontDestroySingleton<SoundManager>.Instance.PlayMusic();
+            SoundManager.Instance.PlayMusic();
 
             //Check if player pref is null set music and sound default is on.
             if (string.IsNullOrEmpty(PlayerPrefs.GetString("isMusicOn")))

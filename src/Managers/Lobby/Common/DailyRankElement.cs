@@ -40,7 +40,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
                 return null;
             }
             ImgRank.gameObject.SetActive(true);
-            return BSingleton<DailyRankManager>.Instance.SprRanks[pos - 1];
+            return DailyRankManager.Instance.SprRanks[pos - 1];
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
             TxtNickname.text = data.Nickname;
             // The shared rank manager decides whether the column shows chip amount or score, so
             // rows mapped before a switch keep the old value.
-            TxtScore.text = BSingleton<RankManager>.Instance.IsChip
+            TxtScore.text = RankManager.Instance.IsChip
                 ? Utils.NumberGroup(data.Amount)
                 : Utils.NumberGroup(data.Score);
             TxtPos.text = data.Position.ToString();
