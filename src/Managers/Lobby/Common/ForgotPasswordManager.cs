@@ -117,7 +117,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
         {
             if (!CheckConditionStep1()) return;
             PopupManager.Instance.ShowLoading(20);
-            GameManager.Instance.Connector.SendMailResetPass(IfEmail.text, IfUserName.text, IfVerify.text, _verifyCaptcha, (global::Assets.Scripts.Models.PokerTournament.ResponseModel response) =>
+            GameManager.Instance.Connector.SendMailResetPass(IfEmail.text, IfUserName.text, IfVerify.text, _verifyCaptcha, response =>
             {
                 PopupManager.Instance.HideLoading();
                 // A non-negative code means success. Negative codes are turned into messages by
@@ -140,7 +140,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
             if (!CheckConditionStep2()) return;
             PopupManager.Instance.ShowLoading(20);
             GameManager.Instance.Connector.ResetPassByEmail(TxtEmail.text, IfOtp.text, IfNewpassword.text,
-                IfUserName.text, IfVerifyStep2.text, _verifyCaptcha, (global::Assets.Scripts.Models.PokerTournament.ResponseModel response) =>
+                IfUserName.text, IfVerifyStep2.text, _verifyCaptcha, response =>
                 {
                     PopupManager.Instance.HideLoading();
                     if (response.Code >= 0)

@@ -102,7 +102,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
 
         private void ChangeAvatar()
         {
-            GameManager.Instance.Connector.UpdateAvatar(_avatarId, (global::Assets.Scripts.Models.PokerTournament.ResponseModel response) =>
+            GameManager.Instance.Connector.UpdateAvatar(_avatarId, response =>
              {
                  if (response.Code >= 0)
                  {
@@ -125,7 +125,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
 
         private void GetProfile()
         {
-            GameManager.Instance.Connector.GetProfile(GameManager.AccountInfo.AccountID, (global::Assets.Scripts.Models.Account.ProfileModel profile) => { MapDataProfile(profile); });
+            GameManager.Instance.Connector.GetProfile(GameManager.AccountInfo.AccountID, profile => { MapDataProfile(profile); });
         }
 
         private void MapDataProfile(ProfileModel profile)
