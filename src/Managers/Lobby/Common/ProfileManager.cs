@@ -148,7 +148,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
             TxtTotalgame.text = profile.TotalSession.ToString();
             // For example, 7 wins in 20 sessions gives 35%. Zero sessions shows 0% and avoids
             // dividing by zero.
-            TxtWinRate.text = profile.TotalSession == 0 ? "0%" : Math.Round(((float)profile.WinnerSession / (float)profile.TotalSession) * 100, 2) + "%";
+            TxtWinRate.text = profile.TotalSession == 0 ? "0%" : Math.Round(((float)profile.WinnerSession / profile.TotalSession) * 100, 2) + "%";
             TxtRaiseRate.text = profile.RaiseRate+ "%";
 
             // level vip

@@ -49,11 +49,10 @@ namespace Assets.Scripts.Managers.Lobby.PokerLobby
 
         private void JoinRoom()
         {
-            long CoinBalance = GameManager.AccountInfo.CoinBalance;
             // The entry minimum equals the lowest buy-in (20 × small blind). The 20L keeps the
             // product in long range so it cannot overflow int before being compared with the long
             // balance.
-            if (CoinBalance < 20L * (int)RoomType) {
+            if (GameManager.AccountInfo.CoinBalance < 20L * (int)RoomType) {
 
                 PopupManager.Instance.ShowFlashMessage($"Bạn không thể vào phòng này, bạn cần tối thiểu: {Utils.NumberGroup(20L * (int)RoomType)} {Assets.Scripts.Models.Enums.EMoneyType.Chip} để vào bàn", 3f);
                 return;
