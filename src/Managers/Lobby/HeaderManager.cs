@@ -486,9 +486,9 @@ namespace Assets.Scripts.Managers.Lobby
 
         private void ShowJackpotPoker()
         {
-            // The arguments 13, 1 and 100 are passed as given. The result goes to
+            // The arguments 1 and 100 are passed as given. The result goes to
             // ShowPokerJackpot.
-            GameManager.Instance.Connector.GetJackPotHistoryPoker(13, 1, 100, LobbyManager.Instance.ShowPokerJackpot);
+            GameManager.Instance.Connector.GetJackPotHistoryPoker((int)EGame.Poker, 1, 100, LobbyManager.Instance.ShowPokerJackpot);
         }
 
         private void ShowJackpotTour()

@@ -1,4 +1,5 @@
 using Assets.Scripts.Models.Common;
+using Assets.Scripts.Models.Enums;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -69,7 +70,7 @@ namespace Assets.Scripts.Managers.Lobby.Common
             if (IsChip)
             {
                 // Both charts count from 1 January of the current year.
-                GameManager.Instance.Connector.GetCashGameChart(13, 4, new DateTime(DateTime.Now.Year, 1, 1), 1, 100, data => { if (IsChip) MapRankChip(data); });
+                GameManager.Instance.Connector.GetCashGameChart((int)EGame.Poker, 4, new DateTime(DateTime.Now.Year, 1, 1), 1, 100, data => { if (IsChip) MapRankChip(data); });
             }
             else
             {

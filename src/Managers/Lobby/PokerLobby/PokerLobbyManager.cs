@@ -61,7 +61,7 @@ namespace Assets.Scripts.Managers.Lobby.PokerLobby
         [Obfuscation(Feature = "renaming", Exclude = true)]
         private void GetGameCcu()
         {
-            GameManager.Instance.Connector.GetGameCcu(13, 2, MappingGameCcu);
+            GameManager.Instance.Connector.GetGameCcu((int)EGame.Poker, 2, MappingGameCcu);
         }
 
         private void MappingGameCcu(List<GameCCUModel> gameCcu)
