@@ -66,21 +66,21 @@ namespace Assets.Scripts.Managers.Lobby.PokerLobby
 
         private void MappingGameCcu(List<GameCCUModel> gameCcu)
         {
-            foreach (var obj in _listRoom)
+            foreach (var roomObj in _listRoom)
             {
                 // Rows that MapListRoom hid are skipped, so counts go only to rooms on screen.
-                if (!obj.activeInHierarchy)
+                if (!roomObj.activeInHierarchy)
                     continue;
 
-                var roomE = obj.GetComponent<PokerRoomElement>();
+                var roomElement = roomObj.GetComponent<PokerRoomElement>();
                 // A room matches the entry whose MinBet equals its RoomType as an int. A room with
                 // no match keeps its previous count.
-                var info = gameCcu.Find(c => c.MinBet == (int) roomE.RoomType);
+                var info = gameCcu.Find(c => c.MinBet == (int) roomElement.RoomType);
 
                 if (info == null)
                     continue;
 
-                roomE.MappingCcu(info.Players);
+                roomElement.MappingCcu(info.Players);
             }
         }
         
@@ -119,9 +119,9 @@ namespace Assets.Scripts.Managers.Lobby.PokerLobby
 
         private void MapListRoom()
         {
-            foreach (var obj in _listRoom)
+            foreach (var roomObj in _listRoom)
             {
-                obj.SetActive(false);
+                roomObj.SetActive(false);
             }
 
             var config = GameManager.GameConfig.PokerRoomConfig;
@@ -133,9 +133,9 @@ namespace Assets.Scripts.Managers.Lobby.PokerLobby
             {
                 // Entries set to false get no row.
                 if (!keyValue.Value) continue;
-                var obj = GetRoomObj();
-                var objScript = obj.GetComponent<PokerRoomElement>();
-                objScript.MapData(keyValue.Key);
+                var roomObj = GetRoomObj();
+                var roomElement = roomObj.GetComponent<PokerRoomElement>();
+                roomElement.MapData(keyValue.Key);
             }
 
             // Counts are fetched now for the rows just built, rather than waiting for the next
