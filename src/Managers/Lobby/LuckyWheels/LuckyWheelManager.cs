@@ -142,10 +142,10 @@ namespace Assets.Scripts.Managers.Lobby.LuckyWheels
 		    trans.gameObject.SetActive(true);
 		    for (int i = 0; i < trans.childCount; i++)
 		    {
-			    Image temImage = trans.GetChild(i).GetComponent<Image>();
-			    Text temText = trans.GetChild(i).GetComponent<Text>();
-			    if (temImage != null) StartCoroutine(Utils.FadeIn(temImage, timeOut));
-			    if (temText != null) StartCoroutine(Utils.FadeIn(temText, timeOut));
+			    Image image = trans.GetChild(i).GetComponent<Image>();
+			    Text text = trans.GetChild(i).GetComponent<Text>();
+			    if (image != null) StartCoroutine(Utils.FadeIn(image, timeOut));
+			    if (text != null) StartCoroutine(Utils.FadeIn(text, timeOut));
 		    }
 		    yield return new WaitForSeconds(timeOut);
 	    }
@@ -154,10 +154,10 @@ namespace Assets.Scripts.Managers.Lobby.LuckyWheels
 	    {
 		    for (int i = 0; i < trans.childCount; i++)
 		    {
-			    Image temImage = trans.GetChild(i).GetComponent<Image>();
-			    Text temText = trans.GetChild(i).GetComponent<Text>();
-			    if (temImage != null) StartCoroutine(Utils.FadeOut(temImage, timeOut));
-			    if (temText != null) StartCoroutine(Utils.FadeOut(temText, timeOut));
+			    Image image = trans.GetChild(i).GetComponent<Image>();
+			    Text text = trans.GetChild(i).GetComponent<Text>();
+			    if (image != null) StartCoroutine(Utils.FadeOut(image, timeOut));
+			    if (text != null) StartCoroutine(Utils.FadeOut(text, timeOut));
 		    }
 		    yield return new WaitForSeconds(timeOut);
 		    trans.gameObject.SetActive(false);
