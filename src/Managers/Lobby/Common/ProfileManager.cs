@@ -191,34 +191,34 @@ namespace Assets.Scripts.Managers.Lobby.Common
                 }
             }
 
-            Toggle temp = Instantiate(TgTemp);
-            temp.transform.SetParent(TgTemp.transform.parent);
-            temp.transform.localScale = Vector3.one;
-            temp.transform.localPosition = Vector3.zero;
-            temp.group = TgTemp.group;
-            temp.isOn = false;
-            temp.gameObject.SetActive(false);
-            TgAvatars.Add(temp);
-            return temp;
+            Toggle tgAvatar = Instantiate(TgTemp);
+            tgAvatar.transform.SetParent(TgTemp.transform.parent);
+            tgAvatar.transform.localScale = Vector3.one;
+            tgAvatar.transform.localPosition = Vector3.zero;
+            tgAvatar.group = TgTemp.group;
+            tgAvatar.isOn = false;
+            tgAvatar.gameObject.SetActive(false);
+            TgAvatars.Add(tgAvatar);
+            return tgAvatar;
         }
 
         private void GenTgAvatar()
         {
             // Built once. Later openings keep the existing toggles and listeners.
             if (_isGenAvatar) return;
-            var temp = ResourceManager.Instance.GetListAvatar();
+            var avatars = ResourceManager.Instance.GetListAvatar();
             // Integer division: 10 avatars add 10 / 4 = 2 rows, so 300 units. Fewer than 4 avatars
             // add nothing.
-            ContentAvatarRect.sizeDelta = new Vector2(ContentAvatarRect.sizeDelta.x, ContentAvatarRect.sizeDelta.y + temp.Count / 4 * 150);
-            for (int i = 0; i < temp.Count; i++)
+            ContentAvatarRect.sizeDelta = new Vector2(ContentAvatarRect.sizeDelta.x, ContentAvatarRect.sizeDelta.y + avatars.Count / 4 * 150);
+            for (int i = 0; i < avatars.Count; i++)
             {
                 var tg = GetTgAvatar();
-                tg.transform.GetChild(0).GetComponent<Image>().sprite = temp[i];
+                tg.transform.GetChild(0).GetComponent<Image>().sprite = avatars[i];
                 tg.gameObject.SetActive(true);
                 tg.onValueChanged.AddListener(ChooseAvatar);
                 // Preselects the current avatar. This runs after the listener is added, so
                 // ChooseAvatar also sets _avatarId.
-                tg.isOn = temp[i] == Avatar.sprite;
+                tg.isOn = avatars[i] == Avatar.sprite;
             }
 
             _isGenAvatar = true;
@@ -227,10 +227,10 @@ namespace Assets.Scripts.Managers.Lobby.Common
         private string EncodeIp(string ip)
         {
             if (string.IsNullOrEmpty(ip)) return ip;
-            var temp = ip.Split('.');
+            var parts = ip.Split('.');
             // An address without two dot-separated parts (IPv6) is hidden whole.
-            if (temp.Length < 2) return "***";
-            return temp[0] + "." + temp[1] + ".***.***";
+            if (parts.Length < 2) return "***";
+            return parts[0] + "." + parts[1] + ".***.***";
         }
 
         #endregion
