@@ -31,11 +31,11 @@ namespace Assets.Scripts.Managers.Lobby.Common
             List<int> lstInt = new List<int>();
             foreach (string s in lstIdCard)
             {
-                int iValMove;
+                int cardIndex;
                 // Entries that fail to parse are dropped, so "3,,x,7" yields two cards, not four.
-                if (int.TryParse(s, out iValMove))
+                if (int.TryParse(s, out cardIndex))
                 {
-                    lstInt.Add(iValMove);
+                    lstInt.Add(cardIndex);
                 }
             }
 
@@ -69,10 +69,10 @@ namespace Assets.Scripts.Managers.Lobby.Common
             List<int> lstInt = new List<int>();
             foreach (string s in lstIdCard)
             {
-                int iValMove;
-                if (int.TryParse(s, out iValMove))
+                int cardIndex;
+                if (int.TryParse(s, out cardIndex))
                 {
-                    lstInt.Add(iValMove);
+                    lstInt.Add(cardIndex);
                 }
             }
 
