@@ -55,9 +55,9 @@ namespace Assets.Scripts.Managers.Lobby.Common
         /// Toggles report both on and off. Off events are ignored, so a toggle turning off sends no
         /// request.
         /// </summary>
-        private void GetTransLog(bool arg0)
+        private void GetTransLog(bool isOn)
         {
-            if (!arg0)
+            if (!isOn)
                 return;
             // Checked in this order, so if several toggles are on, the last match wins, with
             // TgInChip taking precedence.
