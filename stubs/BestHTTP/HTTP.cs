@@ -133,7 +133,3 @@ namespace BestHTTP.Cookies
         public override string ToString() => Name + "=" + Value;
     }
 }
-namespace BestHTTP.Authentication
-{
-    internal static class NamespaceMarker { }
-}

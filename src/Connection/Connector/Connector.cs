@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Security.Policy;
 using Assets.Scripts.Configs;
-using Assets.Scripts.Connection.Common;
-using Assets.Scripts.Connection.Connet;
 using Assets.Scripts.Connection.Connet.HttpClient;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.Lobby;
@@ -13,13 +10,9 @@ using Assets.Scripts.Models.Account;
 using Assets.Scripts.Models.Common;
 using Assets.Scripts.Models.LuckyWheel;
 using Assets.Scripts.Models.PokerTournament;
-using BestHTTP;
-using BestHTTP.Authentication;
 using Common.Models.ConfigGame;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Assets.Scripts.Models.Poker;
-using Assets.Scripts.Models.PokerTournament;
 using UnityEngine;
 
 namespace Assets.Scripts.Connection.Connector
