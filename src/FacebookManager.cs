@@ -1,6 +1,5 @@
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.Lobby;
-using Assets.Scripts.Models;
 using Assets.Scripts.Models.Account;
 using Assets.Scripts.Models.Enums;
 using Facebook.Unity;

@@ -11,7 +11,6 @@ using Assets.Scripts.Models.Account;
 using BestHTTP;
 using Newtonsoft.Json;
 using UnityEngine;
-using Facebook.Unity;
 
 /// <summary>
 /// Holds the connection hubs and the session state, and raises the app-wide events for config,

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Models.Enums;

@@ -1,10 +1,7 @@
-using System;
 using Assets.Scripts.Managers.Common;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Object = System.Object;
 
 namespace Assets.Scripts.AssetBundle
 {

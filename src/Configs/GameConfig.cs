@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Common.Models.ConfigGame;
-using UnityEngine;
 
 namespace Assets.Scripts.Configs
 {

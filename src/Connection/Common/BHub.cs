@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using BestHTTP.Cookies;
-using BestHTTP.SignalR;
 using BestHTTP.SignalR.Hubs;
 using BestHTTP.SignalR.Messages;
 using Newtonsoft.Json.Linq;

@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Managers.Common;
 using UnityEngine;
 
 namespace Assets.Scripts.Managers.Common

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Application = UnityEngine.Application;
 
 namespace Assets.Scripts.Managers.Common
 {
