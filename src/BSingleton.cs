@@ -12,17 +12,14 @@ public class BSingleton<T> : MonoBehaviour where T : MonoBehaviour
         {
             lock (_lock)
             {
-                var instance_ = _instance;
-
                 // The cast to object skips Unity's destroyed-object check, so a destroyed instance
                 // is returned rather than searched for again.
-                if ((object)instance_ == null)
+                if ((object)_instance == null)
                 {
-                    instance_ = FindObjectOfType(typeof(T)) as T;
-                    _instance = instance_;
+                    _instance = FindObjectOfType(typeof(T)) as T;
                 }
 
-                return instance_;
+                return _instance;
             }
         }
     }
