@@ -511,7 +511,7 @@ namespace Assets.Scripts.Connection.Connector
         /// Registers for a tournament; the endpoint is chosen by tour type from
         /// PokerTourRegisterUrl.
         /// </summary>
-        public void ResignPokerTour(ETourType type, long tourId, Action callbackOk,
+        public void RegisterPokerTour(ETourType type, long tourId, Action callbackOk,
             Action<string> callbackFail = null)
         {
             string url;

@@ -166,7 +166,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
         private void OnClickRegister()
         {
-            GameManager.Instance.Connector.ResignPokerTour(TourType, TournamentId, delegate
+            GameManager.Instance.Connector.RegisterPokerTour(TourType, TournamentId, delegate
             {
                 LobbyTourManager.Instance.GetTourInfo();
                 GameManager.Instance.Connector.GetAccountBalance();
@@ -180,7 +180,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         {
             // Rebuy uses the same register call as Register; on success it refreshes the balance
             // and goes straight to the table instead of refreshing the lobby.
-            GameManager.Instance.Connector.ResignPokerTour(TourType, TournamentId, delegate
+            GameManager.Instance.Connector.RegisterPokerTour(TourType, TournamentId, delegate
             {
                 GameManager.Instance.Connector.GetAccountBalance();
                 OnClickJoinTable();

@@ -135,7 +135,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
         private void RegisterTour()
         {
-            GameManager.Instance.Connector.ResignPokerTour(TourType, TournamentId, delegate
+            GameManager.Instance.Connector.RegisterPokerTour(TourType, TournamentId, delegate
             {
                 LobbyTourManager.Instance.GetTourInfo();
                 GameManager.Instance.Connector.GetAccountBalance();
@@ -185,7 +185,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         {
             // Rebuy goes through the registration call; success refreshes the balance and joins
             // the table.
-            GameManager.Instance.Connector.ResignPokerTour(TourType, TournamentId, delegate
+            GameManager.Instance.Connector.RegisterPokerTour(TourType, TournamentId, delegate
             {
                 GameManager.Instance.Connector.GetAccountBalance();
                 JoinTour();

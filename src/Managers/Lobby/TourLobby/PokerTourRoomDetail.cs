@@ -276,7 +276,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         }
         void RegisterTour()
         {
-            GameManager.Instance.Connector.ResignPokerTour(TourType, TournamentId, () =>
+            GameManager.Instance.Connector.RegisterPokerTour(TourType, TournamentId, () =>
             {
                 // After registering, the lobby list, this screen and the balance are reloaded so
                 // the buttons show the new status.
@@ -324,7 +324,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         void RebuyTour()
         {
             // Rebuy uses the same register call, then joins the table directly on success.
-            GameManager.Instance.Connector.ResignPokerTour(TourType, TournamentId, () =>
+            GameManager.Instance.Connector.RegisterPokerTour(TourType, TournamentId, () =>
             {
                 GameManager.Instance.Connector.GetAccountBalance();
                 JoinTour();
