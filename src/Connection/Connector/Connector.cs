@@ -190,11 +190,11 @@ namespace Assets.Scripts.Connection.Connector
                 // Expects a JSON array of at least two strings: index 0 is the captcha token to
                 // send back later, index 1 the Base64 image.
                 var data = JsonConvert.DeserializeObject<string[]>(response.DataAsText);
-                var token = data[1];
-                var b64 = Convert.FromBase64String(token);
+                var imageBase64 = data[1];
+                var imageBytes = Convert.FromBase64String(imageBase64);
                 // LoadImage replaces the 103x36 size with the decoded image's own size.
                 var tex = new Texture2D(103, 36, TextureFormat.ARGB32, false);
-                tex.LoadImage(b64);
+                tex.LoadImage(imageBytes);
                 callbackSuccess(tex, data[0]);
             }, null);
         }
