@@ -10,7 +10,7 @@ namespace Assets.Scripts.Managers.Common
 	/// </summary>
 	public class PopupManager : BDontDestroySingleton<PopupManager>
 	{
-		private Transform _transParrent;
+		private Transform _container;
 
 		private LoadingSceneManager _loadingScene;
 
@@ -25,16 +25,16 @@ namespace Assets.Scripts.Managers.Common
 		private Coroutine _loadingCoroutine;
 
 
-		public void SetContainer(Transform parrent)
+		public void SetContainer(Transform container)
 		{
-			this._transParrent = parrent;
+			this._container = container;
 		}
 
 		public void LoadScene(string sceneName)
 		{
 			if (this._loadingScene == null)
 			{
-				this._loadingScene = ResourceManager.Instance.LoadGameObject<LoadingSceneManager>(_transParrent,
+				this._loadingScene = ResourceManager.Instance.LoadGameObject<LoadingSceneManager>(_container,
 					"Common/PopupLoadingScene");
 			}
 			// Moving it to last sibling draws it above every other popup already in the container.
@@ -50,7 +50,7 @@ namespace Assets.Scripts.Managers.Common
 		{
 			if (!this._loadingObj)
 			{
-				this._loadingObj = ResourceManager.Instance.LoadGameObject(_transParrent, "Common/PopupLoading");
+				this._loadingObj = ResourceManager.Instance.LoadGameObject(_container, "Common/PopupLoading");
 			}
 
 			this._loadingObj.transform.SetAsLastSibling();
@@ -92,7 +92,7 @@ namespace Assets.Scripts.Managers.Common
 		{
 			if (!this._flashMessage)
 			{
-				this._flashMessage = ResourceManager.Instance.LoadGameObject<FlashMessageManager>(_transParrent,
+				this._flashMessage = ResourceManager.Instance.LoadGameObject<FlashMessageManager>(_container,
 					"Common/PopupFlashMessage");
 			}
 
@@ -105,7 +105,7 @@ namespace Assets.Scripts.Managers.Common
 		{
 			if (!this._confirmPopup)
 			{
-				this._confirmPopup = ResourceManager.Instance.LoadGameObject<ConfirmPopupManager>(_transParrent,
+				this._confirmPopup = ResourceManager.Instance.LoadGameObject<ConfirmPopupManager>(_container,
 					"Common/PopupConfirm");
 			}
 
@@ -118,7 +118,7 @@ namespace Assets.Scripts.Managers.Common
 		{
 			if (!this._commandPopup)
 			{
-				this._commandPopup = ResourceManager.Instance.LoadGameObject<CommandPopupManager>(_transParrent,
+				this._commandPopup = ResourceManager.Instance.LoadGameObject<CommandPopupManager>(_container,
 					"Common/PopupCommand");
 			}
 
