@@ -79,10 +79,10 @@ public class ScrollViewHelper<TE, TD> : MonoBehaviour where TE : Component where
 
         // Focus is the top row index minus one. For example, y = 430 with height 100 rounds to 4,
         // giving focus 3.
-        var pos_ = Mathf.RoundToInt(RectContent.anchoredPosition.y / ElementHeight) - 1;
-        if (pos_ == _curElementFocus) return;
+        var focus = Mathf.RoundToInt(RectContent.anchoredPosition.y / ElementHeight) - 1;
+        if (focus == _curElementFocus) return;
 
-        _curElementFocus = pos_;
+        _curElementFocus = focus;
 
         // The clamp is applied after the comparison, so overscroll above the top is stored as 0.
         if (_curElementFocus < 0) _curElementFocus = 0;
