@@ -85,16 +85,16 @@ namespace Assets.Scripts.Managers.Common
             if (_emotions == null)
             {
                 _emotions = new List<Sprite>();
-                string pathAvatar = "Assets/TmpResources/Common/ChatInGame/";
+                string pathEmo = "Assets/TmpResources/Common/ChatInGame/";
                 UnityEngine.AssetBundle assetBundle = LoadAssetBundleByName(ResourceManager.CommonAssetName);
 
-                List<string> listAssetNames = new List<string>(assetBundle.GetAllAssetNames()).FindAll(x => x.ToLower().Contains(pathAvatar.ToLower()));
+                List<string> listAssetNames = new List<string>(assetBundle.GetAllAssetNames()).FindAll(x => x.ToLower().Contains(pathEmo.ToLower()));
                 Debug.Log("emo:" + listAssetNames[0]);
                 for (int i = 0; i < listAssetNames.Count; i++)
                 {
                     // The file name is taken from each listed path and appended to the folder
                     // prefix to form the load key.
-                    Sprite sprite = assetBundle.LoadAsset<Sprite>($"{pathAvatar}{listAssetNames[i].Split('/').Last()}");
+                    Sprite sprite = assetBundle.LoadAsset<Sprite>($"{pathEmo}{listAssetNames[i].Split('/').Last()}");
                     if (sprite)
                     {
                         _emotions.Add(sprite);
