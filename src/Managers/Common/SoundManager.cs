@@ -31,7 +31,7 @@ namespace Assets.Scripts.Managers.Common
         private AudioSource _jackpotSound;
         private AudioSource _winBigPotSound;
         private AudioSource _winSmallPotSound;
-        private AudioSource _menuClickSOund;
+        private AudioSource _menuClickSound;
         private AudioSource _spinButtonSound;
         private AudioSource _moneyEffectSound;
         private AudioSource _splitCardSound;
@@ -79,7 +79,7 @@ namespace Assets.Scripts.Managers.Common
             this._winSmallPotSound = this.transform.Find("WinSmallPot").GetComponent<AudioSource>();
             this._turnSound = this.transform.Find("Turn").GetComponent<AudioSource>();
 
-            this._menuClickSOund = this.transform.Find("MenuClick").GetComponent<AudioSource>();
+            this._menuClickSound = this.transform.Find("MenuClick").GetComponent<AudioSource>();
             this._spinButtonSound = this.transform.Find("SpinButton").GetComponent<AudioSource>();
             this._wheelWinChip = this.transform.Find("WheelWinChip").GetComponent<AudioSource>();
             this._wheelWinGem = this.transform.Find("WheelWinGem").GetComponent<AudioSource>();
@@ -140,7 +140,7 @@ namespace Assets.Scripts.Managers.Common
             this._chipCollisionSound.Play();
         }
 
-        public void PlayCoundDown()
+        public void PlayCountDown()
         {
             this._countDownSound.Play();
         }
@@ -217,7 +217,7 @@ namespace Assets.Scripts.Managers.Common
 
         public void PlayMenuClick()
         {
-            this._menuClickSOund.Play();
+            this._menuClickSound.Play();
         }
 
         public void PlayBigPotWin()
@@ -276,7 +276,7 @@ namespace Assets.Scripts.Managers.Common
             _jackpotSound.mute = isOff;
             _winBigPotSound.mute = isOff;
             _winSmallPotSound.mute = isOff;
-            _menuClickSOund.mute = isOff;
+            _menuClickSound.mute = isOff;
             _spinButtonSound.mute = isOff;
             _turnSound.mute = isOff;
             _wheelWinChip.mute = isOff;

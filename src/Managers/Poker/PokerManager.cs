@@ -702,7 +702,7 @@ namespace Assets.Scripts.Managers.Poker
 			BSingleton<CardGameBackgroundManager>.Instance.OnInvite();
 			if (accoundId == _myPlayer.AccountId)
 			{
-				BDontDestroySingleton<SoundManager>.Instance.PlayCoundDown();
+				BDontDestroySingleton<SoundManager>.Instance.PlayCountDown();
 			}
 		}
 

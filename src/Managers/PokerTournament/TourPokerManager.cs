@@ -698,7 +698,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             yield return new WaitForSeconds(time / 2f);
             BSingleton<CardGameBackgroundManager>.Instance.OnInvite();
             if (accoundId == _myPlayer.AccountId)
-                BDontDestroySingleton<SoundManager>.Instance.PlayCoundDown();
+                BDontDestroySingleton<SoundManager>.Instance.PlayCountDown();
         }
 
         public void FinishActions(long accountId, PokerRoundDetail roundDetail, int pot, PlayerModel player)
