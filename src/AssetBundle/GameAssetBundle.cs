@@ -57,10 +57,10 @@ namespace Assets.Scripts.AssetBundle
         }
 
         /// <summary>
-        /// A null sprite hides the status badge instead of showing an empty image; isAvaiable
+        /// A null sprite hides the status badge instead of showing an empty image; isAvailable
         /// decides whether the whole card is visible.
         /// </summary>
-        public void LoadStatusGame(bool isAvaiable, Sprite status = null)
+        public void LoadStatusGame(bool isAvailable, Sprite status = null)
         {
             if (status == null)
             {
@@ -72,7 +72,7 @@ namespace Assets.Scripts.AssetBundle
                 _statusGame.sprite = status;
             }
 
-            gameObject.SetActive(isAvaiable);
+            gameObject.SetActive(isAvailable);
         }
 
         /// <summary>
