@@ -2,10 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Security.Policy;
 using Assets.Scripts.Configs;
-using Assets.Scripts.Connection.Common;
-using Assets.Scripts.Connection.Connet;
 using Assets.Scripts.Connection.Connet.HttpClient;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.Lobby;
@@ -13,13 +10,9 @@ using Assets.Scripts.Models.Account;
 using Assets.Scripts.Models.Common;
 using Assets.Scripts.Models.LuckyWheel;
 using Assets.Scripts.Models.PokerTournament;
-using BestHTTP;
-using BestHTTP.Authentication;
 using Common.Models.ConfigGame;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Assets.Scripts.Models.Poker;
-using Assets.Scripts.Models.PokerTournament;
 using UnityEngine;
 
 namespace Assets.Scripts.Connection.Connector
@@ -197,11 +190,11 @@ namespace Assets.Scripts.Connection.Connector
                 // Expects a JSON array of at least two strings: index 0 is the captcha token to
                 // send back later, index 1 the Base64 image.
                 var data = JsonConvert.DeserializeObject<string[]>(response.DataAsText);
-                var token = data[1];
-                var b64 = Convert.FromBase64String(token);
+                var imageBase64 = data[1];
+                var imageBytes = Convert.FromBase64String(imageBase64);
                 // LoadImage replaces the 103x36 size with the decoded image's own size.
                 var tex = new Texture2D(103, 36, TextureFormat.ARGB32, false);
-                tex.LoadImage(b64);
+                tex.LoadImage(imageBytes);
                 callbackSuccess(tex, data[0]);
             }, null);
         }
@@ -518,7 +511,7 @@ namespace Assets.Scripts.Connection.Connector
         /// Registers for a tournament; the endpoint is chosen by tour type from
         /// PokerTourRegisterUrl.
         /// </summary>
-        public void ResignPokerTour(ETourType type, long tourId, Action callbackOk,
+        public void RegisterPokerTour(ETourType type, long tourId, Action callbackOk,
             Action<string> callbackFail = null)
         {
             string url;

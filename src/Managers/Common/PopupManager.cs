@@ -1,5 +1,4 @@
 using System.Collections;
-using Assets.Scripts.Managers.Common;
 using UnityEngine;
 
 namespace Assets.Scripts.Managers.Common
@@ -11,7 +10,7 @@ namespace Assets.Scripts.Managers.Common
 	/// </summary>
 	public class PopupManager : BDontDestroySingleton<PopupManager>
 	{
-		private Transform _transParrent;
+		private Transform _container;
 
 		private LoadingSceneManager _loadingScene;
 
@@ -26,16 +25,16 @@ namespace Assets.Scripts.Managers.Common
 		private Coroutine _loadingCoroutine;
 
 
-		public void SetContainer(Transform parrent)
+		public void SetContainer(Transform container)
 		{
-			this._transParrent = parrent;
+			this._container = container;
 		}
 
 		public void LoadScene(string sceneName)
 		{
 			if (this._loadingScene == null)
 			{
-				this._loadingScene = ResourceManager.Instance.LoadGameObject<LoadingSceneManager>(_transParrent,
+				this._loadingScene = ResourceManager.Instance.LoadGameObject<LoadingSceneManager>(_container,
 					"Common/PopupLoadingScene");
 			}
 			// Moving it to last sibling draws it above every other popup already in the container.
@@ -51,7 +50,7 @@ namespace Assets.Scripts.Managers.Common
 		{
 			if (!this._loadingObj)
 			{
-				this._loadingObj = ResourceManager.Instance.LoadGameObject(_transParrent, "Common/PopupLoading");
+				this._loadingObj = ResourceManager.Instance.LoadGameObject(_container, "Common/PopupLoading");
 			}
 
 			this._loadingObj.transform.SetAsLastSibling();
@@ -93,7 +92,7 @@ namespace Assets.Scripts.Managers.Common
 		{
 			if (!this._flashMessage)
 			{
-				this._flashMessage = ResourceManager.Instance.LoadGameObject<FlashMessageManager>(_transParrent,
+				this._flashMessage = ResourceManager.Instance.LoadGameObject<FlashMessageManager>(_container,
 					"Common/PopupFlashMessage");
 			}
 
@@ -106,7 +105,7 @@ namespace Assets.Scripts.Managers.Common
 		{
 			if (!this._confirmPopup)
 			{
-				this._confirmPopup = ResourceManager.Instance.LoadGameObject<ConfirmPopupManager>(_transParrent,
+				this._confirmPopup = ResourceManager.Instance.LoadGameObject<ConfirmPopupManager>(_container,
 					"Common/PopupConfirm");
 			}
 
@@ -119,7 +118,7 @@ namespace Assets.Scripts.Managers.Common
 		{
 			if (!this._commandPopup)
 			{
-				this._commandPopup = ResourceManager.Instance.LoadGameObject<CommandPopupManager>(_transParrent,
+				this._commandPopup = ResourceManager.Instance.LoadGameObject<CommandPopupManager>(_container,
 					"Common/PopupCommand");
 			}
 
