@@ -3,7 +3,6 @@ using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.Lobby;
 using Assets.Scripts.Managers.Lobby.Common;
 using Assets.Scripts.Models.Account;
-using Assets.Scripts.Models.Common;
 using Assets.Scripts.Models.PokerTournament;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Models.PokerTournament;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -13,7 +13,6 @@ using Assets.Scripts.Models.PokerTournament;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Slider = UnityEngine.UI.Slider;
 
 namespace Assets.Scripts.Managers.PokerTournament
 {

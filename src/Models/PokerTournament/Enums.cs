@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Assets.Scripts.Models.PokerTournament
 {
     public enum Suite

@@ -2,16 +2,13 @@ using System;
 using System.Collections.Generic;
 using Common.Models.ConfigGame;
 using Assets.Scripts.Connection.Common;
-using Assets.Scripts.Models.Account;
 using Assets.Scripts.Models.PokerTournament;
-using BestHTTP.SignalR.Hubs;
 using BestHTTP.SignalR.Messages;
 using UnityEngine;
 using BestHTTP.SignalR;
 using Assets.Scripts.Managers.Poker;
 using Assets.Scripts.Managers.PokerTournament;
 using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Models.Chat;
 
 namespace Assets.Scripts.Connection.GameHubs.Tournament
 {

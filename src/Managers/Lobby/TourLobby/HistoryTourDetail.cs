@@ -1,4 +1,3 @@
-using Assets.Scripts.Models.Enums;
 using Assets.Scripts.Models.PokerTournament;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,3 @@
-using Facebook.Unity;
-using Assets.Scripts.Managers.Lobby;
-using Assets.Scripts.Models.Enums;
 using Assets.Scripts.Models.PokerTournament;
 
 namespace Assets.Scripts.Managers.Lobby.TourLobby

@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Assets.Scripts.Models.Enums;
 using Assets.Scripts.Models.PokerTournament;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,11 +1,9 @@
-using System;
 using System.Collections.Generic;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Models.PokerTournament;
 using Common.Models.ConfigGame;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 namespace Assets.Scripts.Managers.Lobby.TourLobby
 {

@@ -1,6 +1,4 @@
-using System.Collections;
 using System.Collections.Generic;
-using System;
 using Assets.Scripts.Models.PokerTournament;
 
 namespace Assets.Scripts.Managers.Lobby.TourLobby

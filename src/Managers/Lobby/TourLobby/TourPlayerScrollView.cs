@@ -1,4 +1,3 @@
-using UnityEngine;
 using Assets.Scripts.Models.PokerTournament;
 namespace Assets.Scripts.Managers.Lobby.TourLobby
 {

@@ -1,5 +1,4 @@
 using Assets.Scripts.Models.PokerTournament;
-using UnityEngine;
 
 namespace Assets.Scripts.Managers.Lobby.TourLobby
 {
