@@ -104,14 +104,14 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         {
             if (roomInfo == null)
             {
-                base.gameObject.SetActive(value: false);
+                gameObject.SetActive(false);
                 return;
             }
             _roomInfo = roomInfo;
             TourType = _roomInfo.RoomID;
             ImgBgRect.sprite = LobbyTourManager.Instance.ConvertBgByRoom((int)TourType);
             ImgChip.sprite = LobbyTourManager.Instance.ConvertChipByRoom((int)TourType);
-            base.gameObject.SetActive(value: true);
+            gameObject.SetActive(true);
             TournamentId = roomInfo.TournamentID;
             TxtNumberPlayer.text = roomInfo.Entry.ToString();
             // Fee shows BetValue when positive, otherwise PrizeValue; the pool multiplies the same
@@ -135,30 +135,30 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             switch (accountStatus)
             {
                 case RegisterStatus.None:
-                    BtnRegister.gameObject.SetActive(value: true);
+                    BtnRegister.gameObject.SetActive(true);
                     break;
                 case RegisterStatus.Registered:
-                    BtnRegisted.gameObject.SetActive(value: true);
+                    BtnRegisted.gameObject.SetActive(true);
                     // TxtMyStatus is not cleared for None, PlayerLost or Playing, so a reused card
                     // keeps the text of its previous state.
                     TxtMyStatus.text = "Đã đăng ký";
                     break;
                 case RegisterStatus.PlayerLost:
-                    BtnRebuy.gameObject.SetActive(value: true);
+                    BtnRebuy.gameObject.SetActive(true);
                     break;
                 case RegisterStatus.Playing:
-                    BtnJoinTable.gameObject.SetActive(value: true);
+                    BtnJoinTable.gameObject.SetActive(true);
                     break;
                 case RegisterStatus.ExpizeTime:
-                    BtnRegisted.gameObject.SetActive(value: true);
+                    BtnRegisted.gameObject.SetActive(true);
                     TxtMyStatus.text = "Hết thời gian";
                     break;
                 case RegisterStatus.Finished:
-                    BtnRegisted.gameObject.SetActive(value: true);
+                    BtnRegisted.gameObject.SetActive(true);
                     TxtMyStatus.text = "Đã kết thúc";
                     break;
                 case RegisterStatus.Canceled:
-                    BtnRegisted.gameObject.SetActive(value: true);
+                    BtnRegisted.gameObject.SetActive(true);
                     TxtMyStatus.text = "Đã hủy";
                     break;
             }
@@ -233,10 +233,10 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
         private void DisableAllButton()
         {
-            BtnJoinTable.gameObject.SetActive(value: false);
-            BtnRegister.gameObject.SetActive(value: false);
-            BtnRegisted.gameObject.SetActive(value: false);
-            BtnRebuy.gameObject.SetActive(value: false);
+            BtnJoinTable.gameObject.SetActive(false);
+            BtnRegister.gameObject.SetActive(false);
+            BtnRegisted.gameObject.SetActive(false);
+            BtnRebuy.gameObject.SetActive(false);
         }
     }
 }

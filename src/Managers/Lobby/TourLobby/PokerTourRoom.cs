@@ -78,11 +78,11 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         {
             if (roomInfo == null)
             {
-                base.gameObject.SetActive(value: false);
+                gameObject.SetActive(false);
                 return;
             }
             _roomInfo = roomInfo;
-            base.gameObject.SetActive(value: true);
+            gameObject.SetActive(true);
             TournamentId = roomInfo.TournamentID;
             TourType = roomInfo.RoomID;
             ImgBgRect.sprite = LobbyTourManager.Instance.ConvertBgVerticalByRoom((int)TourType);
@@ -106,28 +106,28 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
                     // TxtAction is not reset for PlayerLost or Playing, so a reused card keeps its
                     // previous label.
                     TxtAction.text = "Đăng ký";
-                    BtnRegister.gameObject.SetActive(value: true);
+                    BtnRegister.gameObject.SetActive(true);
                     break;
                 case RegisterStatus.Registered:
                     TxtAction.text = "Đã đăng ký";
-                    BtnRegisted.gameObject.SetActive(value: true);
+                    BtnRegisted.gameObject.SetActive(true);
                     break;
                 case RegisterStatus.PlayerLost:
-                    BtnRebuy.gameObject.SetActive(value: true);
+                    BtnRebuy.gameObject.SetActive(true);
                     break;
                 case RegisterStatus.Playing:
-                    BtnJoinTable.gameObject.SetActive(value: true);
+                    BtnJoinTable.gameObject.SetActive(true);
                     break;
                 case RegisterStatus.ExpizeTime:
-                    BtnRegisted.gameObject.SetActive(value: true);
+                    BtnRegisted.gameObject.SetActive(true);
                     TxtAction.text = "Hết thời gian";
                     break;
                 case RegisterStatus.Finished:
-                    BtnRegisted.gameObject.SetActive(value: true);
+                    BtnRegisted.gameObject.SetActive(true);
                     TxtAction.text = "Đã kết thúc";
                     break;
                 case RegisterStatus.Canceled:
-                    BtnRegisted.gameObject.SetActive(value: true);
+                    BtnRegisted.gameObject.SetActive(true);
                     TxtAction.text = "Đã hủy";
                     break;
             }
@@ -197,10 +197,10 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
         private void DisableAllButton()
         {
-            BtnJoinTable.gameObject.SetActive(value: false);
-            BtnRegister.gameObject.SetActive(value: false);
-            BtnRegisted.gameObject.SetActive(value: false);
-            BtnRebuy.gameObject.SetActive(value: false);
+            BtnJoinTable.gameObject.SetActive(false);
+            BtnRegister.gameObject.SetActive(false);
+            BtnRegisted.gameObject.SetActive(false);
+            BtnRebuy.gameObject.SetActive(false);
         }
     }
 }
