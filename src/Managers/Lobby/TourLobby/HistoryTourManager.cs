@@ -55,11 +55,11 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             if (_tourInfo == null)
                 return;
 
-            foreach (var obj in _listGridRoom)
+            foreach (var roomObj in _listGridRoom)
             {
                 // Destroyed rows are skipped.
-                if (obj != null)
-                    obj.SetActive(false);
+                if (roomObj != null)
+                    roomObj.SetActive(false);
             }
 
             // Content height is 150 per session. For example, 8 sessions give 1200.
@@ -67,9 +67,9 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
             foreach (var tour in _tourInfo)
             {
-                var obj = GetGridRoomObj();
-                var objScript = obj.GetComponent<PokerTourGridRoom>();
-                objScript.MapData(tour);
+                var roomObj = GetGridRoomObj();
+                var gridRoom = roomObj.GetComponent<PokerTourGridRoom>();
+                gridRoom.MapData(tour);
             }
         }
 

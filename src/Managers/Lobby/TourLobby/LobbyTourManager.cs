@@ -192,10 +192,10 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             if (_isShowGrid)
             {
                 // All rows are hidden first, so leftovers from a longer earlier list disappear.
-                foreach (var obj in _listGridRoom)
+                foreach (var roomObj in _listGridRoom)
                 {
-                    if (obj != null)
-                        obj.SetActive(false);
+                    if (roomObj != null)
+                        roomObj.SetActive(false);
                 }
 
                 // Grid content grows downward at 150 per tour. For example, 6 tours give 900.
@@ -203,16 +203,16 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
                 foreach (var tour in _tourInfo)
                 {
-                    var obj = GetGridRoomObj();
-                    var objScript = obj.GetComponent<PokerTourGridRoom>();
-                    objScript.MapData(tour);
+                    var roomObj = GetGridRoomObj();
+                    var gridRoom = roomObj.GetComponent<PokerTourGridRoom>();
+                    gridRoom.MapData(tour);
                 }
             }
             else
             {
-                foreach (var obj in _listRoom)
+                foreach (var roomObj in _listRoom)
                 {
-                    obj.SetActive(false);
+                    roomObj.SetActive(false);
                 }
 
                 // List content grows sideways at 285 per tour with a fixed height. For example, 4
@@ -221,9 +221,9 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
                 foreach (var tour in _tourInfo)
                 {
-                    var obj = GetRoomObj();
-                    var objScript = obj.GetComponent<PokerTourRoom>();
-                    objScript.MapData(tour);
+                    var roomObj = GetRoomObj();
+                    var tourRoom = roomObj.GetComponent<PokerTourRoom>();
+                    tourRoom.MapData(tour);
                 }
 
             }
