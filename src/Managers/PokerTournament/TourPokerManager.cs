@@ -289,10 +289,10 @@ namespace Assets.Scripts.Managers.PokerTournament
                 if (!PoolCardObj[i].activeSelf)
                     return PoolCardObj[i];
 
-            var temp = Instantiate(CardTemp);
-            temp.SetActive(false);
-            PoolCardObj.Add(temp);
-            return temp;
+            var cardObj = Instantiate(CardTemp);
+            cardObj.SetActive(false);
+            PoolCardObj.Add(cardObj);
+            return cardObj;
         }
 
         public GameObject GetChipObj()
@@ -301,10 +301,10 @@ namespace Assets.Scripts.Managers.PokerTournament
                 if (!PoolChipObj[i].activeSelf)
                     return PoolChipObj[i];
 
-            var temp = Instantiate(ChipTemp);
-            temp.SetActive(false);
-            PoolChipObj.Add(temp);
-            return temp;
+            var chipObj = Instantiate(ChipTemp);
+            chipObj.SetActive(false);
+            PoolChipObj.Add(chipObj);
+            return chipObj;
         }
 
         /// <summary>
@@ -317,10 +317,10 @@ namespace Assets.Scripts.Managers.PokerTournament
                 if (!PoolChipPlayer[i].activeSelf)
                     return PoolChipPlayer[i];
 
-            var temp = Instantiate(ChipPot.gameObject);
-            temp.SetActive(false);
-            PoolChipPlayer.Add(temp);
-            return temp;
+            var chipPlayer = Instantiate(ChipPot.gameObject);
+            chipPlayer.SetActive(false);
+            PoolChipPlayer.Add(chipPlayer);
+            return chipPlayer;
         }
 
         private void ShowTimer(long accountId, int time)
@@ -691,12 +691,12 @@ namespace Assets.Scripts.Managers.PokerTournament
                 ButtonManager.ShowAction(state.Actions);
         }
 
-        private IEnumerator ShowAniInvite(int time, long accoundId)
+        private IEnumerator ShowAniInvite(int time, long accountId)
         {
             // For a turn time of 10, the cue plays at 5 s.
             yield return new WaitForSeconds(time / 2f);
             BSingleton<CardGameBackgroundManager>.Instance.OnInvite();
-            if (accoundId == _myPlayer.AccountId)
+            if (accountId == _myPlayer.AccountId)
                 BDontDestroySingleton<SoundManager>.Instance.PlayCoundDown();
         }
 
@@ -730,10 +730,10 @@ namespace Assets.Scripts.Managers.PokerTournament
         public void PlayerFlipCards(long accountId, List<Card> cards)
         {
             // The own hand is skipped because it is already face up.
-            foreach (var t in PlayerManagers)
-                if (t.AccountId == accountId && t.AccountId != _myPlayer.AccountId)
+            foreach (var player in PlayerManagers)
+                if (player.AccountId == accountId && player.AccountId != _myPlayer.AccountId)
                 {
-                    t.FlipCard(cards);
+                    player.FlipCard(cards);
                     return;
                 }
         }
@@ -993,23 +993,23 @@ namespace Assets.Scripts.Managers.PokerTournament
             // Amounts of zero or less move nothing.
             if(chip <= 0)
                 yield break;
-            var chipTemp = GetChipPlayer();
-            var trans = chipTemp.transform;
+            var chipPlayer = GetChipPlayer();
+            var trans = chipPlayer.transform;
             trans.SetParent(parent);
             trans.localPosition = fromPos;
             trans.localScale = new Vector3(scale,scale,1);
-            chipTemp.GetComponent<CardGameChip>().Show(chip);
-            StartCoroutine(chipTemp.GetComponent<CardGameChip>().FadeIn(duration));
+            chipPlayer.GetComponent<CardGameChip>().Show(chip);
+            StartCoroutine(chipPlayer.GetComponent<CardGameChip>().FadeIn(duration));
             // The chip is hidden after the move, which returns it to the pool.
             yield return trans.DOLocalMove(toPos, duration).SetEase(Ease.InBack).WaitForCompletion();
-            chipTemp.SetActive(false);
+            chipPlayer.SetActive(false);
         }
         public IEnumerator IeMoveChip(Transform parent, Vector3 fromPos, Vector3 toPos, float duration, int chipNum = MaxChip)
         {
             BDontDestroySingleton<SoundManager>.Instance.PlayRaiseAll();
             var listChip = new List<GameObject>();
             var num = 0;
-            var tempAxis = 0f;
+            var centreTopY = 0f;
             // Lowers the stack target by 60 so the column grows upward from below the target
             // point.
             toPos.y -= 60;
@@ -1025,7 +1025,7 @@ namespace Assets.Scripts.Managers.PokerTournament
                 {
                     xAxis = toPos.x;
                     yAxis = toPos.y + num * 5;
-                    tempAxis = yAxis;
+                    centreTopY = yAxis;
                 }
                 else if (num <= 9 * chipNum / MaxChip)
                 {
@@ -1045,10 +1045,10 @@ namespace Assets.Scripts.Managers.PokerTournament
                 chipObj.transform.SetParent(parent);
                 chipObj.transform.localPosition = fromPos;
                 chipObj.transform.localScale = Vector3.one;
-                // Every chip first jumps to the top of the centre column, held in tempAxis, and is
+                // Every chip first jumps to the top of the centre column, held in centreTopY, and is
                 // then snapped to its own column slot. Chips in the side columns reuse the last
                 // centre height.
-                StartCoroutine(IeJumpChip(chipObj, new Vector3(toPos.x, tempAxis), new Vector3(xAxis, yAxis),
+                StartCoroutine(IeJumpChip(chipObj, new Vector3(toPos.x, centreTopY), new Vector3(xAxis, yAxis),
                     duration));
                 // This spreads the whole stack over one duration. With 12 chips and 0.5 s, a chip
                 // launches every 0.042 s.
@@ -1143,22 +1143,22 @@ namespace Assets.Scripts.Managers.PokerTournament
             // down to 4. Every seated player shows one card.
             for (var i = 3; i >= 0; i--)
             {
-                var temp = session.Players.Find(x => x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
-                if (temp != null)
+                var player = session.Players.Find(x => x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
+                if (player != null)
                 {
                    StartCoroutine( i == 0 ? 
-                       MoveCardToChooseDealer(temp.Cards[0].OrdinalValue, i, 1.3f, -360, .5f) : 
-                       MoveCardToChooseDealer(temp.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
+                       MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 1.3f, -360, .5f) : 
+                       MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
                     BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
             for (var i = PlayerManagers.Count - 1; i > 3; i--)
             {
-                var temp = session.Players.Find(x => x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
-                if (temp != null)
+                var player = session.Players.Find(x => x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
+                if (player != null)
                 {
-                    StartCoroutine(MoveCardToChooseDealer(temp.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
+                    StartCoroutine(MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
                     BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
@@ -1205,12 +1205,12 @@ namespace Assets.Scripts.Managers.PokerTournament
         {
             // The button flies from the old dealer's seat, or starts at the new one when the old
             // dealer has left.
-            var temp = PlayerManagers.Find(p =>p.AccountId == olderDealer);
+            var olderPlayer = PlayerManagers.Find(p =>p.AccountId == olderDealer);
             for (int i = 0; i < PlayerManagers.Count; i++)
             {
                 if (PlayerManagers[i].AccountId == dealer)
                 {
-                    StartCoroutine(IeMoveDealerToPlayer((temp != null ? temp : PlayerManagers[i]).transform.localPosition, 
+                    StartCoroutine(IeMoveDealerToPlayer((olderPlayer != null ? olderPlayer : PlayerManagers[i]).transform.localPosition, 
                         i, .5f));
                     break;
                 }
