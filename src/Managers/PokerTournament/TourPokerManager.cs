@@ -881,8 +881,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             yield return new WaitForSeconds(0.2f);
             for (var i = dealerPos; i >= 0; i--)
             {
-                var temp = players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
-                if (temp != null)
+                if (players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing) != null)
                 {
                     StartCoroutine( i == 0 ? 
                         IeFlipCard(i, 1.3f, new Vector2(49, 7), 1f) : 
@@ -896,8 +895,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
             for (var i = PlayerManagers.Count - 1; i > dealerPos; i--)
             {
-                var temp = players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
-                if (temp != null)
+                if (players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing) != null)
                 {
                     StartCoroutine( i == 0 ? 
                         IeFlipCard(i, 1.3f, new Vector2(49, 7), 1f) : 
