@@ -71,9 +71,9 @@ namespace Assets.Scripts.Managers.PokerTournament
                 ComCards[i].transform.localPosition = _listPos[i];
             }
 
-            foreach (int t in comCardsBest)
+            foreach (int cardValue in comCardsBest)
             {
-                foreach (var item in ComCards.Where(item => item.Value == t))
+                foreach (var item in ComCards.Where(item => item.Value == cardValue))
                 {
                     item.Image.color = Color.white;
                     item.transform.DOLocalMoveY(item.transform.localPosition.y + 10, .2f);
@@ -179,15 +179,15 @@ namespace Assets.Scripts.Managers.PokerTournament
         private IEnumerator FlyCard(Vector3 pos)
         {
             StartCoroutine(ShowAni());
-            GameObject tempObj = BSingleton<TourPokerManager>.Instance.GetCardObj();
-            tempObj.SetActive(true);
-            Transform rectTemp = tempObj.transform;
-            rectTemp.SetParent(transform);
-            rectTemp.localPosition = new Vector3(17, 161, 0);
-            rectTemp.localScale = new Vector3(0.1f, 0.1f, 1);
-            rectTemp.DOScale(new Vector3(1, 1, 1), 0.3f);
-            yield return rectTemp.DOLocalMove(pos, 0.5f).WaitForCompletion();
-            tempObj.SetActive(false);
+            GameObject cardObj = BSingleton<TourPokerManager>.Instance.GetCardObj();
+            cardObj.SetActive(true);
+            Transform cardTransform = cardObj.transform;
+            cardTransform.SetParent(transform);
+            cardTransform.localPosition = new Vector3(17, 161, 0);
+            cardTransform.localScale = new Vector3(0.1f, 0.1f, 1);
+            cardTransform.DOScale(new Vector3(1, 1, 1), 0.3f);
+            yield return cardTransform.DOLocalMove(pos, 0.5f).WaitForCompletion();
+            cardObj.SetActive(false);
             BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
         }
 
