@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.CommonCardGame;
+using Assets.Scripts.Models.PokerTournament;
 using DG.Tweening;
 using UnityEngine;
 
@@ -44,7 +45,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             }
         }
 
-        public void ShowComCards(List<Models.PokerTournament.Card> cards)
+        public void ShowComCards(List<Card> cards)
         {
             for (int i = 0; i < cards.Count; i++)
             {
@@ -86,7 +87,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// <summary>
         /// Fewer than three cards means no flop yet, so nothing is shown.
         /// </summary>
-        public void FlipCommunityCards(List<Models.PokerTournament.Card> cards)
+        public void FlipCommunityCards(List<Card> cards)
         {
             if (cards.Count < 3)
             {
@@ -102,7 +103,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             }
             else
             {
-                ShowComCards(new List<Models.PokerTournament.Card>(cards.GetRange
+                ShowComCards(new List<Card>(cards.GetRange
                     (0, 3)));
 
                 for (int i = 3; i < cards.Count; i++)
@@ -119,7 +120,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// Waits one second, deals one card face down to the first slot, flips the third card's
         /// face there, then fans all three out to their own slots.
         /// </summary>
-        private IEnumerator IeFlipFirst(List<Models.PokerTournament.Card> cards)
+        private IEnumerator IeFlipFirst(List<Card> cards)
         {
             for (int i = 0; i < 3; i++)
             {
