@@ -125,16 +125,16 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
         {
             var go = Instantiate(MessageTemp);
             go.SetActive(true);
-            var panelT = go.GetComponent<RectTransform>();
-            panelT.SetParent(PanelFastChat.transform);
-            panelT.localScale = Vector3.one;
+            var messageRect = go.GetComponent<RectTransform>();
+            messageRect.SetParent(PanelFastChat.transform);
+            messageRect.localScale = Vector3.one;
             var text = go.GetComponent<TourPokerFastChat>().Content;
             text.text = content;
-            panelT.sizeDelta = new Vector2(text.preferredWidth + 40, 55);
+            messageRect.sizeDelta = new Vector2(text.preferredWidth + 40, 55);
 
             // Quick-phrase buttons flow left to right; one that would pass x = 1100 starts a new
             // row 70 lower. Example: at x 1000 a 150-wide button wraps to x 0.
-            if (_curPos.x + panelT.sizeDelta.x > 1100)
+            if (_curPos.x + messageRect.sizeDelta.x > 1100)
             {
                 _curPos.x = 0;
                 _curPos.y -= 70;
@@ -142,10 +142,10 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
 
             // The anchored x is the centre of the button, so half its width is added to the row
             // cursor.
-            panelT.anchoredPosition = new Vector3(_curPos.x + panelT.sizeDelta.x / 2, _curPos.y, 0);
-            panelT.localPosition = new Vector3(panelT.localPosition.x, panelT.localPosition.y, 0);
+            messageRect.anchoredPosition = new Vector3(_curPos.x + messageRect.sizeDelta.x / 2, _curPos.y, 0);
+            messageRect.localPosition = new Vector3(messageRect.localPosition.x, messageRect.localPosition.y, 0);
             // Advance by the width plus a 20 gap for the next button.
-            _curPos.x += panelT.sizeDelta.x + 20;
+            _curPos.x += messageRect.sizeDelta.x + 20;
         }
 
         public void Update()
