@@ -362,11 +362,11 @@ namespace Assets.Scripts.Connection.GameHubs.Tournament
                 }
             });
 
-            this.On<int, PokerState, int>("StartActions", (totalTime, state, remaintTime) =>
+            this.On<int, PokerState, int>("StartActions", (totalTime, state, remainTime) =>
             {
                 if (TourPokerManager.Instance)
                 {
-                    _manager.StartActions(remaintTime, state);
+                    _manager.StartActions(remainTime, state);
                 }
             });
 

@@ -84,9 +84,9 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             GameManager.Instance.Connector.GetTopPlayerPoker(_tourId, MapDataTopPlayer, false, 1, 500);
         }
 
-        private void MapDataTopPlayer(PokerTopPlayer player)
+        private void MapDataTopPlayer(PokerTopPlayer topPlayer)
         {
-            HistoryTourScrollView.MappingData(player.Data);
+            HistoryTourScrollView.MappingData(topPlayer.Data);
         }
         #endregion
     }
