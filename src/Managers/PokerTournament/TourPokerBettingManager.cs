@@ -179,21 +179,21 @@ namespace Assets.Scripts.Managers.PokerTournament
             // Rounds to one decimal of units, then rounds up if more than 0.1 is left over. For
             // example, with unit 100, 250 becomes 2.5 and then 300, and 120 becomes 1.2 and then
             // 200.
-            var a = Math.Round(value / (2 * _minBet), 1);
-            return a - (long)a > 0.1f ? ((long)a + 1) * 2 * _minBet : (long)a * 2 * _minBet;
+            var units = Math.Round(value / (2 * _minBet), 1);
+            return units - (long)units > 0.1f ? ((long)units + 1) * 2 * _minBet : (long)units * 2 * _minBet;
         }
 
         private long BetRound2(double value)
         {
             // Snaps to the nearest unit and then clamps to min..max. The labels therefore never
             // show an amount the player cannot bet.
-            var a = 2 * _minBet * Math.Round(value / (2 * _minBet), 0);
-            if (a >= _maxValue)
+            var rounded = 2 * _minBet * Math.Round(value / (2 * _minBet), 0);
+            if (rounded >= _maxValue)
                 return _maxValue;
-            if (a <= _minValue)
+            if (rounded <= _minValue)
                 return _minValue;
 
-            return (long) a;
+            return (long) rounded;
         }
 
         /// <summary>
