@@ -137,7 +137,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// </summary>
         private void OnSelectPot()
         {
-            SdBetting.value = (float)(_potValue - _minValue) / (float)(_maxValue - _minValue);
+            SdBetting.value = (float)(_potValue - _minValue) / (_maxValue - _minValue);
         }
         
         /// <summary>
