@@ -64,7 +64,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             BtnSoundOn.onClick.AddListener(()=>  TurnSound(true));
             BtnSoundOff.onClick.AddListener(()=>  TurnSound(false));
             // Lobby music stops while the table is open. BackToLobby starts it again.
-            BDontDestroySingleton<SoundManager>.Instance.StopMusic();
+            SoundManager.Instance.StopMusic();
             
             // When the "isSoundOn" preference is "1", only BtnSoundOff is visible; in every other
             // case, including a missing key, only BtnSoundOn is visible. Exactly one of the pair
@@ -96,7 +96,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         {
             // This requests page 1 with up to 100 entries. The list is filled through the callback
             // when the reply arrives.
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetJackPotHistoryTour(1, 100,  JackpotHistoryManager.MappingListJackpot);
+            GameManager.Instance.Connector.GetJackPotHistoryTour(1, 100,  JackpotHistoryManager.MappingListJackpot);
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         {
             // The tournament ID comes from the current session. The info panel is filled through
             // the callback.
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetTournamentInfo(BSingleton<TourPokerManager>.Instance.Session.TournamentID,
+            GameManager.Instance.Connector.GetTournamentInfo(TourPokerManager.Instance.Session.TournamentID,
                 TourInfo.MappingTourInfo);
         }
 
@@ -124,7 +124,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private void ShowOption()
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayMenuClick();
+            SoundManager.Instance.PlayMenuClick();
             PanelOption.SetActive(!PanelOption.activeInHierarchy);
 
         }
@@ -146,7 +146,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         {
             // The leave request goes out before the scene changes, while the hub is still
             // reachable.
-            BSingleton<TourPokerManager>.Instance.Hub.RegisterLeave();
+            TourPokerManager.Instance.Hub.RegisterLeave();
             BackToLobby();
         }
 
@@ -155,7 +155,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             HideOption();
             // A fake session has nothing to leave on the server, so it skips the confirmation and
             // goes straight to the lobby.
-            if (BSingleton<TourPokerManager>.Instance.Session.IsFake)
+            if (TourPokerManager.Instance.Session.IsFake)
             {
                 BackToLobby();
                 return;
@@ -168,10 +168,10 @@ namespace Assets.Scripts.Managers.PokerTournament
         {
             // Sound and chat are handled before the scene load, because this object goes away with
             // the table scene.
-            BDontDestroySingleton<SoundManager>.Instance.PlayLeaveRoom();
-            BDontDestroySingleton<SoundManager>.Instance.PlayMusic();
-            BSingleton<TourPokerManager>.Instance.UnRegisterChat();
-            BDontDestroySingleton<PopupManager>.Instance.LoadScene("LobbyScene");
+            SoundManager.Instance.PlayLeaveRoom();
+            SoundManager.Instance.PlayMusic();
+            TourPokerManager.Instance.UnRegisterChat();
+            PopupManager.Instance.LoadScene("LobbyScene");
         }
 
         /// <summary>
@@ -185,14 +185,14 @@ namespace Assets.Scripts.Managers.PokerTournament
             TxtTourId.text = "(#" + _listRanking[0].TournamentID + ")";
             for (int i = 0; i < 3; i++)
             {
-                ImgAvtTop3[i].sprite = BDontDestroySingleton<ResourceManager>.Instance.GetAvatar(_listRanking[i].AvatarID);
+                ImgAvtTop3[i].sprite = ResourceManager.Instance.GetAvatar(_listRanking[i].AvatarID);
                 TxtUsernameTop3[i].text = _listRanking[i].Nickname;
                 TxtPrizeTop3[i].text = Utils.NumberGroup(_listRanking[i].PrizeValue);
             }
 
             PanelEndGameTop3.SetActive(true);
             
-            BDontDestroySingleton<SoundManager>.Instance.PlayJackpot();
+            SoundManager.Instance.PlayJackpot();
         }
 
         public void ShowEndGame()
@@ -210,7 +210,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         private void HandleSound(bool isOn)
         {
             // The flag is inverted before it reaches SoundManager, matching TurnSound below.
-            BDontDestroySingleton<SoundManager>.Instance.TurnSound(!isOn);
+            SoundManager.Instance.TurnSound(!isOn);
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// </summary>
         private void TurnSound(bool isOn)
         {
-            BDontDestroySingleton<SoundManager>.Instance.TurnSound(!isOn);
+            SoundManager.Instance.TurnSound(!isOn);
             BtnSoundOn.gameObject.SetActive(!isOn);
             BtnSoundOff.gameObject.SetActive(isOn);
         }

@@ -162,7 +162,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         private void SendBetting()
         {
             // The panel hides after sending, so a second confirm cannot resend the same bet.
-            BSingleton<TourPokerManager>.Instance.Hub.Bet(_betValue,_action);
+            TourPokerManager.Instance.Hub.Bet(_betValue,_action);
             BtnConfirm.gameObject.SetActive(false);
             gameObject.SetActive(false);
         }

@@ -37,7 +37,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             // be sent twice.
             BtnFlipCard.onClick.AddListener(() =>
             {
-                BSingleton<TourPokerManager>.Instance.Hub.FlipCards();
+                TourPokerManager.Instance.Hub.FlipCards();
                 BtnFlipCard.gameObject.SetActive(false);
             });
             // All three toggles share one handler, which re-sends the whole auto state.
@@ -101,10 +101,10 @@ namespace Assets.Scripts.Managers.PokerTournament
         {
             // Checks run in the order Check, Call, Fold, and each toggle that is on sends its own
             // request. None is sent only when all three are off.
-            if (TgCheck.isOn) BSingleton<TourPokerManager>.Instance.Hub.RegisterAuto(PokerAuto.Check);
-            if (TgCall.isOn) BSingleton<TourPokerManager>.Instance.Hub.RegisterAuto(PokerAuto.Call);
-            if (TgFold.isOn) BSingleton<TourPokerManager>.Instance.Hub.RegisterAuto(PokerAuto.Fold);
-            if (!TgCheck.isOn && !TgCall.isOn && !TgFold.isOn) BSingleton<TourPokerManager>.Instance.Hub.RegisterAuto(PokerAuto.None);
+            if (TgCheck.isOn) TourPokerManager.Instance.Hub.RegisterAuto(PokerAuto.Check);
+            if (TgCall.isOn) TourPokerManager.Instance.Hub.RegisterAuto(PokerAuto.Call);
+            if (TgFold.isOn) TourPokerManager.Instance.Hub.RegisterAuto(PokerAuto.Fold);
+            if (!TgCheck.isOn && !TgCall.isOn && !TgFold.isOn) TourPokerManager.Instance.Hub.RegisterAuto(PokerAuto.None);
                 
         }
         /// <summary>
@@ -133,8 +133,8 @@ namespace Assets.Scripts.Managers.PokerTournament
                                 BtnBet.gameObject.SetActive(false);
                                 // Half the big blind is passed as minBet, so the slider step (2 *
                                 // minBet) equals one big blind.
-                                BettingManager.Init(BSingleton<TourPokerManager>.Instance.Session.BigBlind / 2
-                                        , min, max, BSingleton<TourPokerManager>.Instance.Session.GamePot,curAction);
+                                BettingManager.Init(TourPokerManager.Instance.Session.BigBlind / 2
+                                        , min, max, TourPokerManager.Instance.Session.GamePot,curAction);
                             }
                         });
                         break;
@@ -145,8 +145,8 @@ namespace Assets.Scripts.Managers.PokerTournament
                             if(min>0)
                             {
                                 BtnRaise.gameObject.SetActive(false);
-                                BettingManager.Init(BSingleton<TourPokerManager>.Instance.Session.BigBlind / 2
-                                        , min, max, BSingleton<TourPokerManager>.Instance.Session.GamePot,curAction);
+                                BettingManager.Init(TourPokerManager.Instance.Session.BigBlind / 2
+                                        , min, max, TourPokerManager.Instance.Session.GamePot,curAction);
                             }
                         });
                         break;
@@ -157,11 +157,11 @@ namespace Assets.Scripts.Managers.PokerTournament
                         break;
                     case PokerActions.AllIn:
                         BtnAllin.gameObject.SetActive(true);
-                        Utils.ClickListener(BtnAllin, ()=>BSingleton<TourPokerManager>.Instance.Hub.Bet(min, PokerActions.AllIn));
+                        Utils.ClickListener(BtnAllin, ()=>TourPokerManager.Instance.Hub.Bet(min, PokerActions.AllIn));
                        break;
                     case PokerActions.Check:
                         BtnCheck.gameObject.SetActive(true);
-                        Utils.ClickListener(BtnCheck,()=>BSingleton<TourPokerManager>.Instance.Hub.Bet(min, PokerActions.Check));
+                        Utils.ClickListener(BtnCheck,()=>TourPokerManager.Instance.Hub.Bet(min, PokerActions.Check));
                         break;
                     case PokerActions.Call:
                         BtnCall.gameObject.SetActive(true);
@@ -171,12 +171,12 @@ namespace Assets.Scripts.Managers.PokerTournament
                             // The buttons are hidden before the call is sent, so another action
                             // cannot be clicked while it is pending.
                             DisableButton();
-                            BSingleton<TourPokerManager>.Instance.Hub.Bet(min, PokerActions.Call);
+                            TourPokerManager.Instance.Hub.Bet(min, PokerActions.Call);
                             });
                         break;
                     case PokerActions.Fold:
                         BtnFold.gameObject.SetActive(true);
-                        Utils.ClickListener(BtnFold,()=>BSingleton<TourPokerManager>.Instance.Hub.Bet(min, PokerActions.Fold));
+                        Utils.ClickListener(BtnFold,()=>TourPokerManager.Instance.Hub.Bet(min, PokerActions.Fold));
                         break;
                 }
             }

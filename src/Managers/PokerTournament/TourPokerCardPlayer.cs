@@ -25,8 +25,8 @@ namespace Assets.Scripts.Managers.PokerTournament
             gameObject.SetActive(true);
             if (CardHide0) CardHide0.SetActive(isOther);
             if (CardHide1) CardHide1.SetActive(isOther);
-            PokerCard0.Image.sprite = BSingleton<TourPokerManager>.Instance.CardHideSprite;
-            PokerCard1.Image.sprite = BSingleton<TourPokerManager>.Instance.CardHideSprite;
+            PokerCard0.Image.sprite = TourPokerManager.Instance.CardHideSprite;
+            PokerCard1.Image.sprite = TourPokerManager.Instance.CardHideSprite;
             PokerCard0.gameObject.SetActive(!isOther);
             PokerCard1.gameObject.SetActive(!isOther);
             PokerCard0.Border.gameObject.SetActive(false);
@@ -39,8 +39,8 @@ namespace Assets.Scripts.Managers.PokerTournament
             if(CardHide1) CardHide1.SetActive(false);
             // Both cards move toward the dealer together. Only the second move is awaited, and
             // both take 0.5s.
-            StartCoroutine(BSingleton<TourPokerManager>.Instance.IeMoveCardToDealer(pos, 0.5f));
-            yield return StartCoroutine(BSingleton<TourPokerManager>.Instance.IeMoveCardToDealer(pos, 0.5f));
+            StartCoroutine(TourPokerManager.Instance.IeMoveCardToDealer(pos, 0.5f));
+            yield return StartCoroutine(TourPokerManager.Instance.IeMoveCardToDealer(pos, 0.5f));
         }
 
         public void BlearCard(bool isBlear)
@@ -61,9 +61,9 @@ namespace Assets.Scripts.Managers.PokerTournament
             PokerCard1.transform.localEulerAngles = new Vector3(0, -180, -10);
             PokerCard0.transform.DOLocalRotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 10)), 0.3f);
             yield return PokerCard1.transform.DOLocalRotateQuaternion(Quaternion.Euler(new Vector3(0, -90, -10)), 0.3f).WaitForCompletion();
-            PokerCard0.Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[0].OrdinalValue];
+            PokerCard0.Image.sprite = TourPokerManager.Instance.CardSprites[cards[0].OrdinalValue];
             PokerCard0.Value = cards[0].OrdinalValue;
-            PokerCard1.Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[1].OrdinalValue];
+            PokerCard1.Image.sprite = TourPokerManager.Instance.CardSprites[cards[1].OrdinalValue];
             PokerCard1.Value = cards[1].OrdinalValue;
             
             // The two tweens share a duration, so waiting on the second covers the first.
@@ -79,8 +79,8 @@ namespace Assets.Scripts.Managers.PokerTournament
 
             Init(false);
             BlearCard(false);
-            PokerCard0.Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[0].OrdinalValue];
-            PokerCard1.Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[1].OrdinalValue];
+            PokerCard0.Image.sprite = TourPokerManager.Instance.CardSprites[cards[0].OrdinalValue];
+            PokerCard1.Image.sprite = TourPokerManager.Instance.CardSprites[cards[1].OrdinalValue];
             PokerCard0.Value = cards[0].OrdinalValue;
             PokerCard1.Value = cards[1].OrdinalValue;
         }

@@ -50,7 +50,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             for (int i = 0; i < cards.Count; i++)
             {
                 ComCards[i].gameObject.SetActive(true);
-                ComCards[i].Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[i].OrdinalValue];
+                ComCards[i].Image.sprite = TourPokerManager.Instance.CardSprites[cards[i].OrdinalValue];
                 ComCards[i].Value = cards[i].OrdinalValue;
                 ComCards[i].IsFlip = true;
             }
@@ -134,15 +134,15 @@ namespace Assets.Scripts.Managers.PokerTournament
             yield return new WaitForSeconds(1);
 
             yield return StartCoroutine(FlyCard(_listPos[0]));
-            BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
+            SoundManager.Instance.PlaySplitCard();
             ComCards[2].gameObject.SetActive(true);
-            ComCards[2].Image.sprite = BSingleton<TourPokerManager>.Instance.CardHideSprite;
+            ComCards[2].Image.sprite = TourPokerManager.Instance.CardHideSprite;
             ComCards[2].transform.localEulerAngles = new Vector3(0, -180, 0);
             // Rotating from -180 to -90 leaves the card edge-on, where the sprite swap to the face
             // is not visible; the second turn to 0 shows the face.
             yield return ComCards[2].transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 0)), 0.3f)
                 .WaitForCompletion();
-            ComCards[2].Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[2].OrdinalValue];
+            ComCards[2].Image.sprite = TourPokerManager.Instance.CardSprites[cards[2].OrdinalValue];
             yield return ComCards[2].transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.3f)
                 .WaitForCompletion();
             yield return new WaitForSeconds(0.2f);
@@ -150,25 +150,25 @@ namespace Assets.Scripts.Managers.PokerTournament
             for (int i = 0; i < 3; i++)
             {
                 ComCards[i].gameObject.SetActive(true);
-                ComCards[i].Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[i].OrdinalValue];
+                ComCards[i].Image.sprite = TourPokerManager.Instance.CardSprites[cards[i].OrdinalValue];
                 ComCards[i].transform.DOLocalMove(_listPos[i], 0.7f);
             }
         }
 
         private IEnumerator IeFlipNext(PokerCard cardModel, int value)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
+            SoundManager.Instance.PlaySplitCard();
             cardModel.Value = value;
             cardModel.IsFlip = true;
             // Hidden while the temporary card flies in, then shown face down at the same spot.
             cardModel.gameObject.SetActive(false);
             yield return StartCoroutine(FlyCard(cardModel.transform.localPosition));
             cardModel.gameObject.SetActive(true);
-            cardModel.Image.sprite = BSingleton<TourPokerManager>.Instance.CardHideSprite;
+            cardModel.Image.sprite = TourPokerManager.Instance.CardHideSprite;
             cardModel.transform.localEulerAngles = new Vector3(0, -180, 0);
             yield return cardModel.transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 0)), 0.3f)
                 .WaitForCompletion();
-            cardModel.Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[value];
+            cardModel.Image.sprite = TourPokerManager.Instance.CardSprites[value];
             yield return cardModel.transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.3f)
                 .WaitForCompletion();
         }
@@ -180,7 +180,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         private IEnumerator FlyCard(Vector3 pos)
         {
             StartCoroutine(ShowAni());
-            GameObject cardObj = BSingleton<TourPokerManager>.Instance.GetCardObj();
+            GameObject cardObj = TourPokerManager.Instance.GetCardObj();
             cardObj.SetActive(true);
             Transform cardTransform = cardObj.transform;
             cardTransform.SetParent(transform);
@@ -189,7 +189,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             cardTransform.DOScale(new Vector3(1, 1, 1), 0.3f);
             yield return cardTransform.DOLocalMove(pos, 0.5f).WaitForCompletion();
             cardObj.SetActive(false);
-            BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+            CardGameBackgroundManager.Instance.OnIdle();
         }
 
         /// <summary>
@@ -198,9 +198,9 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// </summary>
         private IEnumerator ShowAni()
         {
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
             yield return new WaitForSeconds(0.2f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
         }
     }
 }

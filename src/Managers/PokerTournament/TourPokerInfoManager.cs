@@ -150,9 +150,9 @@ namespace Assets.Scripts.Managers.PokerTournament
             TxtLateRegister.text = diff > 0 ? diff / 60 + " min" : "0 min";
             // Both lists arrive later through callbacks. This one asks for page 1 with up to 500
             // players.
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetTopPlayerPoker(_tourInfo.TourInfo.TournamentID,
+            GameManager.Instance.Connector.GetTopPlayerPoker(_tourInfo.TourInfo.TournamentID,
                 MappingTopPlayer, false, 1, 500);
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetPokerTables(_tourInfo.TourInfo.TournamentID,
+            GameManager.Instance.Connector.GetPokerTables(_tourInfo.TourInfo.TournamentID,
                 MappingTableInfo);
             // Setting isOn when it is already on raises no change event, so ShowInfo is also
             // called directly to reset the panels.

@@ -151,12 +151,12 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private void Start()
         {
-            BDontDestroySingleton<PopupManager>.Instance.SetContainer(PopupTrans);
-            BDontDestroySingleton<GameManager>.Instance.UserState = EUserState.InGame;
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.Init();
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.ClientListener();
+            PopupManager.Instance.SetContainer(PopupTrans);
+            GameManager.Instance.UserState = EUserState.InGame;
+            GameManager.Instance.TourChatHub.Init();
+            GameManager.Instance.TourChatHub.ClientListener();
             _accountInfo = GameManager.AccountInfo;
-            Hub = BDontDestroySingleton<GameManager>.Instance.PokerTourHub;
+            Hub = GameManager.Instance.PokerTourHub;
             JoinRoom(Hub.Session);
             Hub.ClientListener(this);
         }
@@ -201,7 +201,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
             TxtBetValue.text = ConvertRoomId(Session.RoomID);
 
-            BSingleton<CardGameBackgroundManager>.Instance.SetBackGround(true);
+            CardGameBackgroundManager.Instance.SetBackGround(true);
             if (!string.IsNullOrEmpty(Session.UniqueSessionID))
                 ChatManager.GetChanel(Session.UniqueSessionID);
 
@@ -379,7 +379,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         public void ChangePhrase(int time, GameSession session)
         {
             Session = session;
-            BSingleton<CardGameBackgroundManager>.Instance.MappingRoomInfo("#" + Session.GameSessionID,
+            CardGameBackgroundManager.Instance.MappingRoomInfo("#" + Session.GameSessionID,
                 string.Empty, string.Empty,string.Empty);
 
             var comCards = Session.CommunityCards;
@@ -478,7 +478,7 @@ namespace Assets.Scripts.Managers.PokerTournament
                 // This is checked for every player, so the win sound plays once for each player
                 // whose id equals the own id.
                 if (winnerId == _myPlayer.AccountId)
-                    BDontDestroySingleton<SoundManager>.Instance.PlaySmallPotWin();
+                    SoundManager.Instance.PlaySmallPotWin();
                 if (player.PlayerStatus != PlayerStatus.Playing || winnerId == 0)
                     continue;
                 foreach (var playerManager in PlayerManagers)
@@ -635,7 +635,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         public void PlayerJoinRoom(PlayerModel player, GameSession session)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayJoinRoom();
+            SoundManager.Instance.PlayJoinRoom();
             Session = session;
             // A spectator joining, with a negative position, gets no seat.
             if (player.Position < 0)
@@ -652,7 +652,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             if (accountId == _myPlayer.AccountId)
             {
                 FlashMessage.Hide();
-                BSingleton<PopupTourPokerManager>.Instance.ShowLeaveGame();
+                PopupTourPokerManager.Instance.ShowLeaveGame();
                 return;
             }
 
@@ -695,9 +695,9 @@ namespace Assets.Scripts.Managers.PokerTournament
         {
             // For a turn time of 10, the cue plays at 5 s.
             yield return new WaitForSeconds(time / 2f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnInvite();
+            CardGameBackgroundManager.Instance.OnInvite();
             if (accountId == _myPlayer.AccountId)
-                BDontDestroySingleton<SoundManager>.Instance.PlayCoundDown();
+                SoundManager.Instance.PlayCoundDown();
         }
 
         public void FinishActions(long accountId, PokerRoundDetail roundDetail, int pot, PlayerModel player)
@@ -841,7 +841,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private IEnumerator IeFlipCard(int pos, float endScale, Vector2 distance, float duration)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayChiaBai();
+            SoundManager.Instance.PlayChiaBai();
             var toPos = ConvertPos(pos);
             // Each flight takes half the duration. The second card is offset by distance, so the
             // two cards fan out.
@@ -877,7 +877,7 @@ namespace Assets.Scripts.Managers.PokerTournament
                     break;
                 }
             }
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
             yield return new WaitForSeconds(0.2f);
             for (var i = dealerPos; i >= 0; i--)
             {
@@ -886,9 +886,9 @@ namespace Assets.Scripts.Managers.PokerTournament
                     StartCoroutine( i == 0 ? 
                         IeFlipCard(i, 1.3f, new Vector2(49, 7), 1f) : 
                         IeFlipCard(i, 0.49f, new Vector2(12, 0.5f), 1f));
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
@@ -900,14 +900,14 @@ namespace Assets.Scripts.Managers.PokerTournament
                     StartCoroutine( i == 0 ? 
                         IeFlipCard(i, 1.3f, new Vector2(49, 7), 1f) : 
                         IeFlipCard(i, 0.49f, new Vector2(12, 0.5f), 1f));
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
             yield return new WaitForSeconds(0.3f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+            CardGameBackgroundManager.Instance.OnIdle();
             // All flying cards are cleared before the real hand images are shown at the seats.
             foreach (var go in PoolCardObj)
                 go.SetActive(false);
@@ -1004,7 +1004,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         }
         public IEnumerator IeMoveChip(Transform parent, Vector3 fromPos, Vector3 toPos, float duration, int chipNum = MaxChip)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayRaiseAll();
+            SoundManager.Instance.PlayRaiseAll();
             var listChip = new List<GameObject>();
             var num = 0;
             var centreTopY = 0f;
@@ -1135,7 +1135,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private IEnumerator ChooseDealer(GameSession session)
         {
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
             yield return new WaitForSeconds(0.2f);
             // Choosing the dealer starts from slot 3 and goes down to 0, then from the top slot
             // down to 4. Every seated player shows one card.
@@ -1147,7 +1147,7 @@ namespace Assets.Scripts.Managers.PokerTournament
                    StartCoroutine( i == 0 ? 
                        MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 1.3f, -360, .5f) : 
                        MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
@@ -1157,12 +1157,12 @@ namespace Assets.Scripts.Managers.PokerTournament
                 if (player != null)
                 {
                     StartCoroutine(MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
             yield return new WaitForSeconds(.2f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+            CardGameBackgroundManager.Instance.OnIdle();
             yield return new WaitForSeconds(1.5f);
             // After the reveal the dealer button flies in from (0, 185) and all cards go back to
             // the deck.
@@ -1217,7 +1217,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         public IEnumerator WinJackPot(PokerJackpot jackpot)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayJackpot();
+            SoundManager.Instance.PlayJackpot();
             WinJackpotEff.SetActive(true);
             TxtPrizeJackpot.text = Utils.NumberGroup(jackpot.prizeValue);
             yield return new WaitForSeconds(5f);
@@ -1231,7 +1231,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private void GetTableRank()
         {
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetPokerTableRanks(Session.TournamentID, Session.UniqueSessionID, MapRankingPlayer);
+            GameManager.Instance.Connector.GetPokerTableRanks(Session.TournamentID, Session.UniqueSessionID, MapRankingPlayer);
         }
 
         private void MapRankingPlayer(List<Ranking> ranksData)
@@ -1260,7 +1260,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         [Obfuscation(Feature = "renaming", Exclude = true)]
         private void GetJackpot()
         {
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetJackpotPokerTour(response =>
+            GameManager.Instance.Connector.GetJackpotPokerTour(response =>
             {
                 // The label may already be destroyed when the response comes back after the scene
                 // changes.
@@ -1278,22 +1278,22 @@ namespace Assets.Scripts.Managers.PokerTournament
             // The remaining seconds are rounded to whole minutes. For example, 150 s shows 3 min,
             // because 2.5 rounds to even.
             var level = "Level: " + info.Level.LevelID + " Time: " + (int) System.Math.Round(info.RemainTime/60f,0) + " min";
-            BSingleton<CardGameBackgroundManager>.Instance.MappingRoomInfo("#" + Session.GameSessionID,
+            CardGameBackgroundManager.Instance.MappingRoomInfo("#" + Session.GameSessionID,
                 playerLeft, blind, level);
         }
 
         public void TourFinished(List<Ranking> rankings)
         {
-            BSingleton<PopupTourPokerManager>.Instance.SetTopPlayer(rankings);
+            PopupTourPokerManager.Instance.SetTopPlayer(rankings);
             // The own account must be in the rankings, otherwise Find gives null. Ranks 1 to 3 get
             // the top-3 popup.
             if (rankings.Find(x => x.AccountID == _myPlayer.AccountId).Rank <= 3)
             {
-                BSingleton<PopupTourPokerManager>.Instance.ShowTop3();
+                PopupTourPokerManager.Instance.ShowTop3();
             }
             else
             {
-                BSingleton<PopupTourPokerManager>.Instance.ShowEndGame();
+                PopupTourPokerManager.Instance.ShowEndGame();
             }
         }
 
@@ -1303,9 +1303,9 @@ namespace Assets.Scripts.Managers.PokerTournament
             // the lobby, and other codes are ignored.
             if (errorCode == -20017)
             {
-                BDontDestroySingleton<PopupManager>.Instance.ShowCommandMessage(
+                PopupManager.Instance.ShowCommandMessage(
                     "Tài khoản của bạn đang chơi trên thiết bị khác.",
-                    BSingleton<PopupTourPokerManager>.Instance.BackToLobby);
+                    PopupTourPokerManager.Instance.BackToLobby);
                 return;
             }
         }
@@ -1317,8 +1317,8 @@ namespace Assets.Scripts.Managers.PokerTournament
         public void UnRegisterChat()
         {
             if (!string.IsNullOrEmpty(Session.UniqueSessionID))
-                BDontDestroySingleton<GameManager>.Instance.TourChatHub.UnregisterChat(Session.UniqueSessionID);
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.Reset();
+                GameManager.Instance.TourChatHub.UnregisterChat(Session.UniqueSessionID);
+            GameManager.Instance.TourChatHub.Reset();
         }
 
         public void ReceiveMessage(ChatMessage chatMessage)

@@ -92,7 +92,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             }
             TxtRank.text = "#" + rank;
             TxtRank.gameObject.SetActive(true);
-            var rankSprites = BSingleton<TourPokerManager>.Instance.RankSprites;
+            var rankSprites = TourPokerManager.Instance.RankSprites;
             ImgRank.gameObject.SetActive(rank <= rankSprites.Count);
             if (rank <= rankSprites.Count)
                 ImgRank.sprite = rankSprites[rank - 1];
@@ -110,7 +110,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// </summary>
         public IEnumerator ShowCardDealer(int cardValue)
         {
-            var manager = BSingleton<TourPokerManager>.Instance;
+            var manager = TourPokerManager.Instance;
             CardDealer.Image.sprite = manager.CardHideSprite;
             CardDealer.Border.gameObject.SetActive(false);
             CardDealer.transform.localEulerAngles = new Vector3(0, -180, 0);
@@ -132,17 +132,17 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         protected override void ShowProfile(ProfileModel profile, AccountModel account)
         {
-            BSingleton<PopupTourPokerManager>.Instance.ShowProfile(profile, account);
+            PopupTourPokerManager.Instance.ShowProfile(profile, account);
         }
 
         protected override IEnumerator MoveChip(long chip, Vector3 fromPos, Vector3 toPos)
         {
-            return BSingleton<TourPokerManager>.Instance.IeMoveChipOne(transform.parent, chip, fromPos, toPos, 1f, ChipMoveTime);
+            return TourPokerManager.Instance.IeMoveChipOne(transform.parent, chip, fromPos, toPos, 1f, ChipMoveTime);
         }
 
         protected override Vector3 PotPosition
         {
-            get { return BSingleton<TourPokerManager>.Instance.ChipPot.BasePosition; }
+            get { return TourPokerManager.Instance.ChipPot.BasePosition; }
         }
 
         protected override void InitCards(bool isOther) { CardPlayer.Init(isOther); }

@@ -19,8 +19,8 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// </summary>
         public void GetRanking()
         {
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetTopPlayerPoker(
-                BSingleton<TourPokerManager>.Instance.Session.TournamentID, MappingRanking, true);
+            GameManager.Instance.Connector.GetTopPlayerPoker(
+                TourPokerManager.Instance.Session.TournamentID, MappingRanking, true);
         }
 
         private void MappingRanking(PokerTopPlayer topPlayer)

@@ -27,7 +27,7 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
 
         private void Start()
         {
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.ClientListener();
+            GameManager.Instance.TourChatHub.ClientListener();
             BtnFashMess.onClick.AddListener(ShowFashMessage);
             IfMessage.onKeyboardDone.AddListener(() => { SendNormalMessage(IfMessage.text.Trim()); });
             foreach (var content in GameManager.GameConfig.ChatConfig.ChatInGameContent[EGame.Poker])
@@ -58,7 +58,7 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
 
         private void ShowWorldChat()
         {
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.RegisterChat(WorldChanel);
+            GameManager.Instance.TourChatHub.RegisterChat(WorldChanel);
             _currentChanel = WorldChanel;
         }
 
@@ -72,10 +72,10 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
             // The previous table channel is unregistered before the new one is stored, so only one
             // table channel stays registered. On the first call _tableChanel may still be null or
             // empty.
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.UnregisterChat(_tableChanel);
+            GameManager.Instance.TourChatHub.UnregisterChat(_tableChanel);
             _tableChanel = chanelId;
             _currentChanel = _tableChanel;
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.RegisterChat(_currentChanel);
+            GameManager.Instance.TourChatHub.RegisterChat(_currentChanel);
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
         {
             if (!string.IsNullOrEmpty(message))
             {
-                BDontDestroySingleton<GameManager>.Instance.TourChatHub.SendMessage(message, _currentChanel);
+                GameManager.Instance.TourChatHub.SendMessage(message, _currentChanel);
             }
 
             IfMessage.text = string.Empty;
@@ -179,7 +179,7 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
         {
             if (!string.IsNullOrEmpty(message))
             {
-                BDontDestroySingleton<GameManager>.Instance.TourChatHub.SendMessage(message, _currentChanel);
+                GameManager.Instance.TourChatHub.SendMessage(message, _currentChanel);
             }
 
             // In the world channel the panel stays open after a quick phrase or emoticon; in a

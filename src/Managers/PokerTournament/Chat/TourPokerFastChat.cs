@@ -19,7 +19,7 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
 
         private void Start()
         {
-            _btnSend.onClick.AddListener(() => { BSingleton<TourPokerChatManager>.Instance.SendChatMessage(Content.text); });
+            _btnSend.onClick.AddListener(() => { TourPokerChatManager.Instance.SendChatMessage(Content.text); });
         }
     }
 }
