@@ -161,7 +161,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         [Obfuscation(Feature = "renaming", Exclude = true)]
         public void GetTourInfo()
         {
-            GameManager.Instance.Connector.GetCurrentSessionPoker(1, response =>
+            GameManager.Instance.Connector.GetCurrentSessionPoker((int)EGame.PokerTournament, response =>
             {
                 _tourInfo = response;
                 ShowTourInfo();
