@@ -92,14 +92,14 @@ namespace Assets.Scripts.Managers.PokerTournament
         public void ShowCardResult(List<int> bestCards)
         {
             BlearCard(true);
-            foreach (var i in bestCards)
+            foreach (var cardValue in bestCards)
             {
-                if (PokerCard0.Value == i)
+                if (PokerCard0.Value == cardValue)
                 {
                     PokerCard0.Border.gameObject.SetActive(true);
                     PokerCard0.Image.color = Color.white;
                 }
-                if (PokerCard1.Value == i)
+                if (PokerCard1.Value == cardValue)
                 {
                     PokerCard1.Border.gameObject.SetActive(true);
                     PokerCard1.Image.color = Color.white;
