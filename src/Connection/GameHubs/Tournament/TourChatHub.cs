@@ -49,15 +49,15 @@ namespace Assets.Scripts.Connection.GameHubs.Tournament
 
         public void ClientListener()
         {
-            this.On<ChatMessage>("receiveMessage", chatMessages =>
+            this.On<ChatMessage>("receiveMessage", chatMessage =>
             {
                 if (TourPokerManager.Instance)
                 {
-                    TourPokerManager.Instance.ReceiveMessage(chatMessages);
+                    TourPokerManager.Instance.ReceiveMessage(chatMessage);
                 }
                 if (PokerManager.Instance)
                 {
-                    PokerManager.Instance.ReceiveMessage(chatMessages);
+                    PokerManager.Instance.ReceiveMessage(chatMessage);
                 }
             });
 
