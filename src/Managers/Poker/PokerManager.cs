@@ -162,7 +162,7 @@ namespace Assets.Scripts.Managers.Poker
 			Utils.EnableWithSprite(BtnBuyChip, _myPlayer.PlayerStatus != PlayerStatus.Playing);
 			Init();
 			if (!string.IsNullOrEmpty(Session.UniqueSessionID))
-				ChatManager.GetChanel(Session.UniqueSessionID);
+				ChatManager.SetChanel(Session.UniqueSessionID);
 			// Joining mid-hand: pot, board and face-down seat cards are drawn from the session at
 			// once, without the deal animation.
 			if (Session.Phrase >= PokerPhrases.PreFlop)

@@ -203,7 +203,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
             CardGameBackgroundManager.Instance.SetBackGround(true);
             if (!string.IsNullOrEmpty(Session.UniqueSessionID))
-                ChatManager.GetChanel(Session.UniqueSessionID);
+                ChatManager.SetChanel(Session.UniqueSessionID);
 
             Init();
             // A join in mid-hand rebuilds the pot, the board and the face-down hands from the

@@ -81,7 +81,7 @@ namespace Assets.Scripts.Managers.PokerTournament.Chat
         /// <summary>
         /// Only sets the channel fields; nothing is registered with the hub here.
         /// </summary>
-        public void GetChanel(string chanel)
+        public void SetChanel(string chanel)
         {
             _tableChanel = chanel;
             _currentChanel = _tableChanel;
