@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.CommonCardGame;
+using Assets.Scripts.Models.PokerTournament;
 using DG.Tweening;
 using UnityEngine;
 
@@ -44,12 +45,12 @@ namespace Assets.Scripts.Managers.PokerTournament
             }
         }
 
-        public void ShowComCards(List<Models.PokerTournament.Card> cards)
+        public void ShowComCards(List<Card> cards)
         {
             for (int i = 0; i < cards.Count; i++)
             {
                 ComCards[i].gameObject.SetActive(true);
-                ComCards[i].Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[i].OrdinalValue];
+                ComCards[i].Image.sprite = TourPokerManager.Instance.CardSprites[cards[i].OrdinalValue];
                 ComCards[i].Value = cards[i].OrdinalValue;
                 ComCards[i].IsFlip = true;
             }
@@ -71,9 +72,9 @@ namespace Assets.Scripts.Managers.PokerTournament
                 ComCards[i].transform.localPosition = _listPos[i];
             }
 
-            foreach (int t in comCardsBest)
+            foreach (int cardValue in comCardsBest)
             {
-                foreach (var item in ComCards.Where(item => item.Value == t))
+                foreach (var item in ComCards.Where(item => item.Value == cardValue))
                 {
                     item.Image.color = Color.white;
                     item.transform.DOLocalMoveY(item.transform.localPosition.y + 10, .2f);
@@ -86,7 +87,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// <summary>
         /// Fewer than three cards means no flop yet, so nothing is shown.
         /// </summary>
-        public void FlipCommunityCards(List<Models.PokerTournament.Card> cards)
+        public void FlipCommunityCards(List<Card> cards)
         {
             if (cards.Count < 3)
             {
@@ -102,7 +103,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             }
             else
             {
-                ShowComCards(new List<Models.PokerTournament.Card>(cards.GetRange
+                ShowComCards(new List<Card>(cards.GetRange
                     (0, 3)));
 
                 for (int i = 3; i < cards.Count; i++)
@@ -119,7 +120,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// Waits one second, deals one card face down to the first slot, flips the third card's
         /// face there, then fans all three out to their own slots.
         /// </summary>
-        private IEnumerator IeFlipFirst(List<Models.PokerTournament.Card> cards)
+        private IEnumerator IeFlipFirst(List<Card> cards)
         {
             for (int i = 0; i < 3; i++)
             {
@@ -133,15 +134,15 @@ namespace Assets.Scripts.Managers.PokerTournament
             yield return new WaitForSeconds(1);
 
             yield return StartCoroutine(FlyCard(_listPos[0]));
-            BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
+            SoundManager.Instance.PlaySplitCard();
             ComCards[2].gameObject.SetActive(true);
-            ComCards[2].Image.sprite = BSingleton<TourPokerManager>.Instance.CardHideSprite;
+            ComCards[2].Image.sprite = TourPokerManager.Instance.CardHideSprite;
             ComCards[2].transform.localEulerAngles = new Vector3(0, -180, 0);
             // Rotating from -180 to -90 leaves the card edge-on, where the sprite swap to the face
             // is not visible; the second turn to 0 shows the face.
             yield return ComCards[2].transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 0)), 0.3f)
                 .WaitForCompletion();
-            ComCards[2].Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[2].OrdinalValue];
+            ComCards[2].Image.sprite = TourPokerManager.Instance.CardSprites[cards[2].OrdinalValue];
             yield return ComCards[2].transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.3f)
                 .WaitForCompletion();
             yield return new WaitForSeconds(0.2f);
@@ -149,25 +150,25 @@ namespace Assets.Scripts.Managers.PokerTournament
             for (int i = 0; i < 3; i++)
             {
                 ComCards[i].gameObject.SetActive(true);
-                ComCards[i].Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[cards[i].OrdinalValue];
+                ComCards[i].Image.sprite = TourPokerManager.Instance.CardSprites[cards[i].OrdinalValue];
                 ComCards[i].transform.DOLocalMove(_listPos[i], 0.7f);
             }
         }
 
         private IEnumerator IeFlipNext(PokerCard cardModel, int value)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
+            SoundManager.Instance.PlaySplitCard();
             cardModel.Value = value;
             cardModel.IsFlip = true;
             // Hidden while the temporary card flies in, then shown face down at the same spot.
             cardModel.gameObject.SetActive(false);
             yield return StartCoroutine(FlyCard(cardModel.transform.localPosition));
             cardModel.gameObject.SetActive(true);
-            cardModel.Image.sprite = BSingleton<TourPokerManager>.Instance.CardHideSprite;
+            cardModel.Image.sprite = TourPokerManager.Instance.CardHideSprite;
             cardModel.transform.localEulerAngles = new Vector3(0, -180, 0);
             yield return cardModel.transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 0)), 0.3f)
                 .WaitForCompletion();
-            cardModel.Image.sprite = BSingleton<TourPokerManager>.Instance.CardSprites[value];
+            cardModel.Image.sprite = TourPokerManager.Instance.CardSprites[value];
             yield return cardModel.transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.3f)
                 .WaitForCompletion();
         }
@@ -179,16 +180,16 @@ namespace Assets.Scripts.Managers.PokerTournament
         private IEnumerator FlyCard(Vector3 pos)
         {
             StartCoroutine(ShowAni());
-            GameObject tempObj = BSingleton<TourPokerManager>.Instance.GetCardObj();
-            tempObj.SetActive(true);
-            Transform rectTemp = tempObj.transform;
-            rectTemp.SetParent(transform);
-            rectTemp.localPosition = new Vector3(17, 161, 0);
-            rectTemp.localScale = new Vector3(0.1f, 0.1f, 1);
-            rectTemp.DOScale(new Vector3(1, 1, 1), 0.3f);
-            yield return rectTemp.DOLocalMove(pos, 0.5f).WaitForCompletion();
-            tempObj.SetActive(false);
-            BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+            GameObject cardObj = TourPokerManager.Instance.GetCardObj();
+            cardObj.SetActive(true);
+            Transform cardTransform = cardObj.transform;
+            cardTransform.SetParent(transform);
+            cardTransform.localPosition = new Vector3(17, 161, 0);
+            cardTransform.localScale = new Vector3(0.1f, 0.1f, 1);
+            cardTransform.DOScale(new Vector3(1, 1, 1), 0.3f);
+            yield return cardTransform.DOLocalMove(pos, 0.5f).WaitForCompletion();
+            cardObj.SetActive(false);
+            CardGameBackgroundManager.Instance.OnIdle();
         }
 
         /// <summary>
@@ -197,9 +198,9 @@ namespace Assets.Scripts.Managers.PokerTournament
         /// </summary>
         private IEnumerator ShowAni()
         {
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
             yield return new WaitForSeconds(0.2f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
         }
     }
 }

@@ -13,7 +13,6 @@ using Assets.Scripts.Models.PokerTournament;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Slider = UnityEngine.UI.Slider;
 
 namespace Assets.Scripts.Managers.PokerTournament
 {
@@ -152,12 +151,12 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private void Start()
         {
-            BDontDestroySingleton<PopupManager>.Instance.SetContainer(PopupTrans);
-            BDontDestroySingleton<GameManager>.Instance.UserState = EUserState.InGame;
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.Init();
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.ClientListener();
+            PopupManager.Instance.SetContainer(PopupTrans);
+            GameManager.Instance.UserState = EUserState.InGame;
+            GameManager.Instance.TourChatHub.Init();
+            GameManager.Instance.TourChatHub.ClientListener();
             _accountInfo = GameManager.AccountInfo;
-            Hub = BDontDestroySingleton<GameManager>.Instance.PokerTourHub;
+            Hub = GameManager.Instance.PokerTourHub;
             JoinRoom(Hub.Session);
             Hub.ClientListener(this);
         }
@@ -202,9 +201,9 @@ namespace Assets.Scripts.Managers.PokerTournament
 
             TxtBetValue.text = ConvertRoomId(Session.RoomID);
 
-            BSingleton<CardGameBackgroundManager>.Instance.SetBackGround(true);
+            CardGameBackgroundManager.Instance.SetBackGround(true);
             if (!string.IsNullOrEmpty(Session.UniqueSessionID))
-                ChatManager.GetChanel(Session.UniqueSessionID);
+                ChatManager.SetChanel(Session.UniqueSessionID);
 
             Init();
             // A join in mid-hand rebuilds the pot, the board and the face-down hands from the
@@ -290,10 +289,10 @@ namespace Assets.Scripts.Managers.PokerTournament
                 if (!PoolCardObj[i].activeSelf)
                     return PoolCardObj[i];
 
-            var temp = Instantiate(CardTemp);
-            temp.SetActive(false);
-            PoolCardObj.Add(temp);
-            return temp;
+            var cardObj = Instantiate(CardTemp);
+            cardObj.SetActive(false);
+            PoolCardObj.Add(cardObj);
+            return cardObj;
         }
 
         public GameObject GetChipObj()
@@ -302,10 +301,10 @@ namespace Assets.Scripts.Managers.PokerTournament
                 if (!PoolChipObj[i].activeSelf)
                     return PoolChipObj[i];
 
-            var temp = Instantiate(ChipTemp);
-            temp.SetActive(false);
-            PoolChipObj.Add(temp);
-            return temp;
+            var chipObj = Instantiate(ChipTemp);
+            chipObj.SetActive(false);
+            PoolChipObj.Add(chipObj);
+            return chipObj;
         }
 
         /// <summary>
@@ -318,10 +317,10 @@ namespace Assets.Scripts.Managers.PokerTournament
                 if (!PoolChipPlayer[i].activeSelf)
                     return PoolChipPlayer[i];
 
-            var temp = Instantiate(ChipPot.gameObject);
-            temp.SetActive(false);
-            PoolChipPlayer.Add(temp);
-            return temp;
+            var chipPlayer = Instantiate(ChipPot.gameObject);
+            chipPlayer.SetActive(false);
+            PoolChipPlayer.Add(chipPlayer);
+            return chipPlayer;
         }
 
         private void ShowTimer(long accountId, int time)
@@ -380,7 +379,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         public void ChangePhrase(int time, GameSession session)
         {
             Session = session;
-            BSingleton<CardGameBackgroundManager>.Instance.MappingRoomInfo("#" + Session.GameSessionID,
+            CardGameBackgroundManager.Instance.MappingRoomInfo("#" + Session.GameSessionID,
                 string.Empty, string.Empty,string.Empty);
 
             var comCards = Session.CommunityCards;
@@ -479,7 +478,7 @@ namespace Assets.Scripts.Managers.PokerTournament
                 // This is checked for every player, so the win sound plays once for each player
                 // whose id equals the own id.
                 if (winnerId == _myPlayer.AccountId)
-                    BDontDestroySingleton<SoundManager>.Instance.PlaySmallPotWin();
+                    SoundManager.Instance.PlaySmallPotWin();
                 if (player.PlayerStatus != PlayerStatus.Playing || winnerId == 0)
                     continue;
                 foreach (var playerManager in PlayerManagers)
@@ -636,7 +635,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         public void PlayerJoinRoom(PlayerModel player, GameSession session)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayJoinRoom();
+            SoundManager.Instance.PlayJoinRoom();
             Session = session;
             // A spectator joining, with a negative position, gets no seat.
             if (player.Position < 0)
@@ -653,7 +652,7 @@ namespace Assets.Scripts.Managers.PokerTournament
             if (accountId == _myPlayer.AccountId)
             {
                 FlashMessage.Hide();
-                BSingleton<PopupTourPokerManager>.Instance.ShowLeaveGame();
+                PopupTourPokerManager.Instance.ShowLeaveGame();
                 return;
             }
 
@@ -692,13 +691,13 @@ namespace Assets.Scripts.Managers.PokerTournament
                 ButtonManager.ShowAction(state.Actions);
         }
 
-        private IEnumerator ShowAniInvite(int time, long accoundId)
+        private IEnumerator ShowAniInvite(int time, long accountId)
         {
             // For a turn time of 10, the cue plays at 5 s.
             yield return new WaitForSeconds(time / 2f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnInvite();
-            if (accoundId == _myPlayer.AccountId)
-                BDontDestroySingleton<SoundManager>.Instance.PlayCountDown();
+            CardGameBackgroundManager.Instance.OnInvite();
+            if (accountId == _myPlayer.AccountId)
+                SoundManager.Instance.PlayCountDown();
         }
 
         public void FinishActions(long accountId, PokerRoundDetail roundDetail, int pot, PlayerModel player)
@@ -731,10 +730,10 @@ namespace Assets.Scripts.Managers.PokerTournament
         public void PlayerFlipCards(long accountId, List<Card> cards)
         {
             // The own hand is skipped because it is already face up.
-            foreach (var t in PlayerManagers)
-                if (t.AccountId == accountId && t.AccountId != _myPlayer.AccountId)
+            foreach (var player in PlayerManagers)
+                if (player.AccountId == accountId && player.AccountId != _myPlayer.AccountId)
                 {
-                    t.FlipCard(cards);
+                    player.FlipCard(cards);
                     return;
                 }
         }
@@ -842,7 +841,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private IEnumerator IeFlipCard(int pos, float endScale, Vector2 distance, float duration)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayChiaBai();
+            SoundManager.Instance.PlayChiaBai();
             var toPos = ConvertPos(pos);
             // Each flight takes half the duration. The second card is offset by distance, so the
             // two cards fan out.
@@ -878,39 +877,37 @@ namespace Assets.Scripts.Managers.PokerTournament
                     break;
                 }
             }
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
             yield return new WaitForSeconds(0.2f);
             for (var i = dealerPos; i >= 0; i--)
             {
-                var temp = players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
-                if (temp != null)
+                if (players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing) != null)
                 {
                     StartCoroutine( i == 0 ? 
                         IeFlipCard(i, 1.3f, new Vector2(49, 7), 1f) : 
                         IeFlipCard(i, 0.49f, new Vector2(12, 0.5f), 1f));
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
 
             for (var i = PlayerManagers.Count - 1; i > dealerPos; i--)
             {
-                var temp = players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
-                if (temp != null)
+                if (players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing) != null)
                 {
                     StartCoroutine( i == 0 ? 
                         IeFlipCard(i, 1.3f, new Vector2(49, 7), 1f) : 
                         IeFlipCard(i, 0.49f, new Vector2(12, 0.5f), 1f));
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
             yield return new WaitForSeconds(0.3f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+            CardGameBackgroundManager.Instance.OnIdle();
             // All flying cards are cleared before the real hand images are shown at the seats.
             foreach (var go in PoolCardObj)
                 go.SetActive(false);
@@ -994,23 +991,23 @@ namespace Assets.Scripts.Managers.PokerTournament
             // Amounts of zero or less move nothing.
             if(chip <= 0)
                 yield break;
-            var chipTemp = GetChipPlayer();
-            var trans = chipTemp.transform;
+            var chipPlayer = GetChipPlayer();
+            var trans = chipPlayer.transform;
             trans.SetParent(parent);
             trans.localPosition = fromPos;
             trans.localScale = new Vector3(scale,scale,1);
-            chipTemp.GetComponent<CardGameChip>().Show(chip);
-            StartCoroutine(chipTemp.GetComponent<CardGameChip>().FadeIn(duration));
+            chipPlayer.GetComponent<CardGameChip>().Show(chip);
+            StartCoroutine(chipPlayer.GetComponent<CardGameChip>().FadeIn(duration));
             // The chip is hidden after the move, which returns it to the pool.
             yield return trans.DOLocalMove(toPos, duration).SetEase(Ease.InBack).WaitForCompletion();
-            chipTemp.SetActive(false);
+            chipPlayer.SetActive(false);
         }
         public IEnumerator IeMoveChip(Transform parent, Vector3 fromPos, Vector3 toPos, float duration, int chipNum = MaxChip)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayRaiseAll();
+            SoundManager.Instance.PlayRaiseAll();
             var listChip = new List<GameObject>();
             var num = 0;
-            var tempAxis = 0f;
+            var centreTopY = 0f;
             // Lowers the stack target by 60 so the column grows upward from below the target
             // point.
             toPos.y -= 60;
@@ -1026,7 +1023,7 @@ namespace Assets.Scripts.Managers.PokerTournament
                 {
                     xAxis = toPos.x;
                     yAxis = toPos.y + num * 5;
-                    tempAxis = yAxis;
+                    centreTopY = yAxis;
                 }
                 else if (num <= 9 * chipNum / MaxChip)
                 {
@@ -1046,10 +1043,10 @@ namespace Assets.Scripts.Managers.PokerTournament
                 chipObj.transform.SetParent(parent);
                 chipObj.transform.localPosition = fromPos;
                 chipObj.transform.localScale = Vector3.one;
-                // Every chip first jumps to the top of the centre column, held in tempAxis, and is
+                // Every chip first jumps to the top of the centre column, held in centreTopY, and is
                 // then snapped to its own column slot. Chips in the side columns reuse the last
                 // centre height.
-                StartCoroutine(IeJumpChip(chipObj, new Vector3(toPos.x, tempAxis), new Vector3(xAxis, yAxis),
+                StartCoroutine(IeJumpChip(chipObj, new Vector3(toPos.x, centreTopY), new Vector3(xAxis, yAxis),
                     duration));
                 // This spreads the whole stack over one duration. With 12 chips and 0.5 s, a chip
                 // launches every 0.042 s.
@@ -1138,34 +1135,34 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private IEnumerator ChooseDealer(GameSession session)
         {
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
             yield return new WaitForSeconds(0.2f);
             // Choosing the dealer starts from slot 3 and goes down to 0, then from the top slot
             // down to 4. Every seated player shows one card.
             for (var i = 3; i >= 0; i--)
             {
-                var temp = session.Players.Find(x => x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
-                if (temp != null)
+                var player = session.Players.Find(x => x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
+                if (player != null)
                 {
                    StartCoroutine( i == 0 ? 
-                       MoveCardToChooseDealer(temp.Cards[0].OrdinalValue, i, 1.3f, -360, .5f) : 
-                       MoveCardToChooseDealer(temp.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                       MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 1.3f, -360, .5f) : 
+                       MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
             for (var i = PlayerManagers.Count - 1; i > 3; i--)
             {
-                var temp = session.Players.Find(x => x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
-                if (temp != null)
+                var player = session.Players.Find(x => x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing);
+                if (player != null)
                 {
-                    StartCoroutine(MoveCardToChooseDealer(temp.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
-                    BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+                    StartCoroutine(MoveCardToChooseDealer(player.Cards[0].OrdinalValue, i, 0.49f, -360, .5f));
+                    CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
                     yield return new WaitForSeconds(0.2f);
                 }
             }
             yield return new WaitForSeconds(.2f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+            CardGameBackgroundManager.Instance.OnIdle();
             yield return new WaitForSeconds(1.5f);
             // After the reveal the dealer button flies in from (0, 185) and all cards go back to
             // the deck.
@@ -1206,12 +1203,12 @@ namespace Assets.Scripts.Managers.PokerTournament
         {
             // The button flies from the old dealer's seat, or starts at the new one when the old
             // dealer has left.
-            var temp = PlayerManagers.Find(p =>p.AccountId == olderDealer);
+            var olderPlayer = PlayerManagers.Find(p =>p.AccountId == olderDealer);
             for (int i = 0; i < PlayerManagers.Count; i++)
             {
                 if (PlayerManagers[i].AccountId == dealer)
                 {
-                    StartCoroutine(IeMoveDealerToPlayer((temp != null ? temp : PlayerManagers[i]).transform.localPosition, 
+                    StartCoroutine(IeMoveDealerToPlayer((olderPlayer != null ? olderPlayer : PlayerManagers[i]).transform.localPosition, 
                         i, .5f));
                     break;
                 }
@@ -1220,7 +1217,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         public IEnumerator WinJackPot(PokerJackpot jackpot)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlayJackpot();
+            SoundManager.Instance.PlayJackpot();
             WinJackpotEff.SetActive(true);
             TxtPrizeJackpot.text = Utils.NumberGroup(jackpot.prizeValue);
             yield return new WaitForSeconds(5f);
@@ -1234,7 +1231,7 @@ namespace Assets.Scripts.Managers.PokerTournament
 
         private void GetTableRank()
         {
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetPokerTableRanks(Session.TournamentID, Session.UniqueSessionID, MapRankingPlayer);
+            GameManager.Instance.Connector.GetPokerTableRanks(Session.TournamentID, Session.UniqueSessionID, MapRankingPlayer);
         }
 
         private void MapRankingPlayer(List<Ranking> ranksData)
@@ -1263,7 +1260,7 @@ namespace Assets.Scripts.Managers.PokerTournament
         [Obfuscation(Feature = "renaming", Exclude = true)]
         private void GetJackpot()
         {
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetJackpotPokerTour(response =>
+            GameManager.Instance.Connector.GetJackpotPokerTour(response =>
             {
                 // The label may already be destroyed when the response comes back after the scene
                 // changes.
@@ -1281,22 +1278,22 @@ namespace Assets.Scripts.Managers.PokerTournament
             // The remaining seconds are rounded to whole minutes. For example, 150 s shows 3 min,
             // because 2.5 rounds to even.
             var level = "Level: " + info.Level.LevelID + " Time: " + (int) System.Math.Round(info.RemainTime/60f,0) + " min";
-            BSingleton<CardGameBackgroundManager>.Instance.MappingRoomInfo("#" + Session.GameSessionID,
+            CardGameBackgroundManager.Instance.MappingRoomInfo("#" + Session.GameSessionID,
                 playerLeft, blind, level);
         }
 
         public void TourFinished(List<Ranking> rankings)
         {
-            BSingleton<PopupTourPokerManager>.Instance.SetTopPlayer(rankings);
+            PopupTourPokerManager.Instance.SetTopPlayer(rankings);
             // The own account must be in the rankings, otherwise Find gives null. Ranks 1 to 3 get
             // the top-3 popup.
             if (rankings.Find(x => x.AccountID == _myPlayer.AccountId).Rank <= 3)
             {
-                BSingleton<PopupTourPokerManager>.Instance.ShowTop3();
+                PopupTourPokerManager.Instance.ShowTop3();
             }
             else
             {
-                BSingleton<PopupTourPokerManager>.Instance.ShowEndGame();
+                PopupTourPokerManager.Instance.ShowEndGame();
             }
         }
 
@@ -1306,9 +1303,9 @@ namespace Assets.Scripts.Managers.PokerTournament
             // the lobby, and other codes are ignored.
             if (errorCode == -20017)
             {
-                BDontDestroySingleton<PopupManager>.Instance.ShowCommandMessage(
+                PopupManager.Instance.ShowCommandMessage(
                     "Tài khoản của bạn đang chơi trên thiết bị khác.",
-                    BSingleton<PopupTourPokerManager>.Instance.BackToLobby);
+                    PopupTourPokerManager.Instance.BackToLobby);
                 return;
             }
         }
@@ -1320,8 +1317,8 @@ namespace Assets.Scripts.Managers.PokerTournament
         public void UnRegisterChat()
         {
             if (!string.IsNullOrEmpty(Session.UniqueSessionID))
-                BDontDestroySingleton<GameManager>.Instance.TourChatHub.UnregisterChat(Session.UniqueSessionID);
-            BDontDestroySingleton<GameManager>.Instance.TourChatHub.Reset();
+                GameManager.Instance.TourChatHub.UnregisterChat(Session.UniqueSessionID);
+            GameManager.Instance.TourChatHub.Reset();
         }
 
         public void ReceiveMessage(ChatMessage chatMessage)

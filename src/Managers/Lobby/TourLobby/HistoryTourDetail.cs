@@ -1,4 +1,3 @@
-using Assets.Scripts.Models.Enums;
 using Assets.Scripts.Models.PokerTournament;
 using UnityEngine;
 using UnityEngine.UI;
@@ -85,9 +84,9 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             GameManager.Instance.Connector.GetTopPlayerPoker(_tourId, MapDataTopPlayer, false, 1, 500);
         }
 
-        private void MapDataTopPlayer(PokerTopPlayer player)
+        private void MapDataTopPlayer(PokerTopPlayer topPlayer)
         {
-            HistoryTourScrollView.MappingData(player.Data);
+            HistoryTourScrollView.MappingData(topPlayer.Data);
         }
         #endregion
     }

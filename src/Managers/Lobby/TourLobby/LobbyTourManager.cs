@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Assets.Scripts.Models.Enums;
 using Assets.Scripts.Models.PokerTournament;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -163,7 +161,7 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
         [Obfuscation(Feature = "renaming", Exclude = true)]
         public void GetTourInfo()
         {
-            GameManager.Instance.Connector.GetCurrentSessionPoker(1, response =>
+            GameManager.Instance.Connector.GetCurrentSessionPoker((int)EGame.PokerTournament, response =>
             {
                 _tourInfo = response;
                 ShowTourInfo();
@@ -194,10 +192,10 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
             if (_isShowGrid)
             {
                 // All rows are hidden first, so leftovers from a longer earlier list disappear.
-                foreach (var obj in _listGridRoom)
+                foreach (var roomObj in _listGridRoom)
                 {
-                    if (obj != null)
-                        obj.SetActive(false);
+                    if (roomObj != null)
+                        roomObj.SetActive(false);
                 }
 
                 // Grid content grows downward at 150 per tour. For example, 6 tours give 900.
@@ -205,16 +203,16 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
                 foreach (var tour in _tourInfo)
                 {
-                    var obj = GetGridRoomObj();
-                    var objScript = obj.GetComponent<PokerTourGridRoom>();
-                    objScript.MapData(tour);
+                    var roomObj = GetGridRoomObj();
+                    var gridRoom = roomObj.GetComponent<PokerTourGridRoom>();
+                    gridRoom.MapData(tour);
                 }
             }
             else
             {
-                foreach (var obj in _listRoom)
+                foreach (var roomObj in _listRoom)
                 {
-                    obj.SetActive(false);
+                    roomObj.SetActive(false);
                 }
 
                 // List content grows sideways at 285 per tour with a fixed height. For example, 4
@@ -223,9 +221,9 @@ namespace Assets.Scripts.Managers.Lobby.TourLobby
 
                 foreach (var tour in _tourInfo)
                 {
-                    var obj = GetRoomObj();
-                    var objScript = obj.GetComponent<PokerTourRoom>();
-                    objScript.MapData(tour);
+                    var roomObj = GetRoomObj();
+                    var tourRoom = roomObj.GetComponent<PokerTourRoom>();
+                    tourRoom.MapData(tour);
                 }
 
             }
