@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Connection.Common;
-using BestHTTP.SignalR;
-using BestHTTP.SignalR.Hubs;
-using Newtonsoft.Json;
-using UnityEngine;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.Poker;
-using Assets.Scripts.Models.Poker;
 using Assets.Scripts.Models.PokerTournament;
 using Common.Models.ConfigGame;
-using Newtonsoft.Json.Linq;
-using Facebook.Unity;
 
 namespace Assets.Scripts.Connection.GameHubs
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Assets.Scripts.Connection.GameHubs;
-using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Models.Enums;
 
 namespace Assets.Scripts.Managers.CommonCardGame
 {

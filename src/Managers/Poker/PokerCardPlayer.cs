@@ -1,11 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Managers.Common;
-using Assets.Scripts.Managers.CommonCardGame;
 using Assets.Scripts.Models.PokerTournament;
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Assets.Scripts.Managers.Poker
 {

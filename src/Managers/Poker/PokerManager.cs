@@ -11,7 +11,6 @@ using Assets.Scripts.Managers.PokerTournament.Chat;
 using Assets.Scripts.Models.Account;
 using Assets.Scripts.Models.Chat;
 using Assets.Scripts.Models.Enums;
-using Assets.Scripts.Models.Poker;
 using Assets.Scripts.Models.PokerTournament;
 using DG.Tweening;
 using UnityEngine;
