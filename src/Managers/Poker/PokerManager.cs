@@ -294,10 +294,10 @@ namespace Assets.Scripts.Managers.Poker
 				if (!obj.activeSelf)
 					return obj;
 			}
-			var temp = Instantiate(CardTemp);
-			temp.SetActive(false);
-			PoolCardObj.Add(temp);
-			return temp;
+			var cardObj = Instantiate(CardTemp);
+			cardObj.SetActive(false);
+			PoolCardObj.Add(cardObj);
+			return cardObj;
 		}
         
 		public GameObject GetChipObj()
@@ -307,10 +307,10 @@ namespace Assets.Scripts.Managers.Poker
 				if (!obj.activeSelf)
 					return obj;
 			}
-			var temp = Instantiate(ChipTemp);
-			temp.SetActive(false);
-			PoolChipObj.Add(temp);
-			return temp;
+			var chipObj = Instantiate(ChipTemp);
+			chipObj.SetActive(false);
+			PoolChipObj.Add(chipObj);
+			return chipObj;
 		}
         
 		public GameObject GetChipPlayer()
@@ -321,10 +321,10 @@ namespace Assets.Scripts.Managers.Poker
 					return obj;
 			}
 			// Player chip stacks are cloned from the pot chip, not from ChipTemp.
-			var temp = Instantiate(ChipPot.gameObject);
-			temp.SetActive(false);
-			PoolChipPlayer.Add(temp);
-			return temp;
+			var chipPlayer = Instantiate(ChipPot.gameObject);
+			chipPlayer.SetActive(false);
+			PoolChipPlayer.Add(chipPlayer);
+			return chipPlayer;
 		}
 
 		private void ShowTimer(long accountId, int time)
@@ -601,7 +601,7 @@ namespace Assets.Scripts.Managers.Poker
 		{
 			// Slots still in this list after the loop had no player assigned and are reset below,
 			// so seats emptied since the last update are cleared.
-			List<int> list = new List<int>() {0, 1, 2, 3, 4, 5};
+			List<int> blankPlayerPos = new List<int>() {0, 1, 2, 3, 4, 5};
 			foreach (var player in playerModels)
 			{
 				if (player.AccountId == _accountInfo.AccountID)
@@ -609,7 +609,7 @@ namespace Assets.Scripts.Managers.Poker
 					// The local player is taken from the fresh session here, so every later
 					// ConvertPosFromServer call uses the current own position.
 					_myPlayer = player;
-					list.Remove(0);
+					blankPlayerPos.Remove(0);
 					PlayerManagers[0].SetPlayerInfo(player, true);
 					PlayerManagers[0].BlearPlayer(player.PlayerStatus == PlayerStatus.Waiting || player.IsFold);
 					if (player.IsAllIn && Session.Phrase > PokerPhrases.Waiting)
@@ -619,7 +619,7 @@ namespace Assets.Scripts.Managers.Poker
 				// Relies on the local player having been matched earlier in the list or by
 				// JoinRoom; otherwise _myPlayer still holds the previous position.
 				var i = ConvertPosFromServer(player.Position, _myPlayer.Position);								
-				list.Remove(i);
+				blankPlayerPos.Remove(i);
 				PlayerManagers[i].SetPlayerInfo(player);
 				PlayerManagers[i].BlearPlayer(player.PlayerStatus == PlayerStatus.Waiting || player.IsFold);
 				if (player.PlayerStatus == PlayerStatus.Playing && Session.Phrase > PokerPhrases.PreFlop && Session.Phrase < PokerPhrases.Showdown && !player.IsFold)
@@ -629,7 +629,7 @@ namespace Assets.Scripts.Managers.Poker
 				if (player.IsAllIn && Session.Phrase > PokerPhrases.Waiting)
 					PlayerManagers[i].ShowAllin();
 			}
-			foreach (var i in list)
+			foreach (var i in blankPlayerPos)
 			{
 				PlayerManagers[i].Init();
 			}
@@ -694,12 +694,12 @@ namespace Assets.Scripts.Managers.Poker
 				ButtonManager.ShowAction(state.Actions);
 		}
 
-		private IEnumerator ShowAniInvite(int time, long accoundId)
+		private IEnumerator ShowAniInvite(int time, long accountId)
 		{
 			// The warning and countdown sound fire halfway through the turn time.
 			yield return new WaitForSeconds(((float)time) / 2);
 			BSingleton<CardGameBackgroundManager>.Instance.OnInvite();
-			if (accoundId == _myPlayer.AccountId)
+			if (accountId == _myPlayer.AccountId)
 			{
 				BDontDestroySingleton<SoundManager>.Instance.PlayCoundDown();
 			}
@@ -1006,15 +1006,15 @@ namespace Assets.Scripts.Managers.Poker
 			// Zero or negative amounts draw nothing.
 			if (chip <= 0)
 				yield break;
-			var chipTemp = GetChipPlayer();
-			var trans = chipTemp.transform;
+			var chipPlayer = GetChipPlayer();
+			var trans = chipPlayer.transform;
 			trans.SetParent(parent);
 			trans.localPosition = fromPos;
 			trans.localScale = new Vector3(scale, scale, 1);
-			chipTemp.GetComponent<CardGameChip>().Show(chip);
-			StartCoroutine(chipTemp.GetComponent<CardGameChip>().FadeIn(duration));
+			chipPlayer.GetComponent<CardGameChip>().Show(chip);
+			StartCoroutine(chipPlayer.GetComponent<CardGameChip>().FadeIn(duration));
 			yield return trans.DOLocalMove(toPos, duration).SetEase(Ease.InOutQuad).WaitForCompletion();
-			chipTemp.SetActive(false);
+			chipPlayer.SetActive(false);
 		}
 
 		public IEnumerator IeMoveChip(Transform parent, Vector3 fromPos, Vector3 toPos, float duration, int chipNum =  12)
@@ -1022,7 +1022,7 @@ namespace Assets.Scripts.Managers.Poker
 			BDontDestroySingleton<SoundManager>.Instance.PlayRaiseAll();
 			var listChip = new List<GameObject>();
 			var num = 0;
-			var tempAxis = 0f;
+			var centreTopY = 0f;
 			// Chips land 60 units below the target point.
 			toPos.y -= 60;
 			while (num < chipNum)
@@ -1036,7 +1036,7 @@ namespace Assets.Scripts.Managers.Poker
 				{
 					xAxis = toPos.x;
 					yAxis = toPos.y + num * 5;
-					tempAxis = yAxis;
+					centreTopY = yAxis;
 				}
 				else if (num <= 9 * chipNum/ MaxChip)
 				{
@@ -1056,7 +1056,7 @@ namespace Assets.Scripts.Managers.Poker
 				chipObj.transform.localScale = Vector3.one;
 				// All chips first jump to the top of the centre column, then snap to their own
 				// column slot.
-				StartCoroutine(IeJumpChip(chipObj, new Vector3(toPos.x, tempAxis), new Vector3(xAxis, yAxis), duration));
+				StartCoroutine(IeJumpChip(chipObj, new Vector3(toPos.x, centreTopY), new Vector3(xAxis, yAxis), duration));
 				// The launches are spread so the whole stack leaves over one duration.
 				yield return new WaitForSeconds(duration/chipNum);
 			}
