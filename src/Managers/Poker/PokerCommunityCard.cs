@@ -68,11 +68,11 @@ namespace Assets.Scripts.Managers.Poker
                 ComCards[i].transform.localPosition = _listPos[i];
             }
 
-            foreach (var c in comCardsBest)
+            foreach (var cardValue in comCardsBest)
             {
                 foreach (var card in ComCards)
                 {
-                    if (card.Value == c)
+                    if (card.Value == cardValue)
                     {
                         card.Image.color = Color.white;
                         card.transform.DOLocalMoveY(card.transform.localPosition.y + 10, 0.2f);
@@ -172,15 +172,15 @@ namespace Assets.Scripts.Managers.Poker
         private IEnumerator FlyCard(Vector3 pos)
         {
             StartCoroutine(ShowAni());
-            var tempObj = BSingleton<PokerManager>.Instance.GetCardObj();
-            tempObj.SetActive(true);
-            var rectTemp = tempObj.transform;
-            rectTemp.SetParent(transform);
-            rectTemp.localPosition = new Vector3(17, 161);
-            rectTemp.localScale    = new Vector3(0.1f, 0.1f, 1f);
-            rectTemp.DOScale(new Vector3(1f, 1f, 1f), 0.3f);
-            yield return rectTemp.DOLocalMove(pos, 0.5f).WaitForCompletion();
-            tempObj.SetActive(false);
+            var cardObj = BSingleton<PokerManager>.Instance.GetCardObj();
+            cardObj.SetActive(true);
+            var cardTransform = cardObj.transform;
+            cardTransform.SetParent(transform);
+            cardTransform.localPosition = new Vector3(17, 161);
+            cardTransform.localScale    = new Vector3(0.1f, 0.1f, 1f);
+            cardTransform.DOScale(new Vector3(1f, 1f, 1f), 0.3f);
+            yield return cardTransform.DOLocalMove(pos, 0.5f).WaitForCompletion();
+            cardObj.SetActive(false);
             BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
         }
 
