@@ -87,14 +87,14 @@ namespace Assets.Scripts.Managers.Poker
             TxtHMax.text = Utils.NumberGroup(BetRound2(_minValue + (_maxValue - _minValue) * 0.5f));
             Txt3QMax.text = Utils.NumberGroup(BetRound2(_minValue + (_maxValue - _minValue) * 0.75f));
 
-            long valueHalfPot = BetRound(_potValue);
+            long roundedPot = BetRound(_potValue);
 
-            TxtPotValue.text = Utils.NumberGroup(BetRound(valueHalfPot));
+            TxtPotValue.text = Utils.NumberGroup(BetRound(roundedPot));
 
             // A pot share is offered only when it lies above min and at most max.
-            Utils.Enable(BtnHPot, 0.5f * valueHalfPot <= max && 0.5f * valueHalfPot > min);
-            Utils.Enable(Btn3QPot, 0.75f * valueHalfPot <= max && 0.75f * valueHalfPot > min);
-            Utils.Enable(BtnPot, valueHalfPot <= max && valueHalfPot > min);
+            Utils.Enable(BtnHPot, 0.5f * roundedPot <= max && 0.5f * roundedPot > min);
+            Utils.Enable(Btn3QPot, 0.75f * roundedPot <= max && 0.75f * roundedPot > min);
+            Utils.Enable(BtnPot, roundedPot <= max && roundedPot > min);
         }
 
         void SubBetValue()
@@ -154,31 +154,31 @@ namespace Assets.Scripts.Managers.Poker
             // The quotient is rounded to one decimal. Any fraction above 0.1 then rounds up to the
             // next multiple. For example, with minBet 50, 230 gives 2.3 and so 300, while 200
             // stays 200.
-            double v = Math.Round(value / (2 * _minBet),1);
-            if (v - (long)v > 0.1f)
+            double units = Math.Round(value / (2 * _minBet),1);
+            if (units - (long)units > 0.1f)
             {
-                return ((long)v + 1)* 2 * _minBet;
+                return ((long)units + 1)* 2 * _minBet;
             }
             else
             {
-                return (long)v*2*_minBet;
+                return (long)units*2*_minBet;
             }
         }
 
         long BetRound2(double value)
         {
             // Rounds to the nearest multiple of 2 * minBet, then clamps into [min, max].
-            long output = 2 * _minBet * (long)System.Math.Round(value / (2 * _minBet),0);
-            if (output >= _maxValue)
+            long rounded = 2 * _minBet * (long)System.Math.Round(value / (2 * _minBet),0);
+            if (rounded >= _maxValue)
             {
                 return _maxValue;
             }
-            else if (output <= _minValue)
+            else if (rounded <= _minValue)
             {
                 return _minValue;
             }else
             {
-                return output;
+                return rounded;
             }
         }
 
