@@ -126,7 +126,7 @@ namespace Assets.Scripts.Managers.Poker
 
         void OnSelectPot()
         {
-            SdBetting.value = (float)(_potValue - _minValue) / (float)(_maxValue - _minValue);
+            SdBetting.value = (float)(_potValue - _minValue) / (_maxValue - _minValue);
         }
 
 
