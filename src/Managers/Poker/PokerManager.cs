@@ -1017,7 +1017,7 @@ namespace Assets.Scripts.Managers.Poker
 			chipPlayer.SetActive(false);
 		}
 
-		public IEnumerator IeMoveChip(Transform parent, Vector3 fromPos, Vector3 toPos, float duration, int chipNum =  12)
+		public IEnumerator IeMoveChip(Transform parent, Vector3 fromPos, Vector3 toPos, float duration, int chipNum = MaxChip)
 		{
 			BDontDestroySingleton<SoundManager>.Instance.PlayRaiseAll();
 			var listChip = new List<GameObject>();
@@ -1203,7 +1203,7 @@ namespace Assets.Scripts.Managers.Poker
 		
 		private void ShowJackpot()
 		{
-			BDontDestroySingleton<GameManager>.Instance.Connector.GetJackPotHistoryPoker(13, 1, 100, JackpotHistoryManager.MappingPokerJackpot);
+			BDontDestroySingleton<GameManager>.Instance.Connector.GetJackPotHistoryPoker((int)EGame.Poker, 1, 100, JackpotHistoryManager.MappingPokerJackpot);
 		}
 	}
 }
