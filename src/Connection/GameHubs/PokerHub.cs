@@ -135,13 +135,13 @@ namespace Assets.Scripts.Connection.GameHubs
                 if(PokerManager.Instance)
                     _manager.ChangePhrase(time, session);
             });
-            // totalTime is ignored. The countdown starts from remaintTime, so a player who joins
+            // totalTime is ignored. The countdown starts from remainTime, so a player who joins
             // mid-turn sees the time actually left rather than the full turn length.
-            On<int, PokerState, int>("StartActions", (totalTime, state, remaintTime) =>
+            On<int, PokerState, int>("StartActions", (totalTime, state, remainTime) =>
             {
                 if (PokerManager.Instance)
                 {
-                    _manager.StartActions(remaintTime, state);   
+                    _manager.StartActions(remainTime, state);   
                 }
             });
             // playerChip is dropped. The player's chips are taken from the PlayerModel argument
