@@ -67,10 +67,10 @@ namespace Assets.Scripts.Managers.CommonCardGame
                 switch (_gameType)
                 {
                     case GameType.PokerLobby:
-                        BDontDestroySingleton<GameManager>.Instance.PokerHub.PlayNow(_minBet, _moneyType, _betValue, TgAuto.isOn);
+                        GameManager.Instance.PokerHub.PlayNow(_minBet, _moneyType, _betValue, TgAuto.isOn);
                         break;
                     case GameType.Poker:
-                        BDontDestroySingleton<GameManager>.Instance.PokerHub.BuyIn(_minBet, _moneyType, _betValue, TgAuto.isOn, delegate()
+                        GameManager.Instance.PokerHub.BuyIn(_minBet, _moneyType, _betValue, TgAuto.isOn, delegate()
                         {
                             if (_container != null)
                                 _container.SetActive(false);

@@ -195,9 +195,9 @@ namespace Assets.Scripts.Managers.CommonCardGame
             ShowInfo(true);
             TxtName.text = player.Account.Nickname;
             TxtName.color = isMe ? OwnNameColor : Color.white;
-            ImgAvatar.sprite = BDontDestroySingleton<ResourceManager>.Instance.GetAvatar(player.Account.Avatar);
+            ImgAvatar.sprite = ResourceManager.Instance.GetAvatar(player.Account.Avatar);
             // VIP levels start at 1, so level 1 uses the first sprite.
-            ImgVip.sprite = BDontDestroySingleton<GameManager>.Instance.VipSprite[player.Account.Level - 1];
+            ImgVip.sprite = GameManager.Instance.VipSprite[player.Account.Level - 1];
             UpdateCoin(player.Chips);
             ShowLeaveRoom(player.PlayerStatus == PlayerStatus.RegisterLeave);
             ShowDisconnected(!isMe && player.ConnectionStatus == ConnectionStatus.Disconnected);
@@ -214,7 +214,7 @@ namespace Assets.Scripts.Managers.CommonCardGame
             TxtName.text = "Người chơi";
             TxtName.color = Color.white;
             TxtName.gameObject.SetActive(true);
-            var avatars = BDontDestroySingleton<ResourceManager>.Instance.GetListAvatar();
+            var avatars = ResourceManager.Instance.GetListAvatar();
             ImgAvatar.sprite = avatars[UnityEngine.Random.Range(0, avatars.Count)];
             ImgAvatar.gameObject.SetActive(true);
         }
@@ -257,7 +257,7 @@ namespace Assets.Scripts.Managers.CommonCardGame
             // The account is taken now, so a reply that comes after the seat changed still shows
             // the player that was clicked.
             var account = _account;
-            BDontDestroySingleton<GameManager>.Instance.Connector.GetProfile(AccountId, profile => ShowProfile(profile, account));
+            GameManager.Instance.Connector.GetProfile(AccountId, profile => ShowProfile(profile, account));
         }
 
         #endregion
@@ -331,7 +331,7 @@ namespace Assets.Scripts.Managers.CommonCardGame
         /// </summary>
         public void ShowAction(PokerRoundDetail roundDetail)
         {
-            var sound = BDontDestroySingleton<SoundManager>.Instance;
+            var sound = SoundManager.Instance;
             var label = string.Empty;
             switch (roundDetail.Action)
             {
@@ -464,7 +464,7 @@ namespace Assets.Scripts.Managers.CommonCardGame
         /// </summary>
         public void ShowEmotion(string emotion, float time)
         {
-            ImgEmotion.sprite = BDontDestroySingleton<ResourceManager>.Instance.GetEmo(emotion);
+            ImgEmotion.sprite = ResourceManager.Instance.GetEmo(emotion);
             _coEmotion = ShowForSeconds(ImgEmotion.gameObject, time, _coEmotion);
         }
 

@@ -68,9 +68,9 @@ namespace Assets.Scripts.Managers.CommonCardGame
             gameObject.SetActive(true);
             TxtNickname.text = account.Nickname;
             TxtDateCreate.text = "Ngày tham gia: " + account.CreatedTime.ToString("dd/MM/yyyy");
-            ImgAvatar.sprite = BDontDestroySingleton<ResourceManager>.Instance.GetAvatar(account.Avatar);
+            ImgAvatar.sprite = ResourceManager.Instance.GetAvatar(account.Avatar);
             // VIP levels start at 1, so level 1 uses the first sprite.
-            ImgVip.sprite = BDontDestroySingleton<GameManager>.Instance.VipSprite[account.Level - 1];
+            ImgVip.sprite = GameManager.Instance.VipSprite[account.Level - 1];
             for (var i = 0; i < LsStar.Count; i++)
                 LsStar[i].SetActive(i < account.Level);
 

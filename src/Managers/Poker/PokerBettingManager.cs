@@ -143,7 +143,7 @@ namespace Assets.Scripts.Managers.Poker
         void SendBetting()
         {
             // The panel hides after sending and only appears again through Init.
-            BSingleton<PokerManager>.Instance.Bet(_betValue, _action);
+            PokerManager.Instance.Bet(_betValue, _action);
             BtnConfirm.gameObject.SetActive(false);
             gameObject.SetActive(false);
         }

@@ -35,7 +35,7 @@ namespace Assets.Scripts.Managers.Poker
         {
             BtnFlipCard.onClick.AddListener(() =>
             {
-                BSingleton<PokerManager>.Instance.FlipCards();
+                PokerManager.Instance.FlipCards();
                 BtnFlipCard.gameObject.SetActive(false);
             });
             TgCall.onValueChanged.AddListener((a) =>
@@ -116,22 +116,22 @@ namespace Assets.Scripts.Managers.Poker
         {
             if (TgCheck.isOn)
             {
-                BSingleton<PokerManager>.Instance.RegisterAuto(PokerAuto.Check);
+                PokerManager.Instance.RegisterAuto(PokerAuto.Check);
             }
 
             if (TgCall.isOn)
             {
-                BSingleton<PokerManager>.Instance.RegisterAuto(PokerAuto.Call);
+                PokerManager.Instance.RegisterAuto(PokerAuto.Call);
             }
 
             if (TgFold.isOn)
             {
-                BSingleton<PokerManager>.Instance.RegisterAuto(PokerAuto.Fold);
+                PokerManager.Instance.RegisterAuto(PokerAuto.Fold);
             }
 
             if (!TgCheck.isOn && !TgCall.isOn && !TgFold.isOn)
             {
-                BSingleton<PokerManager>.Instance.RegisterAuto(PokerAuto.None);
+                PokerManager.Instance.RegisterAuto(PokerAuto.None);
             }
         }
 
@@ -165,7 +165,7 @@ namespace Assets.Scripts.Managers.Poker
                                 // The Bet and Raise buttons hide themselves and hand over to the
                                 // betting slider. The slider takes the session's minimum bet, this
                                 // action's min/max range and the current pot.
-                                BettingManager.Init(BSingleton<PokerManager>.Instance.Session.MinBet, minOut, maxOut, BSingleton<PokerManager>.Instance.Session.GamePot, curActionOut);
+                                BettingManager.Init(PokerManager.Instance.Session.MinBet, minOut, maxOut, PokerManager.Instance.Session.GamePot, curActionOut);
                             }
                         });
                         break;
@@ -177,7 +177,7 @@ namespace Assets.Scripts.Managers.Poker
                             if (minOut > 0)
                             {
                                 BtnRaise.gameObject.SetActive(false);
-                                BettingManager.Init(BSingleton<PokerManager>.Instance.Session.MinBet, minOut, maxOut, BSingleton<PokerManager>.Instance.Session.GamePot, curActionOut);
+                                BettingManager.Init(PokerManager.Instance.Session.MinBet, minOut, maxOut, PokerManager.Instance.Session.GamePot, curActionOut);
                             }
                         });
                         break;
@@ -195,7 +195,7 @@ namespace Assets.Scripts.Managers.Poker
                         {
                             // All-in, Check and Fold send minOut as the amount without opening the
                             // slider.
-                            BSingleton<PokerManager>.Instance.Bet(minOut, PokerActions.AllIn);
+                            PokerManager.Instance.Bet(minOut, PokerActions.AllIn);
                         });
                         break;
 
@@ -203,7 +203,7 @@ namespace Assets.Scripts.Managers.Poker
                         BtnCheck.gameObject.SetActive(true);
                         Utils.ClickListener(BtnCheck, () =>
                         {
-                            BSingleton<PokerManager>.Instance.Bet(minOut, PokerActions.Check);
+                            PokerManager.Instance.Bet(minOut, PokerActions.Check);
                         });
                         break;
 
@@ -216,7 +216,7 @@ namespace Assets.Scripts.Managers.Poker
                         Utils.ClickListener(BtnCall, () =>
                         {
                             DisableButton();
-                            BSingleton<PokerManager>.Instance.Bet(minOut, PokerActions.Call);
+                            PokerManager.Instance.Bet(minOut, PokerActions.Call);
                         });
                         break;
 
@@ -224,7 +224,7 @@ namespace Assets.Scripts.Managers.Poker
                         BtnFold.gameObject.SetActive(true);
                         Utils.ClickListener(BtnFold, () =>
                         {
-                            BSingleton<PokerManager>.Instance.Bet(minOut, PokerActions.Fold);
+                            PokerManager.Instance.Bet(minOut, PokerActions.Fold);
                         });
                         break;
                 }

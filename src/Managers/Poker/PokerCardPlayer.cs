@@ -33,8 +33,8 @@ namespace Assets.Scripts.Managers.Poker
 
             // Always resets both cards to the card back and hides both borders, so a reused seat
             // shows no leftover faces or highlights.
-            PokerCard0.Image.sprite = BSingleton<PokerManager>.Instance.CardHideSprite;
-            PokerCard1.Image.sprite = BSingleton<PokerManager>.Instance.CardHideSprite;
+            PokerCard0.Image.sprite = PokerManager.Instance.CardHideSprite;
+            PokerCard1.Image.sprite = PokerManager.Instance.CardHideSprite;
             PokerCard0.gameObject.SetActive(!isOther);
             PokerCard1.gameObject.SetActive(!isOther);
 
@@ -56,8 +56,8 @@ namespace Assets.Scripts.Managers.Poker
 
             // Starts two moves to the dealer, one per hole card, and waits only on the second.
             // Both use the same 0.5 s duration, so they finish together.
-            StartCoroutine(BSingleton<PokerManager>.Instance.IeMoveCardToDealer(pos, 0.5f));
-            yield return  StartCoroutine(BSingleton<PokerManager>.Instance.IeMoveCardToDealer(pos, 0.5f));
+            StartCoroutine(PokerManager.Instance.IeMoveCardToDealer(pos, 0.5f));
+            yield return  StartCoroutine(PokerManager.Instance.IeMoveCardToDealer(pos, 0.5f));
         }
 
         public void BlearCard(bool isBlear)
@@ -83,9 +83,9 @@ namespace Assets.Scripts.Managers.Poker
             PokerCard0.transform.DOLocalRotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 10)), 0.3f);
             yield return PokerCard1.transform.DOLocalRotateQuaternion(Quaternion.Euler(new Vector3(0, -90, -10)), 0.3f).WaitForCompletion();
 
-            PokerCard0.Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[0].OrdinalValue];
+            PokerCard0.Image.sprite = PokerManager.Instance.CardSprites[cards[0].OrdinalValue];
             PokerCard0.Value        = cards[0].OrdinalValue;
-            PokerCard1.Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[1].OrdinalValue];
+            PokerCard1.Image.sprite = PokerManager.Instance.CardSprites[cards[1].OrdinalValue];
             PokerCard1.Value        = cards[1].OrdinalValue;
             // This result is not yielded. The wait relies on card 1 using the same 0.3 s duration.
             PokerCard0.transform.DOLocalRotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 10)), 0.3f).WaitForCompletion();
@@ -104,8 +104,8 @@ namespace Assets.Scripts.Managers.Poker
 
             BlearCard(false);
 
-            PokerCard0.Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[0].OrdinalValue];
-            PokerCard1.Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[1].OrdinalValue];
+            PokerCard0.Image.sprite = PokerManager.Instance.CardSprites[cards[0].OrdinalValue];
+            PokerCard1.Image.sprite = PokerManager.Instance.CardSprites[cards[1].OrdinalValue];
 
             PokerCard0.Value = cards[0].OrdinalValue;
             PokerCard1.Value = cards[1].OrdinalValue;

@@ -49,7 +49,7 @@ namespace Assets.Scripts.Managers.Poker
             for (var i = 0; i < cards.Count; i++)
             {
                 ComCards[i].gameObject.SetActive(true);
-                ComCards[i].Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[i].OrdinalValue];
+                ComCards[i].Image.sprite = PokerManager.Instance.CardSprites[cards[i].OrdinalValue];
                 ComCards[i].Value = cards[i].OrdinalValue;
                 ComCards[i].IsFlip = true;
             }
@@ -132,25 +132,25 @@ namespace Assets.Scripts.Managers.Poker
             }
             yield return new WaitForSeconds(1f);
             yield return StartCoroutine(FlyCard(_listPos[0]));
-            BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
+            SoundManager.Instance.PlaySplitCard();
             ComCards[2].gameObject.SetActive(true);
-            ComCards[2].Image.sprite = BSingleton<PokerManager>.Instance.CardHideSprite;
+            ComCards[2].Image.sprite = PokerManager.Instance.CardHideSprite;
             ComCards[2].transform.localEulerAngles = new Vector3(0, -180, 0);
             yield return ComCards[2].transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 0)), 0.3f).WaitForCompletion();
-            ComCards[2].Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[2].OrdinalValue];
+            ComCards[2].Image.sprite = PokerManager.Instance.CardSprites[cards[2].OrdinalValue];
             yield return ComCards[2].transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.3f).WaitForCompletion();
             yield return new WaitForSeconds(0.2f);
             for (var i = 0; i < 3; i++)
             {
                 ComCards[i].gameObject.SetActive(true);
-                ComCards[i].Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[i].OrdinalValue];
+                ComCards[i].Image.sprite = PokerManager.Instance.CardSprites[cards[i].OrdinalValue];
                 ComCards[i].transform.DOLocalMove(_listPos[i], 0.7f);
             }
         }
 
         private IEnumerator IeFlipNext(PokerCard cardModel, int value)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
+            SoundManager.Instance.PlaySplitCard();
             cardModel.Value    = value;
             // The card is marked flipped before the first yield, so overlapping calls skip this
             // card.
@@ -158,10 +158,10 @@ namespace Assets.Scripts.Managers.Poker
             cardModel.gameObject.SetActive(false);
             yield return StartCoroutine(FlyCard(cardModel.transform.localPosition));
             cardModel.gameObject.SetActive(true);
-            cardModel.Image.sprite = BSingleton<PokerManager>.Instance.CardHideSprite;
+            cardModel.Image.sprite = PokerManager.Instance.CardHideSprite;
             cardModel.transform.localEulerAngles = new Vector3(0, -180, 0);
             yield return cardModel.transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 0)), 0.3f).WaitForCompletion();
-            cardModel.Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[value];
+            cardModel.Image.sprite = PokerManager.Instance.CardSprites[value];
             yield return cardModel.transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.3f).WaitForCompletion();
         }
 
@@ -172,7 +172,7 @@ namespace Assets.Scripts.Managers.Poker
         private IEnumerator FlyCard(Vector3 pos)
         {
             StartCoroutine(ShowAni());
-            var cardObj = BSingleton<PokerManager>.Instance.GetCardObj();
+            var cardObj = PokerManager.Instance.GetCardObj();
             cardObj.SetActive(true);
             var cardTransform = cardObj.transform;
             cardTransform.SetParent(transform);
@@ -181,7 +181,7 @@ namespace Assets.Scripts.Managers.Poker
             cardTransform.DOScale(new Vector3(1f, 1f, 1f), 0.3f);
             yield return cardTransform.DOLocalMove(pos, 0.5f).WaitForCompletion();
             cardObj.SetActive(false);
-            BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+            CardGameBackgroundManager.Instance.OnIdle();
         }
 
         /// <summary>
@@ -190,9 +190,9 @@ namespace Assets.Scripts.Managers.Poker
         /// </summary>
         private IEnumerator ShowAni()
         {
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
             yield return new WaitForSeconds(0.2f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
         }
     }
 }

@@ -89,15 +89,15 @@ namespace Assets.Scripts.Managers.Poker
 
 		private void Start()
 		{
-			BDontDestroySingleton<PopupManager>.Instance.SetContainer(PopupTrans);
-			BDontDestroySingleton<GameManager>.Instance.UserState = EUserState.InGame;
+			PopupManager.Instance.SetContainer(PopupTrans);
+			GameManager.Instance.UserState = EUserState.InGame;
 			_accountInfo = GameManager.AccountInfo;
-			Hub = BDontDestroySingleton<GameManager>.Instance.PokerHub;
+			Hub = GameManager.Instance.PokerHub;
 			Hub.ClientListener(this);
-			BDontDestroySingleton<GameManager>.Instance.TourChatHub.Init();
-			BDontDestroySingleton<GameManager>.Instance.TourChatHub.ClientListener();
-			_minBet = (int)BDontDestroySingleton<GameManager>.Instance.PokerRoomType;
-			_moneyType = (byte)BDontDestroySingleton<GameManager>.Instance.PokerMoneyType;
+			GameManager.Instance.TourChatHub.Init();
+			GameManager.Instance.TourChatHub.ClientListener();
+			_minBet = (int)GameManager.Instance.PokerRoomType;
+			_moneyType = (byte)GameManager.Instance.PokerMoneyType;
 			Hub.JoinRoom(_minBet, _moneyType);
 			BtnBack.onClick.AddListener(() =>
 			{
@@ -113,7 +113,7 @@ namespace Assets.Scripts.Managers.Poker
 			Utils.Disable(BtnStand);
 			BtnSoundOn.onClick.AddListener(() => { TurnSound(true); });
 			BtnSoundOff.onClick.AddListener(() => { TurnSound(false); });
-			BDontDestroySingleton<SoundManager>.Instance.StopMusic();
+			SoundManager.Instance.StopMusic();
 			// The stored flag "1" means sound is off here, so the "on" button is shown in that
 			// case.
 			BtnSoundOn.gameObject.SetActive(PlayerPrefs.GetString("isSoundOn") != "1");
@@ -150,13 +150,13 @@ namespace Assets.Scripts.Managers.Poker
 
 		public void JoinRoom(GameSession session, PokerTimer timer)
 		{
-			BDontDestroySingleton<SoundManager>.Instance.PlayJoinRoom();
+			SoundManager.Instance.PlayJoinRoom();
 			FlashMessage.Hide();
 			Session = session;
 			_myPlayer = Session.Players.Find(player => player.AccountId == _accountInfo.AccountID);
 			_minBet = Session.MinBet;
-			BSingleton<CardGameBackgroundManager>.Instance.SetBackGround(false);
-			BSingleton<BuyChipManager>.Instance.Hide();
+			CardGameBackgroundManager.Instance.SetBackGround(false);
+			BuyChipManager.Instance.Hide();
 			// Buying chips is only allowed while not in a hand.
 			Utils.EnableWithSprite(BtnBuyChip, _myPlayer.PlayerStatus != PlayerStatus.Playing);
 			Init();
@@ -178,7 +178,7 @@ namespace Assets.Scripts.Managers.Poker
 			var roomName = "Bàn: " + Session.Name;
 			var tableValue = "Mệnh giá: " + Utils.NumberShort(_minBet) + "/" + Utils.NumberShort(2 * _minBet);
 			var roomId = "#" + Session.GameSessionID;
-			BSingleton<CardGameBackgroundManager>.Instance.MappingRoomInfo(roomName, tableValue, roomId, string.Empty);
+			CardGameBackgroundManager.Instance.MappingRoomInfo(roomName, tableValue, roomId, string.Empty);
 		}
 
 		public void UpdateChips(long accountId, long chip)
@@ -199,13 +199,13 @@ namespace Assets.Scripts.Managers.Poker
 
 		private void ShowOption()
 		{
-			BDontDestroySingleton<SoundManager>.Instance.PlayMenuClick();
+			SoundManager.Instance.PlayMenuClick();
 			PanelOption.SetActive(!PanelOption.activeInHierarchy);
 		}
 
 		public void ShowBuyChip(byte type)
 		{
-			var balance = BDontDestroySingleton<GameManager>.Instance.PokerMoneyType == EMoneyType.Chip ? _accountInfo.CoinBalance : _accountInfo.GoldBalance;
+			var balance = GameManager.Instance.PokerMoneyType == EMoneyType.Chip ? _accountInfo.CoinBalance : _accountInfo.GoldBalance;
 			var chipNow = type == 0 ? 0 : PlayerManagers.Find(x => x.AccountId == _myPlayer.AccountId).Chip;
 			// First buy-in (type 0) needs at least 20 big-bet units; a top-up needs enough to
 			// bring the stack back to 20 units, or 2 units if it is already there. Example:
@@ -223,9 +223,9 @@ namespace Assets.Scripts.Managers.Poker
 			// Only the first buy-in gets BackToLobby as a callback, so closing it before sitting
 			// down leaves the table.
 			if (type == 0)
-				BSingleton<BuyChipManager>.Instance.Init(_minBet, _moneyType, (int)minChip, maxChip, balance, type, BackToLobby);
+				BuyChipManager.Instance.Init(_minBet, _moneyType, (int)minChip, maxChip, balance, type, BackToLobby);
 			else
-				BSingleton<BuyChipManager>.Instance.Init(_minBet, _moneyType, (int)minChip, maxChip, balance, type);
+				BuyChipManager.Instance.Init(_minBet, _moneyType, (int)minChip, maxChip, balance, type);
 		}
 
 		public void Init()
@@ -265,10 +265,10 @@ namespace Assets.Scripts.Managers.Poker
 
 		public void BackToLobby()
 		{
-			BDontDestroySingleton<SoundManager>.Instance.PlayLeaveRoom();
-			BDontDestroySingleton<PopupManager>.Instance.LoadScene("LobbyScene");
-			BDontDestroySingleton<SoundManager>.Instance.PlayMusic();
-			BDontDestroySingleton<GameManager>.Instance.TourChatHub.Reset();
+			SoundManager.Instance.PlayLeaveRoom();
+			PopupManager.Instance.LoadScene("LobbyScene");
+			SoundManager.Instance.PlayMusic();
+			GameManager.Instance.TourChatHub.Reset();
 		}
 
 		private IEnumerator FakeTimer(int time)
@@ -391,7 +391,7 @@ namespace Assets.Scripts.Managers.Poker
 		public void ChangePhrase(int time, GameSession session)
 		{
 			Session = session;
-			BSingleton<CardGameBackgroundManager>.Instance.MappingRoomInfo(string.Empty, string.Empty,"#" + Session.GameSessionID, string.Empty);
+			CardGameBackgroundManager.Instance.MappingRoomInfo(string.Empty, string.Empty,"#" + Session.GameSessionID, string.Empty);
 			var comCards = Session.CommunityCards;
 			// Only during betting phases are seats remapped and the buy button disabled for a
 			// player still in the hand.
@@ -403,7 +403,7 @@ namespace Assets.Scripts.Managers.Poker
 				if (_myPlayer.PlayerStatus == PlayerStatus.Playing && !_myPlayer.IsFold)
 				{
 					Utils.DisableWithSprite(BtnBuyChip);
-					BSingleton<BuyChipManager>.Instance.Hide();
+					BuyChipManager.Instance.Hide();
 				}
 			}
 			var chipMe = PlayerManagers.Find(x => x.AccountId == _myPlayer.AccountId).Chip;
@@ -413,8 +413,8 @@ namespace Assets.Scripts.Managers.Poker
 			{
 				// The balance of the room's currency, as ShowBuyChip uses.
 				var accountMe = Session.Players.Find(x => x.AccountId == _myPlayer.AccountId).Account;
-				var coinMe = BDontDestroySingleton<GameManager>.Instance.PokerMoneyType == EMoneyType.Chip ? accountMe.CoinBalance : accountMe.GoldBalance;
-				if (coinMe >= Session.BigBlind - chipMe && !BSingleton<BuyChipManager>.Instance.IsAuto)
+				var coinMe = GameManager.Instance.PokerMoneyType == EMoneyType.Chip ? accountMe.CoinBalance : accountMe.GoldBalance;
+				if (coinMe >= Session.BigBlind - chipMe && !BuyChipManager.Instance.IsAuto)
 					ShowBuyChip(1);
 			}
 			// From Flop through Showdown the previous round's bets are first swept into the pot;
@@ -506,7 +506,7 @@ namespace Assets.Scripts.Managers.Poker
 				// skip non-winners.
 				var winnerId = playerWins.Find(x => x == player.AccountId);
 				if (winnerId == _myPlayer.AccountId)
-					BDontDestroySingleton<SoundManager>.Instance.PlaySmallPotWin();
+					SoundManager.Instance.PlaySmallPotWin();
 				if (player.PlayerStatus != PlayerStatus.Playing || winnerId == 0) continue;
 				foreach (var playerManager in PlayerManagers)
 				{
@@ -656,7 +656,7 @@ namespace Assets.Scripts.Managers.Poker
 				// leaves go back at once.
 				if (message.c == -30008)
 				{
-					BSingleton<BuyChipManager>.Instance.Hide();
+					BuyChipManager.Instance.Hide();
 					FlashMessage.ShowMessage(Utils.GetErrorMessage(message.c), 3);
 					StartCoroutine(BackToLobbyTimeOut());
 				}
@@ -698,10 +698,10 @@ namespace Assets.Scripts.Managers.Poker
 		{
 			// The warning and countdown sound fire halfway through the turn time.
 			yield return new WaitForSeconds(((float)time) / 2);
-			BSingleton<CardGameBackgroundManager>.Instance.OnInvite();
+			CardGameBackgroundManager.Instance.OnInvite();
 			if (accountId == _myPlayer.AccountId)
 			{
-				BDontDestroySingleton<SoundManager>.Instance.PlayCoundDown();
+				SoundManager.Instance.PlayCoundDown();
 			}
 		}
 
@@ -801,7 +801,7 @@ namespace Assets.Scripts.Managers.Poker
 					StartCoroutine(BackToLobbyTimeOut());
 					break;
 				case -20017:
-					BDontDestroySingleton<PopupManager>.Instance.ShowCommandMessage("Tài khoản của bạn đang chơi trên thiết bị khác.", BackToLobby);
+					PopupManager.Instance.ShowCommandMessage("Tài khoản của bạn đang chơi trên thiết bị khác.", BackToLobby);
 					break;
 				// These codes are shown with no message.
 				case -600:
@@ -893,7 +893,7 @@ namespace Assets.Scripts.Managers.Poker
 
 		private IEnumerator IeFlipCard(int pos, float endScale, Vector2 distance, float duration)
 		{
-			BDontDestroySingleton<SoundManager>.Instance.PlayChiaBai();
+			SoundManager.Instance.PlayChiaBai();
 			var toPos = ConvertPos(pos);
 			//Fly First Card
 			yield return StartCoroutine(IeFlyCard(toPos, endScale, -350, duration / 2));
@@ -913,7 +913,7 @@ namespace Assets.Scripts.Managers.Poker
 					break;
 				}
 			}
-			BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+			CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
 			yield return new WaitForSeconds(0.2f);
 			// Deals from the dealer's slot down to slot 0, then wraps from the last slot down to
 			// just after the dealer, so every slot is visited once in one direction.
@@ -924,9 +924,9 @@ namespace Assets.Scripts.Managers.Poker
 					// Slot 0 gets bigger cards with a wider gap because it is the local player's
 					// face-up hand.
 					StartCoroutine(i == 0 ? IeFlipCard(i, 1.3f, new Vector2(49, 7), 1) : IeFlipCard(i, 0.49f, new Vector2(12, 0.5f), 1));
-					BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+					CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
 					yield return new WaitForSeconds(0.2f);
-					BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+					CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
 					yield return new WaitForSeconds(0.2f);
 				}
 			}
@@ -935,14 +935,14 @@ namespace Assets.Scripts.Managers.Poker
 				if (players.Find(x => x.AccountId > 0 && x.AccountId == PlayerManagers[i].AccountId && x.PlayerStatus == PlayerStatus.Playing) != null)
 				{
 					StartCoroutine(i == 0 ? IeFlipCard(i, 1.3f, new Vector2(49, 7), 1) : IeFlipCard(i, 0.49f, new Vector2(12, 0.5f), 1));
-					BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+					CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
 					yield return new WaitForSeconds(0.2f);
-					BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+					CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
 					yield return new WaitForSeconds(0.2f);
 				}
 			}
 			yield return new WaitForSeconds(0.3f);
-			BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+			CardGameBackgroundManager.Instance.OnIdle();
 			// The flying cards are only animation; they are all hidden before the real seat cards
 			// are shown.
 			foreach (var cardObj in PoolCardObj)
@@ -1019,7 +1019,7 @@ namespace Assets.Scripts.Managers.Poker
 
 		public IEnumerator IeMoveChip(Transform parent, Vector3 fromPos, Vector3 toPos, float duration, int chipNum = MaxChip)
 		{
-			BDontDestroySingleton<SoundManager>.Instance.PlayRaiseAll();
+			SoundManager.Instance.PlayRaiseAll();
 			var listChip = new List<GameObject>();
 			var num = 0;
 			var centreTopY = 0f;
@@ -1115,7 +1115,7 @@ namespace Assets.Scripts.Managers.Poker
 		public void UnRegisterChat()
 		{
 			if (!string.IsNullOrEmpty(Session.UniqueSessionID))
-				BDontDestroySingleton<GameManager>.Instance.TourChatHub.UnregisterChat("tournament_" + Session.UniqueSessionID);
+				GameManager.Instance.TourChatHub.UnregisterChat("tournament_" + Session.UniqueSessionID);
 		}
 
 		public void PlayerRegisterLeave(long accountId, PlayerStatus status)
@@ -1154,7 +1154,7 @@ namespace Assets.Scripts.Managers.Poker
 
 		public IEnumerator WinJackPot(PokerJackpot jackpot)
 		{
-			BDontDestroySingleton<SoundManager>.Instance.PlayJackpot();
+			SoundManager.Instance.PlayJackpot();
 			WinJackpotEff.SetActive(true);
 			TxtPrizeJackpot.text = Utils.NumberGroup(jackpot.prizeValue);
 			yield return new WaitForSeconds(5f);
@@ -1168,7 +1168,7 @@ namespace Assets.Scripts.Managers.Poker
 		[System.Reflection.Obfuscation(Feature = "renaming", Exclude = true)]
 		private void GetJackpot()
 		{
-			BDontDestroySingleton<GameManager>.Instance.Connector.GetJackpotPoker((response) =>
+			GameManager.Instance.Connector.GetJackpotPoker((response) =>
 			{
 				// The callback may arrive after the scene is torn down; Unity's destroyed-object
 				// check on the Text stops the update then.
@@ -1183,7 +1183,7 @@ namespace Assets.Scripts.Managers.Poker
 		{
 			if (errorCode == -20017)
 			{
-				BDontDestroySingleton<PopupManager>.Instance.ShowCommandMessage("Tài khoản của bạn đang chơi trên thiết bị khác.", BackToLobby);
+				PopupManager.Instance.ShowCommandMessage("Tài khoản của bạn đang chơi trên thiết bị khác.", BackToLobby);
 			}
 		}
 		
@@ -1191,19 +1191,19 @@ namespace Assets.Scripts.Managers.Poker
 		{
 			// TurnSound on the SoundManager takes the opposite sense of isOn, matching the
 			// inverted PlayerPrefs flag.
-			BDontDestroySingleton<SoundManager>.Instance.TurnSound(!isOn);
+			SoundManager.Instance.TurnSound(!isOn);
 			BtnSoundOn.gameObject.SetActive(!isOn);
 			BtnSoundOff.gameObject.SetActive(isOn);
 		}
 		
 		private void HandleSound(bool isOn)
 		{
-			BDontDestroySingleton<SoundManager>.Instance.TurnSound(!isOn);
+			SoundManager.Instance.TurnSound(!isOn);
 		}
 		
 		private void ShowJackpot()
 		{
-			BDontDestroySingleton<GameManager>.Instance.Connector.GetJackPotHistoryPoker((int)EGame.Poker, 1, 100, JackpotHistoryManager.MappingPokerJackpot);
+			GameManager.Instance.Connector.GetJackPotHistoryPoker((int)EGame.Poker, 1, 100, JackpotHistoryManager.MappingPokerJackpot);
 		}
 	}
 }

@@ -35,17 +35,17 @@ namespace Assets.Scripts.Managers.Poker
 
         protected override void ShowProfile(ProfileModel profile, AccountModel account)
         {
-            BSingleton<PokerManager>.Instance.ShowProfile(profile, account);
+            PokerManager.Instance.ShowProfile(profile, account);
         }
 
         protected override IEnumerator MoveChip(long chip, Vector3 fromPos, Vector3 toPos)
         {
-            return BSingleton<PokerManager>.Instance.IeMoveChipOne(transform.parent, chip, fromPos, toPos, 1f, ChipMoveTime);
+            return PokerManager.Instance.IeMoveChipOne(transform.parent, chip, fromPos, toPos, 1f, ChipMoveTime);
         }
 
         protected override Vector3 PotPosition
         {
-            get { return BSingleton<PokerManager>.Instance.ChipPot.BasePosition; }
+            get { return PokerManager.Instance.ChipPot.BasePosition; }
         }
 
         protected override void InitCards(bool isOther) { CardPlayer.Init(isOther); }
