@@ -147,9 +147,9 @@ namespace Assets.Scripts.Managers.Poker
             {
                 // Copied into locals so each click closure keeps this action's own limits rather
                 // than the loop variable.
-                var minOut         = action.Min;
-                var maxOut         = action.Max;
-                var curActionOut   = action.Action;
+                var min = action.Min;
+                var max = action.Max;
+                var curAction = action.Action;
                 switch (action.Action)
                 {
                     case PokerActions.Bet:
@@ -159,13 +159,13 @@ namespace Assets.Scripts.Managers.Poker
                         {
                             // A zero or negative minimum makes the click do nothing, and the bet
                             // slider is not opened.
-                            if (minOut > 0)
+                            if (min > 0)
                             {
                                 BtnBet.gameObject.SetActive(false);
                                 // The Bet and Raise buttons hide themselves and hand over to the
                                 // betting slider. The slider takes the session's minimum bet, this
                                 // action's min/max range and the current pot.
-                                BettingManager.Init(PokerManager.Instance.Session.MinBet, minOut, maxOut, PokerManager.Instance.Session.GamePot, curActionOut);
+                                BettingManager.Init(PokerManager.Instance.Session.MinBet, min, max, PokerManager.Instance.Session.GamePot, curAction);
                             }
                         });
                         break;
@@ -174,10 +174,10 @@ namespace Assets.Scripts.Managers.Poker
                         BtnRaise.gameObject.SetActive(true);
                         Utils.ClickListener(BtnRaise, () =>
                         {
-                            if (minOut > 0)
+                            if (min > 0)
                             {
                                 BtnRaise.gameObject.SetActive(false);
-                                BettingManager.Init(PokerManager.Instance.Session.MinBet, minOut, maxOut, PokerManager.Instance.Session.GamePot, curActionOut);
+                                BettingManager.Init(PokerManager.Instance.Session.MinBet, min, max, PokerManager.Instance.Session.GamePot, curAction);
                             }
                         });
                         break;
@@ -193,9 +193,9 @@ namespace Assets.Scripts.Managers.Poker
                         BtnAllin.gameObject.SetActive(true);
                         Utils.ClickListener(BtnAllin, () =>
                         {
-                            // All-in, Check and Fold send minOut as the amount without opening the
+                            // All-in, Check and Fold send min as the amount without opening the
                             // slider.
-                            PokerManager.Instance.Bet(minOut, PokerActions.AllIn);
+                            PokerManager.Instance.Bet(min, PokerActions.AllIn);
                         });
                         break;
 
@@ -203,7 +203,7 @@ namespace Assets.Scripts.Managers.Poker
                         BtnCheck.gameObject.SetActive(true);
                         Utils.ClickListener(BtnCheck, () =>
                         {
-                            PokerManager.Instance.Bet(minOut, PokerActions.Check);
+                            PokerManager.Instance.Bet(min, PokerActions.Check);
                         });
                         break;
 
@@ -216,7 +216,7 @@ namespace Assets.Scripts.Managers.Poker
                         Utils.ClickListener(BtnCall, () =>
                         {
                             DisableButton();
-                            PokerManager.Instance.Bet(minOut, PokerActions.Call);
+                            PokerManager.Instance.Bet(min, PokerActions.Call);
                         });
                         break;
 
@@ -224,7 +224,7 @@ namespace Assets.Scripts.Managers.Poker
                         BtnFold.gameObject.SetActive(true);
                         Utils.ClickListener(BtnFold, () =>
                         {
-                            PokerManager.Instance.Bet(minOut, PokerActions.Fold);
+                            PokerManager.Instance.Bet(min, PokerActions.Fold);
                         });
                         break;
                 }
