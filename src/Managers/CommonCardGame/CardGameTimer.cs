@@ -14,11 +14,11 @@ namespace Assets.Scripts.Managers.CommonCardGame
         [SerializeField]
         public Image ImgTimer;
 
-        private Coroutine _myCoroutine;
+        private Coroutine _coShow;
 
-        private Tween _myTween1;
-        private Tween _myTween2;
-        private Tween _myTween3;
+        private Tween _fillTween;
+        private Tween _yellowTween;
+        private Tween _redTween;
 
         public void Show(  int time)
         {
@@ -28,34 +28,34 @@ namespace Assets.Scripts.Managers.CommonCardGame
 
             // A timer restarted mid-turn stops the old sequence first, so an earlier run cannot
             // hide the new one.
-            if (_myCoroutine != null)
+            if (_coShow != null)
             {
-                StopCoroutine(_myCoroutine);
-                _myTween1.Kill();
-                _myTween2.Kill();
-                _myTween3.Kill();
+                StopCoroutine(_coShow);
+                _fillTween.Kill();
+                _yellowTween.Kill();
+                _redTween.Kill();
             }
 
-            _myCoroutine = StartCoroutine(IeShow(time));
+            _coShow = StartCoroutine(IeShow(time));
         }
 
         public void Hide()
         {
             gameObject.SetActive(false);
-            _myTween1.Kill();
-            _myTween2.Kill();
-            _myTween3.Kill();
+            _fillTween.Kill();
+            _yellowTween.Kill();
+            _redTween.Kill();
         }
 
         private IEnumerator IeShow(int duration)
         {
-            _myTween1 = ImgTimer.DOFillAmount(1f, duration).SetAutoKill();
-            _myTween2 = ImgTimer.DOColor(Color.yellow, duration / 2f).SetAutoKill();
+            _fillTween = ImgTimer.DOFillAmount(1f, duration).SetAutoKill();
+            _yellowTween = ImgTimer.DOColor(Color.yellow, duration / 2f).SetAutoKill();
             // The yellow and red halves run one after another, so together they cover the whole
             // duration.
-            yield return _myTween2.WaitForCompletion();
-            _myTween3 = ImgTimer.DOColor(Color.red, duration / 2f);
-            yield return _myTween3.WaitForCompletion();
+            yield return _yellowTween.WaitForCompletion();
+            _redTween = ImgTimer.DOColor(Color.red, duration / 2f);
+            yield return _redTween.WaitForCompletion();
             Hide();
         }
     }
