@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Connection.Common;
-using BestHTTP.SignalR;
-using BestHTTP.SignalR.Hubs;
-using Newtonsoft.Json;
-using UnityEngine;
 using Assets.Scripts.Managers.Common;
 using Assets.Scripts.Managers.Poker;
-using Assets.Scripts.Models.Poker;
 using Assets.Scripts.Models.PokerTournament;
 using Common.Models.ConfigGame;
-using Newtonsoft.Json.Linq;
-using Facebook.Unity;
 
 namespace Assets.Scripts.Connection.GameHubs
 {
@@ -142,13 +135,13 @@ namespace Assets.Scripts.Connection.GameHubs
                 if(PokerManager.Instance)
                     _manager.ChangePhrase(time, session);
             });
-            // totalTime is ignored. The countdown starts from remaintTime, so a player who joins
+            // totalTime is ignored. The countdown starts from remainTime, so a player who joins
             // mid-turn sees the time actually left rather than the full turn length.
-            On<int, PokerState, int>("StartActions", (totalTime, state, remaintTime) =>
+            On<int, PokerState, int>("StartActions", (totalTime, state, remainTime) =>
             {
                 if (PokerManager.Instance)
                 {
-                    _manager.StartActions(remaintTime, state);   
+                    _manager.StartActions(remainTime, state);   
                 }
             });
             // playerChip is dropped. The player's chips are taken from the PlayerModel argument

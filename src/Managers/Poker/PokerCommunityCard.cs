@@ -49,7 +49,7 @@ namespace Assets.Scripts.Managers.Poker
             for (var i = 0; i < cards.Count; i++)
             {
                 ComCards[i].gameObject.SetActive(true);
-                ComCards[i].Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[i].OrdinalValue];
+                ComCards[i].Image.sprite = PokerManager.Instance.CardSprites[cards[i].OrdinalValue];
                 ComCards[i].Value = cards[i].OrdinalValue;
                 ComCards[i].IsFlip = true;
             }
@@ -68,11 +68,11 @@ namespace Assets.Scripts.Managers.Poker
                 ComCards[i].transform.localPosition = _listPos[i];
             }
 
-            foreach (var c in comCardsBest)
+            foreach (var cardValue in comCardsBest)
             {
                 foreach (var card in ComCards)
                 {
-                    if (card.Value == c)
+                    if (card.Value == cardValue)
                     {
                         card.Image.color = Color.white;
                         card.transform.DOLocalMoveY(card.transform.localPosition.y + 10, 0.2f);
@@ -132,25 +132,25 @@ namespace Assets.Scripts.Managers.Poker
             }
             yield return new WaitForSeconds(1f);
             yield return StartCoroutine(FlyCard(_listPos[0]));
-            BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
+            SoundManager.Instance.PlaySplitCard();
             ComCards[2].gameObject.SetActive(true);
-            ComCards[2].Image.sprite = BSingleton<PokerManager>.Instance.CardHideSprite;
+            ComCards[2].Image.sprite = PokerManager.Instance.CardHideSprite;
             ComCards[2].transform.localEulerAngles = new Vector3(0, -180, 0);
             yield return ComCards[2].transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 0)), 0.3f).WaitForCompletion();
-            ComCards[2].Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[2].OrdinalValue];
+            ComCards[2].Image.sprite = PokerManager.Instance.CardSprites[cards[2].OrdinalValue];
             yield return ComCards[2].transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.3f).WaitForCompletion();
             yield return new WaitForSeconds(0.2f);
             for (var i = 0; i < 3; i++)
             {
                 ComCards[i].gameObject.SetActive(true);
-                ComCards[i].Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[cards[i].OrdinalValue];
+                ComCards[i].Image.sprite = PokerManager.Instance.CardSprites[cards[i].OrdinalValue];
                 ComCards[i].transform.DOLocalMove(_listPos[i], 0.7f);
             }
         }
 
         private IEnumerator IeFlipNext(PokerCard cardModel, int value)
         {
-            BDontDestroySingleton<SoundManager>.Instance.PlaySplitCard();
+            SoundManager.Instance.PlaySplitCard();
             cardModel.Value    = value;
             // The card is marked flipped before the first yield, so overlapping calls skip this
             // card.
@@ -158,10 +158,10 @@ namespace Assets.Scripts.Managers.Poker
             cardModel.gameObject.SetActive(false);
             yield return StartCoroutine(FlyCard(cardModel.transform.localPosition));
             cardModel.gameObject.SetActive(true);
-            cardModel.Image.sprite = BSingleton<PokerManager>.Instance.CardHideSprite;
+            cardModel.Image.sprite = PokerManager.Instance.CardHideSprite;
             cardModel.transform.localEulerAngles = new Vector3(0, -180, 0);
             yield return cardModel.transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, -90, 0)), 0.3f).WaitForCompletion();
-            cardModel.Image.sprite = BSingleton<PokerManager>.Instance.CardSprites[value];
+            cardModel.Image.sprite = PokerManager.Instance.CardSprites[value];
             yield return cardModel.transform.DORotateQuaternion(Quaternion.Euler(new Vector3(0, 0, 0)), 0.3f).WaitForCompletion();
         }
 
@@ -172,16 +172,16 @@ namespace Assets.Scripts.Managers.Poker
         private IEnumerator FlyCard(Vector3 pos)
         {
             StartCoroutine(ShowAni());
-            var tempObj = BSingleton<PokerManager>.Instance.GetCardObj();
-            tempObj.SetActive(true);
-            var rectTemp = tempObj.transform;
-            rectTemp.SetParent(transform);
-            rectTemp.localPosition = new Vector3(17, 161);
-            rectTemp.localScale    = new Vector3(0.1f, 0.1f, 1f);
-            rectTemp.DOScale(new Vector3(1f, 1f, 1f), 0.3f);
-            yield return rectTemp.DOLocalMove(pos, 0.5f).WaitForCompletion();
-            tempObj.SetActive(false);
-            BSingleton<CardGameBackgroundManager>.Instance.OnIdle();
+            var cardObj = PokerManager.Instance.GetCardObj();
+            cardObj.SetActive(true);
+            var cardTransform = cardObj.transform;
+            cardTransform.SetParent(transform);
+            cardTransform.localPosition = new Vector3(17, 161);
+            cardTransform.localScale    = new Vector3(0.1f, 0.1f, 1f);
+            cardTransform.DOScale(new Vector3(1f, 1f, 1f), 0.3f);
+            yield return cardTransform.DOLocalMove(pos, 0.5f).WaitForCompletion();
+            cardObj.SetActive(false);
+            CardGameBackgroundManager.Instance.OnIdle();
         }
 
         /// <summary>
@@ -190,9 +190,9 @@ namespace Assets.Scripts.Managers.Poker
         /// </summary>
         private IEnumerator ShowAni()
         {
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare1();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare1();
             yield return new WaitForSeconds(0.2f);
-            BSingleton<CardGameBackgroundManager>.Instance.OnSlpitCardPhare2();
+            CardGameBackgroundManager.Instance.OnSlpitCardPhare2();
         }
     }
 }
