@@ -72,7 +72,7 @@ public class GameManager : BDontDestroySingleton<GameManager>
         {
             if (string.IsNullOrEmpty(response.DataAsText))
             {
-                BDontDestroySingleton<PopupManager>.Instance.ShowConfirmMessage("Không kết nối được tới hệ thống", Application.Quit);
+                PopupManager.Instance.ShowConfirmMessage("Không kết nối được tới hệ thống", Application.Quit);
                 return;
             }
             GameConfig = new GameConfig {DomainConfig = new DomainConfig()};
@@ -92,7 +92,7 @@ public class GameManager : BDontDestroySingleton<GameManager>
             string data = PlayerPrefs.GetString("domainconfig");
             if (string.IsNullOrEmpty(data))
             {
-                BDontDestroySingleton<PopupManager>.Instance.ShowConfirmMessage("Không kết nối được tới hệ thống", Application.Quit);
+                PopupManager.Instance.ShowConfirmMessage("Không kết nối được tới hệ thống", Application.Quit);
                 return;
             }
             GameConfig = new GameConfig { DomainConfig = new DomainConfig() };
@@ -108,13 +108,13 @@ public class GameManager : BDontDestroySingleton<GameManager>
     /// </summary>
     private void LoadedCallback()
     {
-        if (BDontDestroySingleton<GameManager>.Instance.PokerTourHub)
+        if (Instance.PokerTourHub)
         {
-            BDontDestroySingleton<GameManager>.Instance.PokerTourHub.Reset();
+            Instance.PokerTourHub.Reset();
         }
-        if (BDontDestroySingleton<GameManager>.Instance.PokerHub)
+        if (Instance.PokerHub)
         {
-            BDontDestroySingleton<GameManager>.Instance.PokerHub.Reset();
+            Instance.PokerHub.Reset();
         }
 
         if (GetConfigSuccess != null)
@@ -202,6 +202,6 @@ public class GameManager : BDontDestroySingleton<GameManager>
     private void InitFacebook()
     {
         gameObject.AddComponent<FacebookManager>();
-        BSingleton<FacebookManager>.Instance.Init();
+        FacebookManager.Instance.Init();
     }
 }

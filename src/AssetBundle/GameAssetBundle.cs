@@ -107,7 +107,7 @@ namespace Assets.Scripts.AssetBundle
 
                 if (wwwTask != null)
                 {
-                    BDontDestroySingleton<PopupManager>.Instance.ShowCommandMessage("Bạn đang download game, xin vui lòng đợi!", null);
+                    PopupManager.Instance.ShowCommandMessage("Bạn đang download game, xin vui lòng đợi!", null);
                     return;
                 }
 

@@ -34,14 +34,14 @@ namespace Assets.Scripts.AssetBundle
         /// </summary>
         private void OnEnable()
         {
-            BDontDestroySingleton<ResourceManager>.Instance.OnPreloadAsset += OnPreloadAsset;
-            BDontDestroySingleton<ResourceManager>.Instance.OnPreloadAssetFailed += OnPreloadAssetFailed;
+            ResourceManager.Instance.OnPreloadAsset += OnPreloadAsset;
+            ResourceManager.Instance.OnPreloadAssetFailed += OnPreloadAssetFailed;
         }
 
         private void OnDisable()
         {
-            BDontDestroySingleton<ResourceManager>.Instance.OnPreloadAsset -= OnPreloadAsset;
-            BDontDestroySingleton<ResourceManager>.Instance.OnPreloadAssetFailed -= OnPreloadAssetFailed;
+            ResourceManager.Instance.OnPreloadAsset -= OnPreloadAsset;
+            ResourceManager.Instance.OnPreloadAssetFailed -= OnPreloadAssetFailed;
         }
 
         private void OnPreloadAsset(float progress)
